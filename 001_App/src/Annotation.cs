@@ -1,0 +1,6 @@
+/// <summary>
+/// Note attached to an item group.
+/// </summary>
+public sealed class Annotation
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The project document that LookupCache keeps.
+/// </summary>
+public sealed class AppDocument
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// One compiled block of CompileInputs.
+/// </summary>
+public sealed class Block
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A bucket of RuleSet2.
+/// </summary>
+public sealed class Bucket
+{
+}

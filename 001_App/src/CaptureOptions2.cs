@@ -1,0 +1,6 @@
+/// <summary>
+/// One dataset of the report settings.
+/// </summary>
+public sealed class CaptureOptions2
+{
+}

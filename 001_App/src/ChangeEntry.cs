@@ -1,0 +1,6 @@
+/// <summary>
+/// The change a RequestScope applies.
+/// </summary>
+public sealed class ChangeEntry
+{
+}

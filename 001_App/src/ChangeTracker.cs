@@ -1,0 +1,6 @@
+/// <summary>
+/// One tracked change of SessionState3.
+/// </summary>
+public sealed class ChangeTracker
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Profile section of SceneSettings.
+/// </summary>
+public sealed class ChannelSet
+{
+}

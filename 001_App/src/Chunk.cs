@@ -1,0 +1,6 @@
+/// <summary>
+/// A chunk of RuleSet2.
+/// </summary>
+public sealed class Chunk
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Client settings of the API client options.
+/// </summary>
+public sealed class ClientProfile
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Column choice of an item set or batch.
+/// </summary>
+public enum ColumnOptions
+{
+}

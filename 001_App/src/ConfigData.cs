@@ -1,0 +1,6 @@
+/// <summary>
+/// Settings of a profile record.
+/// </summary>
+public sealed class ConfigData
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// One entry of SessionData.
+/// </summary>
+public sealed class ConfigEntry3
+{
+}

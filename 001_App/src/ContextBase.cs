@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of capture contexts.
+/// </summary>
+public abstract class ContextBase
+{
+}

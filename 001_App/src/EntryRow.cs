@@ -1,0 +1,6 @@
+/// <summary>
+/// One row of a change record or measurement list.
+/// </summary>
+public sealed class EntryRow
+{
+}

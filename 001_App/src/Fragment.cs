@@ -1,0 +1,6 @@
+/// <summary>
+/// One compiled fragment of CompileInputs.
+/// </summary>
+public sealed class Fragment
+{
+}

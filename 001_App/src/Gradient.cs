@@ -1,0 +1,6 @@
+/// <summary>
+/// Colour gradient of a graph layout.
+/// </summary>
+public sealed class Gradient
+{
+}

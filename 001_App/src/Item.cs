@@ -1,0 +1,6 @@
+/// <summary>
+/// One item of a batch or slot set.
+/// </summary>
+public sealed class Item
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// One item kept by ConfigStore.
+/// </summary>
+public sealed class ItemInfo2
+{
+}

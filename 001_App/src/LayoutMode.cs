@@ -1,0 +1,6 @@
+/// <summary>
+/// Mode of a layout spec.
+/// </summary>
+public enum LayoutMode
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Layout choice attached to an item group.
+/// </summary>
+public sealed class LayoutOptions
+{
+}

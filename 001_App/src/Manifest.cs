@@ -1,0 +1,6 @@
+/// <summary>
+/// Manifest of a blob envelope.
+/// </summary>
+public sealed class Manifest
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// One node of a graph layout.
+/// </summary>
+public sealed class Node
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// One compiled operation of CompileInputs.
+/// </summary>
+public sealed class Operation
+{
+}

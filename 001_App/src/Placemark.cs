@@ -1,0 +1,6 @@
+/// <summary>
+/// Place a lookup key points at.
+/// </summary>
+public sealed class Placemark
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Attachment of a session record.
+/// </summary>
+public sealed class RecordMetadata
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Source format of a precomputed layout.
+/// </summary>
+public enum RenderMode
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Render configuration of StoreOptions.
+/// </summary>
+public sealed class RenderState
+{
+}

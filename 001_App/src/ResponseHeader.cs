@@ -1,0 +1,6 @@
+/// <summary>
+/// Header a lookup key was read from.
+/// </summary>
+public sealed class ResponseHeader
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// One scheduled item of a series group.
+/// </summary>
+public sealed class ScheduledItem
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Search a cache key stands for.
+/// </summary>
+public sealed class SearchCriteria
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// One statistics block of an item.
+/// </summary>
+public sealed class StatsBlock
+{
+}

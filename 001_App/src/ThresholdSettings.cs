@@ -1,0 +1,6 @@
+/// <summary>
+/// One threshold entry of ProcessingOptions.
+/// </summary>
+public sealed class ThresholdSettings
+{
+}

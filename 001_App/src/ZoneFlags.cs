@@ -1,0 +1,6 @@
+/// <summary>
+/// Flags of a zone record.
+/// </summary>
+public enum ZoneFlags
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Accidental of a playback frame.
+/// </summary>
+public enum ae
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Value carried by a lookup key.
+/// </summary>
+public sealed class ajn
+{
+}

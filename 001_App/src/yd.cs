@@ -1,0 +1,6 @@
+/// <summary>
+/// Kind of a playback frame.
+/// </summary>
+public enum yd
+{
+}
