@@ -76,4 +76,28 @@ public static partial class RecordTypes
                 && global::System.Collections.Generic.EqualityComparer<int>.Default.Equals(attempts, other.attempts);
         }
     }
+
+    /// <summary>
+    /// code packs a version: the top byte, the next byte and the low 16 bits.
+    /// </summary>
+    private sealed partial record class RankedStamp
+    {
+        private int aksh() => (int)(code >> 24);
+
+        private int aksi() => (int)((code >> 16) & 0xFF);
+
+        private int aksj() => (int)(code & 0xFFFF);
+    }
+
+    /// <summary>
+    /// seed packs a version the same way as RankedStamp's code.
+    /// </summary>
+    private sealed partial class ItemSource
+    {
+        private int GetFirstPart() => (int)(seed >> 24);
+
+        private int GetSecondPart() => (int)((seed >> 16) & 0xFF);
+
+        private int GetThirdPart() => (int)(seed & 0xFFFF);
+    }
 }
