@@ -1,0 +1,21 @@
+using System;
+
+/// <summary>
+/// The tree holds no zone list, so the catalog has one default zone: UTC, with no region or
+/// abbreviation, the default region build and no flags. Its addresses are the hidden strings the
+/// callers pass as keys (see ZoneRecord.kjb).
+/// </summary>
+public static class ZoneCatalog
+{
+    private static readonly ZoneRecord defaultZone = new ZoneRecord(TimeZoneInfo.Utc.Id, false, TimeZoneInfo.Utc.Id, 0, string.Empty, string.Empty, TimeZoneInfo.Utc.Id, TimeSpan.Zero, new TagFilter(TimeZoneInfo.Utc.Id, default), default);
+
+    public static ZoneRecord GetDefault()
+    {
+        return defaultZone;
+    }
+
+    public static ZoneRecord pgn()
+    {
+        return GetDefault();
+    }
+}
