@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using CellKey = QueryHelpers.CellKey;
 
 namespace App
 {
@@ -37,7 +36,7 @@ namespace App
         private bool afup;
         private bool afwe;
         private int aflk;
-        private int afng;
+        private CellKey? afng;
         private int afoi;
         private int afuk = -1;
         private int afum = -1;
@@ -128,13 +127,7 @@ namespace App
         private sealed partial class ImportState { }
         private sealed partial class ChoiceFilter { }
         private sealed partial class MouseWheelState { }
-        private sealed partial class OptionsState2 { }
-        private sealed partial class LayoutState { }
         private sealed partial class EntryDialogState { }
-        private sealed partial class EntryContext { }
         private sealed partial class DurationDialogState { }
-        private sealed partial class DialogState { }
-        private sealed partial class ButtonHandlerContext { }
-        private sealed partial class ButtonContext { }
     }
 }
