@@ -4,4 +4,12 @@
 public sealed class FeatureFlags2
 {
     public static FeatureFlags2 CreateDefault() => new FeatureFlags2();
+
+    /// <summary>The option set used when a caller passes none.</summary>
+    public static FeatureFlags2 alcp() => CreateDefault();
+
+    /// <summary>A copy, so a dialog can change it without touching the original.</summary>
+    public FeatureFlags2 hwx() => (FeatureFlags2)MemberwiseClone();
+
+    public bool ShowGrid { get; set; }
 }
