@@ -35,7 +35,7 @@ namespace App
                 return;
             }
             _contentLoaded = true;
-            Application.LoadComponent(this, new Uri("/App;component/src/app/mainwindow6.xaml", UriKind.Relative));
+            Application.LoadComponent(this, new Uri("/control-center-wpf;component/src/app/mainwindow6.xaml", UriKind.Relative));
         }
 
         private partial struct CaptureStateMachine
