@@ -25,7 +25,7 @@ internal sealed partial class AudioProcessor
     /// Takes the mix from the spec: Width is the wet share (0..1), the rest stays dry. Without a
     /// spec the signal passes dry.
     /// </summary>
-    private void Configure(LayoutSpec? spec)
+    internal void Configure(LayoutSpec? spec)
     {
         lock (this.syncRoot)
         {

@@ -1,0 +1,161 @@
+using System.IO.Compression;
+using System.Reflection;
+using System.Text.Json;
+using App;
+using NAudio.Wave;
+using NAudio.Wave.SampleProviders;
+using Xunit;
+
+namespace Tests;
+
+// The engine's jobs without an audio device: offline renders, and the live note calls on an engine
+// whose output is a WaveOut that is never started, its mixer read by the test.
+public sealed class AudioEngineTests : IDisposable
+{
+    const int Rate = 48000;
+    readonly string dir = Directory.CreateTempSubdirectory("engine").FullName;
+    readonly string bank;
+
+    // Program 0, not an active group, so note n plays the sample at n + 12: a 2 s sine of 440 Hz
+    // rooted at 69 sounds at 440 Hz for note 57.
+    public AudioEngineTests()
+    {
+        bank = Path.Combine(dir, "bank.zip");
+        using ZipArchive zip = ZipFile.Open(bank, ZipArchiveMode.Create);
+        var catalog = new
+        {
+            Groups = new[] { new { Identifier = 0, IsActive = false, Codes = new[] { 0 } } },
+            Instruments = new[] { new { Title = "sine", Description = "sine.raw", Tag = "", Width = 69, Height = 0, Depth = 127, X = 1, Y = Rate, Z = 32 } },
+        };
+        using (Stream s = zip.CreateEntry(SongData.CatalogEntry).Open()) JsonSerializer.Serialize(s, catalog);
+        using (Stream s = zip.CreateEntry("sine.raw").Open())
+            foreach (float v in Sine(440, 2.0)) s.Write(BitConverter.GetBytes(v));
+    }
+
+    public void Dispose() { try { Directory.Delete(dir, true); } catch (IOException) { } }
+
+    static float[] Sine(double hz, double seconds) =>
+        Enumerable.Range(0, (int)(Rate * seconds)).Select(i => (float)Math.Sin(2 * Math.PI * hz * (i + 0.5) / Rate)).ToArray();
+
+    // Frequency of the left channel between two times, from its sign changes.
+    static double Hz(float[] stereo, double from, double to)
+    {
+        int a = (int)(from * Rate), b = (int)(to * Rate), crossings = 0;
+        for (int i = a + 1; i < b; i++)
+            if (stereo[i * 2] >= 0 != stereo[(i - 1) * 2] >= 0) crossings++;
+        return crossings / (2 * (to - from));
+    }
+
+    static AudioEngine.NoteEvent On(double t, int note) => new(t, true, 1, 0, note, 127, 15, 64);
+    static AudioEngine.NoteEvent Off(double t) => new(t, false, 1, 0, 0, 0, 0, 64);
+
+    float[] Render(params AudioEngine.NoteEvent[] events)
+    {
+        Assert.True(new AudioEngine().RenderSong(bank, events, Rate, 0.1, null!, CancellationToken.None, out float[] samples));
+        return samples;
+    }
+
+    AudioEngine Live(out MixingSampleProvider mixer)
+    {
+        var engine = new AudioEngine();
+        const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        typeof(AudioEngine).GetMethod("LoadPresets", flags)!.Invoke(engine, [SongReader.Read(bank)]);
+        mixer = new MixingSampleProvider(WaveFormat.CreateIeeeFloatWaveFormat(Rate, 2)) { ReadFully = true };
+        typeof(AudioEngine).GetField("mixer", flags)!.SetValue(engine, mixer);
+        typeof(AudioEngine).GetField("output", flags)!.SetValue(engine, new WaveOut(WaveCallbackInfo.FunctionCallback()));
+        typeof(AudioEngine).GetField("outputReady", flags)!.SetValue(engine, true);
+        Assert.True(engine.IsReady());
+        return engine;
+    }
+
+    [Fact]
+    public void Offline_render_is_silent_before_the_first_note_then_sounds_at_its_pitch_until_the_tail()
+    {
+        float[] samples = Render(On(0.25, 57), Off(0.75));
+
+        Assert.Equal((int)(0.85 * Rate) * 2, samples.Length);
+        Assert.All(samples.Take((int)(0.25 * Rate) * 2), s => Assert.Equal(0f, s));
+        Assert.InRange(Hz(samples, 0.3, 0.7), 430, 450);
+        Assert.All(samples.Skip((int)(0.8 * Rate) * 2), s => Assert.Equal(0f, s));
+    }
+
+    [Fact]
+    public void A_retrigger_changes_the_pitch_of_the_sounding_voice()
+    {
+        float[] samples = Render(On(0, 57), new AudioEngine.NoteEvent(0.5, false, 1, 0, 69, 127, 15, 64, retrigger: true), Off(0.7));
+
+        Assert.InRange(Hz(samples, 0.1, 0.45), 430, 450);
+        Assert.InRange(Hz(samples, 0.55, 0.65), 860, 900);
+    }
+
+    [Fact]
+    public void A_cancelled_render_gives_no_samples()
+    {
+        Assert.False(new AudioEngine().RenderSong(bank, [On(0, 57)], Rate, 1, null!, new CancellationToken(true), out float[] samples));
+        Assert.Empty(samples);
+    }
+
+    [Fact]
+    public void Without_an_output_device_loading_rolls_back()
+    {
+        var engine = new AudioEngine();
+
+        Assert.False(engine.TryLoadSong(bank));
+        Assert.False(engine.IsReady());
+        Assert.True(engine.IsStalled());
+        Assert.False(engine.TryEnsurePlaying());
+    }
+
+    [Fact]
+    public void Past_256_voices_the_oldest_is_released_and_a_sounding_key_takes_no_second_voice()
+    {
+        AudioEngine engine = Live(out _);
+        for (int key = 0; key < 256; key++)
+            engine.StartNote(key, 0, 57, 127, 15, 64, null, 1, 1, false, 0, null, 1, 0, 0, double.NaN);
+        engine.StartNote(1, 0, 57, 127, 15, 64, null, 1, 1, false, 0, null, 1, 0, 0, double.NaN);
+        Assert.Equal(256, engine.GetActiveVoiceCount());
+
+        engine.StartNote(256, 0, 57, 127, 15, 64, null, 1, 1, false, 0, null, 1, 0, 0, double.NaN);
+        Assert.Equal(256, engine.GetActiveVoiceCount());
+        engine.ReleaseVoices(0, 0);
+        Assert.Equal(256, engine.GetActiveVoiceCount());
+        engine.ReleaseVoices(1, 0);
+        Assert.Equal(255, engine.GetActiveVoiceCount());
+    }
+
+    [Fact]
+    public void PlayFile_plays_a_sample_at_its_own_pitch_and_reloads_it_when_it_changes()
+    {
+        AudioEngine engine = Live(out MixingSampleProvider mixer);
+        string path = Path.Combine(dir, "click.wav");
+        float[] Play(int key, double hz, double seconds)
+        {
+            using (var writer = new WaveFileWriter(path, WaveFormat.CreateIeeeFloatWaveFormat(Rate, 1)))
+                writer.WriteSamples(Sine(hz, seconds), 0, (int)(Rate * seconds));
+            Assert.True(engine.PlayFile(key, path, 1, false, 0));
+            float[] buffer = new float[Rate / 5];
+            mixer.Read(buffer, 0, buffer.Length);
+            return buffer;
+        }
+
+        Assert.InRange(Hz(Play(1, 440, 0.2), 0, 0.08), 430, 450);
+        Assert.InRange(Hz(Play(2, 880, 0.3), 0, 0.08), 860, 900);
+    }
+
+    [Fact]
+    public void Time_and_pitch_helpers()
+    {
+        Assert.Equal(0.5, AudioEngine.TicksToSeconds(960, 120, 0), 9);
+        Assert.Equal(1.16, AudioEngine.BeatsToSeconds(2, 120, 160), 9);
+        Assert.Equal(0.16, AudioEngine.TicksToSeconds(960, 0, 160), 9);
+        Assert.Equal(2.0, new AudioEngine().GetSecondsForTicks(1920, 60), 9);
+        Assert.Equal(2f, AudioEngine.GetPitchRatio(72, 60), 4);
+
+        IReadOnlyList<int[]> orders = AudioEngine.GenerateShuffledOrders(2, 20, 7);
+        for (int i = 0; i < orders.Count; i++)
+        {
+            Assert.Equal([0, 1], orders[i].Order());
+            if (i > 0) Assert.NotEqual(orders[i - 1][1], orders[i][0]);
+        }
+    }
+}
