@@ -98,3 +98,15 @@ public static partial class RemoteConfig
         }
     }
 }
+
+public static partial class RemoteConfig
+{
+    /// <summary>
+    /// The name with this id in the primary, item, info or group table (0 to 3); empty when unknown.
+    /// </summary>
+    internal static string NameById(int table, uint id)
+    {
+        var names = table switch { 0 => primaryNames, 1 => itemNames, 2 => infoNames, _ => groupNames };
+        return names.TryGetValue(id, out var name) ? name : string.Empty;
+    }
+}
