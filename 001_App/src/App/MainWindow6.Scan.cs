@@ -193,7 +193,7 @@ namespace App
         /// <summary>The overlay keeps a fifth of each colour and dims the rest to 55 %.</summary>
         private const double OverlayDesaturation = 0.2;
         private const double OverlayIntensity = 0.55;
-        private static readonly string SettingsPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CounterMS", "MainWindow6.json");
+        private const string SettingsFile = "MainWindow6.json";
         #endregion
 
         /// <summary>Title and message of each status report to the owner.</summary>
@@ -378,11 +378,12 @@ namespace App
             ScanOptions options;
             try
             {
-                if (!File.Exists(SettingsPath))
+                string path = Path.Combine(StoragePaths.ioc(), SettingsFile);
+                if (!File.Exists(path))
                 {
                     return;
                 }
-                options = JsonSerializer.Deserialize<ScanOptions>(File.ReadAllText(SettingsPath));
+                options = JsonSerializer.Deserialize<ScanOptions>(File.ReadAllText(path));
             }
             catch (Exception ex)
             {
@@ -451,8 +452,7 @@ namespace App
             }
             try
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));
-                File.WriteAllText(SettingsPath, JsonSerializer.Serialize(options));
+                File.WriteAllText(Path.Combine(StoragePaths.ioc(), SettingsFile), JsonSerializer.Serialize(options));
             }
             catch (Exception ex)
             {

@@ -1,9 +1,7 @@
 using System;
-using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
@@ -38,12 +36,7 @@ namespace App
             root.Children.Add(marks);
             root.Children.Add(frame);
             Content = root;
-            SourceInitialized += (sender, e) =>
-            {
-                // WS_EX_LAYERED | WS_EX_TRANSPARENT | WS_EX_TOOLWINDOW: mouse input passes through.
-                nint handle = new WindowInteropHelper(this).Handle;
-                SetWindowLong(handle, -20, GetWindowLong(handle, -20) | 0x80000 | 0x20 | 0x80);
-            };
+            WindowHelper.SetClickThrough(this, true);
         }
 
         public void EnsureVisible()
@@ -122,12 +115,6 @@ namespace App
             Canvas.SetTop(element, y);
             marks.Children.Add(element);
         }
-
-        [DllImport("user32.dll")]
-        private static extern int GetWindowLong(nint window, int index);
-
-        [DllImport("user32.dll")]
-        private static extern int SetWindowLong(nint window, int index, int value);
     }
 
     /// <summary>
