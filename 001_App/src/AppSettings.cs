@@ -9,4 +9,22 @@ public sealed class AppSettings
     public SceneSettings Layout { get; set; } = new SceneSettings();
 
     public ReportSettings Report { get; set; } = new ReportSettings();
+
+    /// <summary>The look every tool window takes: colours, font and opacity.</summary>
+    public CaptureOptions2 qefb52e7172b7 { get; set; } = new CaptureOptions2();
+
+    /// <summary>The chosen region's code.</summary>
+    public string qcd17de8832bc { get; set; } = string.Empty;
+
+    /// <summary>The interface culture's name; empty follows the system.</summary>
+    public string qa4fe65264ef7 { get; set; } = string.Empty;
+
+    /// <summary>Set once the start-up checks have passed for this profile; later starts skip them.</summary>
+    public bool q84b1c9e3cc08 { get; set; }
+
+    /// <summary>The text and icon scale of the overlay rows.</summary>
+    public double DisplayScale { get; set; } = 1.0;
+
+    /// <summary>The folder of the data cache; empty takes the default.</summary>
+    public string DataPath { get; set; } = string.Empty;
 }
