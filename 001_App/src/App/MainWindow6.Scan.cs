@@ -208,7 +208,6 @@ namespace App
             statusText = (TextBlock)FindName(nameof(statusText));
             StatusReported += (title, message) => ajnk?.Invoke(title, message);
             LoadSettings();
-            EnsurePresets();
             RefreshAll();
             RefreshFlags();
             UpdateModeIndicator();
@@ -316,9 +315,7 @@ namespace App
 
         private void UpdateModeIndicator()
         {
-            bool scanning = scanTask != null && !scanTask.IsCompleted;
             modeButton.BorderBrush = autoMode ? Brushes.LimeGreen : Brushes.Gray;
-            modeButton.BorderThickness = new Thickness(scanning ? 2 : 1);
         }
 
         private void RefreshFlags()
@@ -381,6 +378,8 @@ namespace App
                 string path = Path.Combine(StoragePaths.ioc(), SettingsFile);
                 if (!File.Exists(path))
                 {
+                    // First start: the two default favourites.
+                    EnsurePresets();
                     return;
                 }
                 options = JsonSerializer.Deserialize<ScanOptions>(File.ReadAllText(path));

@@ -1,7 +1,9 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
@@ -37,6 +39,8 @@ namespace App
             root.Children.Add(frame);
             Content = root;
             WindowHelper.SetClickThrough(this, true);
+            // Kept out of screen captures, so a scan by screen copy never reads the overlay.
+            SourceInitialized += (sender, e) => SetWindowDisplayAffinity(new WindowInteropHelper(this).Handle, 0x11);
         }
 
         public void EnsureVisible()
@@ -115,6 +119,9 @@ namespace App
             Canvas.SetTop(element, y);
             marks.Children.Add(element);
         }
+
+        [DllImport("user32.dll")]
+        private static extern bool SetWindowDisplayAffinity(nint window, uint affinity);
     }
 
     /// <summary>
