@@ -674,27 +674,43 @@ namespace App
             }
         }
 
+        /// <summary>
+        /// The bounds of a visible window in screen pixels, from its WINDOWINFO.
+        /// </summary>
         private static bool TryGetWindowBounds(nint window, out Int32Rect bounds)
         {
             bounds = default;
-            if (!IsWindowVisible(window) || !GetWindowRect(window, out RectBounds rect) || rect.Right <= rect.Left || rect.Bottom <= rect.Top)
+            // 0x10000000 is WS_VISIBLE.
+            if (!TryGetWindowInfo(window, out RegionResult info) || (info.Mode & 0x10000000) == 0)
             {
                 return false;
             }
-            bounds = new Int32Rect(rect.Left, rect.Top, rect.Right - rect.Left, rect.Bottom - rect.Top);
-            return true;
+            return TryToRect(info.Source, out bounds);
         }
 
         private static bool TryGetClientBounds(nint window, out Int32Rect bounds)
         {
             bounds = default;
-            CircleLocation origin = default;
-            if (!GetClientRect(window, out RectBounds rect) || rect.Right <= 0 || rect.Bottom <= 0 || !ClientToScreen(window, ref origin))
+            return TryGetWindowInfo(window, out RegionResult info) && TryToRect(info.Target, out bounds);
+        }
+
+        private static bool TryGetWindowInfo(nint window, out RegionResult info)
+        {
+            info = new RegionResult { Size = (uint)Marshal.SizeOf<RegionResult>() };
+            try
+            {
+                return GetWindowInfo(window, ref info);
+            }
+            catch
             {
                 return false;
             }
-            bounds = new Int32Rect(origin.X, origin.Y, rect.Right, rect.Bottom);
-            return true;
+        }
+
+        private static bool TryToRect(Box2 box, out Int32Rect rect)
+        {
+            rect = new Int32Rect(box.Left, box.Top, box.Right - box.Left, box.Bottom - box.Top);
+            return rect.Width > 0 && rect.Height > 0;
         }
 
         /// <summary>
@@ -765,13 +781,7 @@ namespace App
         [DllImport("user32.dll")]
         private static extern bool LogicalToPhysicalPointForPerMonitorDPI(nint window, ref CircleLocation point);
         [DllImport("user32.dll")]
-        private static extern bool IsWindowVisible(nint window);
-        [DllImport("user32.dll")]
-        private static extern bool GetWindowRect(nint window, out RectBounds rect);
-        [DllImport("user32.dll")]
-        private static extern bool GetClientRect(nint window, out RectBounds rect);
-        [DllImport("user32.dll")]
-        private static extern bool ClientToScreen(nint window, ref CircleLocation point);
+        private static extern bool GetWindowInfo(nint window, ref RegionResult info);
         [DllImport("user32.dll")]
         private static extern nint GetDC(nint window);
         [DllImport("user32.dll")]
