@@ -188,6 +188,7 @@ namespace App
         private BitmapSource lastCapture;
         private Int32Rect selectedRect;
         private bool hasSelection;
+        private int framePending;
         private HookProc keyboardProc;
         private nint keyboardHook;
         /// <summary>The overlay keeps a fifth of each colour and dims the rest to 55 %.</summary>
@@ -560,7 +561,11 @@ namespace App
             {
                 lastResult = result;
             }
-            Dispatcher.BeginInvoke(new Action(() => ShowFrame(token, captureRect, result, image)));
+            // A frame still waiting for the UI thread is not queued behind; this one is dropped.
+            if (Interlocked.Exchange(ref framePending, 1) == 0)
+            {
+                Dispatcher.BeginInvoke(new Action(() => ShowFrame(token, captureRect, result, image)));
+            }
             (double monitorScaleX, double monitorScaleY) = GetMonitorScale(MonitorFromWindow(handle, 2u), handle);
             ReportStatus(captureRect, clientRect, monitorScaleX, monitorScaleY, result);
             return interval;
@@ -571,6 +576,7 @@ namespace App
         /// </summary>
         private void ShowFrame(CancellationToken token, Int32Rect captureRect, DetectionResult result, BitmapSource image)
         {
+            Volatile.Write(ref framePending, 0);
             if (token.IsCancellationRequested || isClosing || overlay == null)
             {
                 return;
