@@ -78,6 +78,8 @@ namespace App
                 }
                 catch (Exception ex)
                 {
+                    // A failing pass stops the scan with its message.
+                    owner.ShowMessage(ex.Message);
                     state = -2;
                     builder.SetException(ex);
                     return;
