@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Threading;
+using Sample = PlayerProfile;
 
 namespace App
 {
@@ -64,6 +65,33 @@ namespace App
         private ScheduleWindow? alertWindow;
         private MainWindow3? linkListWindow;
         private readonly Dictionary<uint, OverlayWindow2> detailWindows = new();
+        // Backing lists of the view's bound collections.
+        private readonly ObservableCollection<AccentStyle> firstGroupItems = new();
+        private readonly ObservableCollection<AccentStyle> secondGroupItems = new();
+        private readonly ObservableCollection<AccentStyle> thirdGroupItems = new();
+        private readonly ObservableCollection<AccentStyle> fourthGroupItems = new();
+        private readonly ObservableCollection<AccentStyle> leftItems = new();
+        private readonly ObservableCollection<AccentStyle> rightItems = new();
+        private readonly ObservableCollection<MapLabel> mapLabels = new();
+        private readonly ObservableCollection<LabelOptions> reminders = new();
+        private readonly ObservableCollection<NotificationItem> summaryItems = new();
+        private readonly ObservableCollection<AlertItem> alertItems = new();
+        private readonly ObservableCollection<HostItem> hostItems = new();
+        private readonly ObservableCollection<ChannelEntry> chartSeries = new();
+        private readonly ObservableCollection<ChannelOptions> legendItems = new();
+        private readonly ObservableCollection<DiagnosticEntry> listEntries = new();
+        private readonly ObservableCollection<StyleOptions> summaryRows = new();
+        private readonly ObservableCollection<DetailRow> detailRows = new();
+        private readonly ObservableCollection<EventEntry> listRows = new();
+        private readonly ObservableCollection<ThemedShellWindow.TileItem> history = new();
+        private readonly ObservableCollection<ColumnOption> sampleOptions = new();
+        private readonly ObservableCollection<ColumnOption> channelOptions = new();
+        private uint? savedPrimary;
+        private uint? savedSecondary;
+
+        // The links window's items: keyed ones, or the single one when there are none.
+        private readonly Dictionary<uint, Sample> linkItems = new();
+        private Sample? linkItem;
         private bool keepOnTop;
         private bool isClosing2;
     }

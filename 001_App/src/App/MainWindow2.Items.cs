@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace App
+{
+    /// <summary>A tool tab: its key (Header), its texts and the entries it lists.</summary>
+    public sealed class TabHeader
+    {
+        public string Header { get; init; } = string.Empty;
+
+        public string Subheader { get; init; } = string.Empty;
+
+        public string Description { get; init; } = string.Empty;
+
+        public ObservableCollection<AccentStyle> Entries { get; init; } = new();
+    }
+
+    /// <summary>A row of one of the main window's grouped lists.</summary>
+    public sealed class AccentStyle
+    {
+    }
+
+    public sealed class AlertItem
+    {
+    }
+
+    public sealed class MapLabel
+    {
+    }
+
+    public sealed class LabelOptions
+    {
+    }
+
+    public sealed class NotificationItem
+    {
+    }
+
+    public sealed class ChannelEntry
+    {
+    }
+
+    public sealed class ChannelOptions
+    {
+    }
+
+    public sealed class DetailRow
+    {
+    }
+
+    public sealed class ColumnOption
+    {
+    }
+
+    public sealed class NavigationEntry
+    {
+    }
+
+    /// <summary>A line of a job's list.</summary>
+    public sealed class Annotation2
+    {
+        /// <summary>Makes the collection hold the given items in order.</summary>
+        public static void hsi(ObservableCollection<Annotation2> target, IReadOnlyList<Annotation2>? items)
+        {
+            target.Clear();
+            foreach (Annotation2 item in items ?? System.Array.Empty<Annotation2>())
+            {
+                target.Add(item);
+            }
+        }
+    }
+}
