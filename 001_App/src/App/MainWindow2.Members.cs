@@ -2,7 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Windows;
+using System.Windows.Media;
 
 namespace App
 {
@@ -132,6 +134,253 @@ namespace App
             }
             error = $"Game folder not found: {folder}";
             return false;
+        }
+
+        private ThemedShellWindow? stylesWindow;
+        private LogViewerWindow? historyWindow;
+
+        public double BottomPanelHeight
+        {
+            get;
+            private set
+            {
+                field = value;
+                RaisePropertyChanged(nameof(BottomPanelHeight));
+            }
+        }
+
+        public Visibility OverviewVisibility
+        {
+            get;
+            private set
+            {
+                field = value;
+                RaisePropertyChanged(nameof(OverviewVisibility));
+            }
+        }
+
+        /// <summary>A scale chosen in this session; null follows the settings.</summary>
+        public double? SelectedScale
+        {
+            get;
+            set
+            {
+                field = value;
+                RaisePropertyChanged(nameof(SelectedScale));
+            }
+        }
+
+        private Brush GetBrush(string key)
+        {
+            return TryFindResource(key) as Brush ?? Brushes.Transparent;
+        }
+
+        /// <summary>Closes an open window, or creates and shows it. Returns the open window or null.</summary>
+        private T? ToggleWindow<T>(T? window, Func<T> create, Action onClosed) where T : Window
+        {
+            if (window != null && window.IsLoaded)
+            {
+                window.Close();
+                RefreshStatusFlags();
+                return null;
+            }
+            window = create();
+            TrackChildWindow(window, () =>
+            {
+                onClosed();
+                RefreshStatusFlags();
+            });
+            window.Show();
+            window.Topmost = keepOnTop;
+            window.Activate();
+            RefreshStatusFlags();
+            return window;
+        }
+
+        // The top panels' buttons.
+        private void OnOpenStylesClick(object sender, RoutedEventArgs e)
+        {
+            stylesWindow = ToggleWindow(stylesWindow, () => new ThemedShellWindow(() => history.ToList()), () => stylesWindow = null);
+            if (stylesWindow != null)
+            {
+                ApplyReportSettings(stylesWindow, null);
+            }
+        }
+
+        private void OnOpenSettingsClick(object sender, RoutedEventArgs e)
+        {
+            MainWindow5 window = new(settings, NetworkProbe.GetCaptureDevices()) { Owner = this };
+            window.ShowDialog();
+            configStore.Save(settings);
+            RefreshStatusFlags();
+        }
+
+        private void OnHistoryClick(object sender, RoutedEventArgs e)
+        {
+            historyWindow = ToggleWindow(historyWindow, () => new LogViewerWindow(ZoneCatalog.pgn(settings?.qcd17de8832bc)), () => historyWindow = null);
+        }
+
+        private void OnOpenDetailsClick(object sender, RoutedEventArgs e)
+        {
+            ShowDetailsDialog();
+        }
+
+        // The bottom panels' buttons.
+        private void OnTimerClick(object sender, RoutedEventArgs e)
+        {
+            audioWindow = ToggleWindow(audioWindow, () => new CountdownOverlayWindow(), () => audioWindow = null);
+            if (audioWindow != null)
+            {
+                ApplyReportSettings(audioWindow, null);
+            }
+        }
+
+        private void ToggleOptionsWindow(object sender, RoutedEventArgs e)
+        {
+            chartView = ToggleWindow(chartView, () => new OverlayWindow(), () => chartView = null);
+            if (chartView != null)
+            {
+                ApplyReportSettings(chartView, null);
+                RequestPanelRefresh(true);
+            }
+        }
+
+        private void ToggleTimeline(object sender, RoutedEventArgs e)
+        {
+            activeSink = ToggleWindow(activeSink, () => new MainWindow9(), () => activeSink = null);
+        }
+
+        private void OnOpenPanelClicked(object sender, RoutedEventArgs e)
+        {
+            trendPanel = ToggleWindow(trendPanel, () => new InspectorWindow(), () => trendPanel = null);
+        }
+
+        /// <summary>The toolbar and status views follow which windows are open.</summary>
+        private void RefreshStatusFlags()
+        {
+            RefreshStatusViews();
+            RefreshButtons();
+        }
+
+        private void RefreshButtons()
+        {
+            RaisePropertyChanged(nameof(CanSubmit));
+        }
+
+        private void RequestRedraw()
+        {
+            InvalidateVisual();
+        }
+
+        /// <summary>A name without a trailing " (n)" count.</summary>
+        private static string StripSuffix(string? name)
+        {
+            string text = (name ?? string.Empty).Trim();
+            int open = text.LastIndexOf(" (", StringComparison.Ordinal);
+            return open > 0 && text.EndsWith(')') ? text[..open].TrimEnd() : text;
+        }
+
+        private void SelectItem(uint id)
+        {
+            selectedId = id;
+            RequestPanelRefresh(true);
+        }
+
+        private void SetHistoryWindow(uint id)
+        {
+            lastSelectedId = id;
+            RequestPanelRefresh(true);
+        }
+
+        // The view states' refreshes.
+        private void UpdateSummary(bool force)
+        {
+            RequestPanelRefresh(force);
+        }
+
+        private void UpdateView(bool force)
+        {
+            pendingRefresh = false;
+            RequestPanelRefresh(force);
+        }
+
+        private void Refresh(DateTime utcNow)
+        {
+            lastIndexAt = utcNow;
+            RefreshStatusViews();
+        }
+
+        private void UpdateGroupLists()
+        {
+            AnyTrue(pageItems.Select(item => item.Header).ToList());
+        }
+
+        private void AfterGroupListsUpdated()
+        {
+            SyncPanelHeights();
+        }
+
+        private void ThrottledRefresh()
+        {
+            if (!panelTimer.IsEnabled)
+            {
+                panelTimer.Start();
+            }
+        }
+
+        /// <summary>Replaces the settings with the given ones, or the defaults, saves them and lays the window out again.</summary>
+        private void ResetSettings(AppSettings? source)
+        {
+            settings = source ?? new AppSettings();
+            configStore.andb(settings);
+            ApplySavedLayout();
+            RefreshStatusFlags();
+        }
+
+        /// <summary>Lays out the panel grids and tool tabs from the saved layout.</summary>
+        private void ApplySavedLayout()
+        {
+            SceneSettings layout = settings.Layout ??= new SceneSettings();
+            ApplyTopLayout(layout.Keys, layout.Depths, layout.Offsets);
+            ApplyBottomLayout(layout.Names, layout.Sizes, layout.Ranges);
+            ReloadPanelLayout(layout.Aliases, layout.Widths, layout.Heights);
+            AnyTrue(layout.Tags);
+            ApplyColumnWidths(layout.Weights);
+        }
+
+        private void ReportStatus(string text)
+        {
+            WriteLog(text);
+        }
+
+        /// <summary>The scan window's status reports become notifications.</summary>
+        private void HandleConfigCommand(string title, string message)
+        {
+            Dispatcher.BeginInvoke(new Action(() => DispatchNotification(title, message, BuildMessageOptions(), null, Localization.amsh(StringTable.obq(-943428378)), null)));
+        }
+
+        private void OnConfigWindowClosed(object? sender, EventArgs e)
+        {
+            configWindow2 = null;
+            RefreshStatusFlags();
+        }
+
+        private void OnLinkListWindowClosed(object? sender, EventArgs e)
+        {
+            linkListWindow = null;
+            RefreshStatusFlags();
+        }
+
+        private void OnBrowserItemSelected(ulong id)
+        {
+            Dispatcher.BeginInvoke(new Action(() => SelectedPageId = (uint)id));
+        }
+
+        /// <summary>The editor's window takes the tool windows' look.</summary>
+        private static void ApplyLayoutToAlert(Window window, CaptureOptions2 look)
+        {
+            global::WindowPlacement.eow(window, global::WindowPlacement.eow(look), global::WindowPlacement.epo(look), global::WindowPlacement.akdw(look), global::WindowPlacement.eqm(look));
+            global::WindowPlacement.eow(window, global::WindowPlacement.akfd(look), global::WindowPlacement.akgd(look), global::WindowPlacement.eox(look));
         }
     }
 }

@@ -92,6 +92,15 @@ namespace App
         // The links window's items: keyed ones, or the single one when there are none.
         private readonly Dictionary<uint, Sample> linkItems = new();
         private Sample? linkItem;
+        // Selection and refresh state.
+        private uint? selectedId;
+        private uint lastSelectedId;
+        private bool pendingRefresh;
+        private DateTime lastIndexAt;
+        private bool isBusy;
+        private bool isAutoRefresh = true;
+        private bool sum;
+        private int busyCounter;
         private bool keepOnTop;
         private bool isClosing2;
     }
