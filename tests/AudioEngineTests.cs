@@ -159,3 +159,43 @@ public sealed class AudioEngineTests : IDisposable
         }
     }
 }
+
+// SceneRenderer needs a Direct3D device, which Linux lacks; its geometry builders need none, so
+// one frame's dynamic layer (bands and playhead) is built through them directly.
+public sealed class SceneRendererTests
+{
+    const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+    static FrameState Roll(float playheadX, params TintedRect[] bands) => new(
+        new Vortice.Mathematics.Color4(0, 0, 0, 1), 20, 20, 0, 100, 80, 0, 0, playheadX, 24, 96, 10,
+        [], 0, [], 0, [], 0, [], 0, [], 0, false, "", "", PanelKind.Roll, 0, 127, 0, 127, -1, 0, 0, bands, bands.Length, 1, 1, 1);
+
+    static int DynamicVertices(FrameState state)
+    {
+        var renderer = new SceneRenderer();
+        typeof(SceneRenderer).GetField("_viewportWidth", Private)!.SetValue(renderer, 200);
+        typeof(SceneRenderer).GetField("_viewportHeight", Private)!.SetValue(renderer, 100);
+        typeof(SceneRenderer).GetMethod("BuildDynamicLayer", Private)!.Invoke(renderer, [state]);
+        return (int)typeof(SceneRenderer).GetField("_vertexCount", Private)!.GetValue(renderer)!;
+    }
+
+    [Fact]
+    public void A_band_is_a_rounded_shape_clipped_to_the_content_and_the_playhead_a_bar_or_an_arrow()
+    {
+        var color = new Vortice.Mathematics.Color4(1, 1, 1, 1);
+        // Two bars and five slice pairs of six vertices, then six for the playhead.
+        Assert.Equal(78, DynamicVertices(Roll(50, new TintedRect(10, 30, 40, 10, color))));
+        // Off to the right the playhead is a three-vertex arrow; a band above the content is clipped away.
+        Assert.Equal(3, DynamicVertices(Roll(500, new TintedRect(10, 0, 40, 10, color))));
+    }
+
+    [Fact]
+    public void Without_a_device_the_renderer_does_not_start_and_draws_nothing()
+    {
+        var renderer = new SceneRenderer();
+        Assert.False(renderer.Initialize(IntPtr.Zero, 200, 100));
+        Assert.False(renderer.IsReady());
+        renderer.Clear(new Vortice.Mathematics.Color4(0, 0, 0, 1));
+        Assert.Equal(0, renderer.GetTextDrawCount());
+    }
+}
