@@ -4,4 +4,13 @@
 public sealed class FeatureFlags2
 {
     public static FeatureFlags2 CreateDefault() => new FeatureFlags2();
+
+    // The inspector's panels; each starts shown.
+    public bool ShowRulers { get; set; } = true;
+    public bool AutoScroll { get; set; } = true;
+    public bool ConfirmDelete { get; set; } = true;
+    public bool ShowTooltips { get; set; } = true;
+    public bool EnableUndo { get; set; } = true;
+    public bool AllowDrag { get; set; } = true;
+    public bool HighlightSelection { get; set; } = true;
 }

@@ -5,6 +5,46 @@ public static partial class RemoteConfig
         lastMessage = message;
     }
 
+    // The readers of the tables. A lookup while nothing is loaded asks for a load in the
+    // background, at most once per retry interval, and answers from the tables as they are; the
+    // tree does not say which table names which kind of id, so each reader takes one of them.
+
+    public static ItemInfo? Find(uint id) => Read(infos, id);
+
+    public static RemoteItem? FindItem(uint id) => Read(items, id);
+
+    public static string? LookupItemName(uint id) => Read(itemNames, id);
+
+    public static string? LookupLabel(uint id) => Read(infoNames, id);
+
+    public static string? LookupPartName(uint id) => Read(primaryNames, id);
+
+    public static string? LookupSocketName(uint id) => Read(groupNames, id);
+
+    public static string? LookupEnchantName(uint id) => Read(tagNames, id);
+
+    public static string? LookupRuneName(uint id) => Read(modeNames, id);
+
+    public static string? LookupTickName(uint id) => Read(typeNames, id);
+
+    private static T? Read<T>(System.Collections.Generic.Dictionary<uint, T> table, uint id) where T : class
+    {
+        EnsureLoadRequested();
+        return table.TryGetValue(id, out var value) ? value : null;
+    }
+
+    private static void EnsureLoadRequested()
+    {
+        var now = System.DateTime.UtcNow;
+        if (isLoaded || (loadRequested && now - lastAttempt < retryInterval))
+        {
+            return;
+        }
+        loadRequested = true;
+        lastAttempt = now;
+        _ = FetchConfigAsync();
+    }
+
     // The tree holds none of the property names of these tables, so an entry is read as a JSON
     // object whose properties are named after the fields they fill, in camelCase. Id 0 stands for
     // no id, as in the callers that look ids up, so an entry whose id is missing, 0 or not a whole
@@ -96,5 +136,8 @@ public static partial class RemoteConfig
         {
             return id;
         }
+
+        /// <summary>The entry's grade, as its detail text.</summary>
+        public string GetGrade() => detail;
     }
 }
