@@ -13,4 +13,12 @@ public sealed class FeatureFlags2
     public bool EnableUndo { get; set; } = true;
     public bool AllowDrag { get; set; } = true;
     public bool HighlightSelection { get; set; } = true;
+
+    /// <summary>The option set used when a caller passes none.</summary>
+    public static FeatureFlags2 alcp() => CreateDefault();
+
+    /// <summary>A copy, so a dialog can change it without touching the original.</summary>
+    public FeatureFlags2 hwx() => (FeatureFlags2)MemberwiseClone();
+
+    public bool ShowGrid { get; set; }
 }
