@@ -21,6 +21,8 @@ public sealed class AppDocument
 
     public Dictionary<string, string> Metadata { get; set; } = new(StringComparer.OrdinalIgnoreCase);
 
+    public PlaybackOptions Options { get; set; } = new();
+
     /// <summary>The tempo markers.</summary>
     public List<App.TimeoutOptions> Items { get; set; } = new();
 

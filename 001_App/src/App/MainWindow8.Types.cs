@@ -60,7 +60,6 @@ namespace App
         internal sealed class Filter { }
         internal static class Repository { public static Recorder CreateDefault() => new(); }
 
-        internal sealed partial class TimeScale { }
         internal sealed partial class Session { }
         internal sealed partial class ScanState { }
         internal sealed partial class PresetInfo { }
@@ -92,7 +91,6 @@ namespace App
         internal sealed partial class NoteFormatter { }
         internal sealed partial class LayoutGroup { }
         internal sealed partial class ItemSet2 { }
-        internal sealed partial class Batch { }
         internal sealed partial class OptionsWindow : System.Windows.Window { }
         internal enum rl { }
     }

@@ -1,0 +1,112 @@
+using App;
+using Xunit;
+
+namespace Tests;
+
+public class NoteEditorTests
+{
+    [Fact]
+    public void CaptionParsesNotesLengthsOctavesAndTempo()
+    {
+        Assert.True(Projections.TryParse("t90 o4 l8 c d+ e-4. r n60 > c", 0, 2, 0d, 5, false, 0, 127, out Batch batch, out _, out _));
+
+        Assert.Equal(new[] { 48, 51, 51, 60, 60 }, batch.Notes.Select(n => n.Pitch));
+        Assert.Equal(new long[] { 0, 480, 960, 2880, 3360 }, batch.Notes.Select(n => n.Start));
+        Assert.Equal(1440, batch.Notes[2].Length);
+        Assert.All(batch.Notes, n => Assert.Equal(2, n.Track));
+        Assert.Equal(90, Assert.Single(batch.Tempos).IdleSeconds);
+        Assert.Equal("t90 o4 l8 c d+ e-4. r n60 > c", batch.Format());
+    }
+
+    [Fact]
+    public void CaptionErrorsStopAtTheBadCharacter()
+    {
+        Assert.False(Projections.TryParse("c d x", 0, 0, 0d, 5, false, 0, 127, out _, out int at, out string error));
+        Assert.Equal(4, at);
+        Assert.NotEmpty(error);
+        Assert.False(Projections.TryParse("c3", 0, 0, 0d, 5, false, 0, 127, out _, out _, out _));
+        // Out of range notes are clamped unless strict.
+        Assert.True(Projections.TryParse("o11 c", 0, 0, 0d, 5, false, 0, 127, out Batch clamped, out _, out _));
+        Assert.Equal(127, clamped.Notes[0].Pitch);
+        Assert.False(Projections.TryParse("o11 c", 0, 0, 0d, 5, true, 0, 127, out _, out _, out _));
+    }
+
+    [Fact]
+    public void TempoMarkersComeFromTheCaptionsLaterCaptionWinning()
+    {
+        var markers = Projections.BuildSegments(new List<string> { "t100 c1 t140 c", "bad x", "t90" });
+
+        Assert.Equal(new long[] { 0, 3840 }, markers.Select(m => m.LifetimeTicks));
+        Assert.Equal(new[] { 90, 140 }, markers.Select(m => m.IdleSeconds));
+    }
+
+    [Fact]
+    public void TempoMapConvertsBothWaysAcrossATempoChange()
+    {
+        var scale = new TimeScale(new[] { new TimeoutOptions { LifetimeTicks = 1920, IdleSeconds = 60 } });
+
+        // 120 BPM until tick 1920 (1 s), then 60 BPM: 960 ticks a second.
+        Assert.Equal(1920d, scale.qjn(1d), 6);
+        Assert.Equal(2880d, scale.qjn(2d), 6);
+        Assert.Equal(2d, scale.qjo(2880d), 6);
+        Assert.Equal(0.5d, scale.qjo(960d), 6);
+        Assert.Equal(1d, scale.qjo(1d, 960d), 6);
+    }
+
+    [Fact]
+    public void NativeProjectRoundTrips()
+    {
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mie");
+        try
+        {
+            AppDocument document = SaveDataCodec.Create();
+            document.Owner = "song";
+            document.Steps[0].Caption = "o4 c d e";
+            document.Links.Add(new ItemRecord { Id = 960, Text = "verse" });
+            document.Options.Title = "style";
+            SaveDataCodec.Save(path, document);
+
+            AppDocument loaded = SaveDataCodec.Load(path);
+            Assert.Equal("song", loaded.Owner);
+            Assert.Equal("o4 c d e", Assert.Single(loaded.Steps).Caption);
+            Assert.Equal("verse", Assert.Single(loaded.Links).Text);
+            Assert.Equal("style", loaded.Options.Title);
+            Assert.Equal(120, Assert.Single(loaded.Items).IdleSeconds);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void MidiExportReadsBackNotesTempoAndTimeSignature()
+    {
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mid");
+        try
+        {
+            AppDocument document = SaveDataCodec.Create();
+            document.Items[0].IdleSeconds = 150;
+            document.Entries[0].MaxRetries = 3;
+            document.Steps[0].Title = "lead";
+            document.Steps[0].Columns = 24;
+            document.Steps[0].Caption = "o4 l8 c e g4 r c2";
+            LineSplitter.Save(path, document);
+
+            AppDocument loaded = LineSplitter.Load(path);
+            Assert.Equal(150, Assert.Single(loaded.Items).IdleSeconds);
+            Assert.Equal(3, Assert.Single(loaded.Entries).MaxRetries);
+            LayoutSettings3 track = Assert.Single(loaded.Steps);
+            Assert.Equal("lead", track.Title);
+            Assert.Equal(24, track.Columns);
+            Assert.True(Projections.TryParse(track.Caption, 0, 0, 0d, 5, false, 0, 127, out Batch batch, out _, out _));
+            Assert.Equal(new[] { 48, 52, 55, 48 }, batch.Notes.Select(n => n.Pitch));
+            Assert.Equal(new long[] { 0, 480, 960, 2400 }, batch.Notes.Select(n => n.Start));
+            Assert.Equal(1920, batch.Notes[3].Length);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+}
