@@ -32,6 +32,16 @@ public sealed class InspectorTests
         }
     }
 
+    // OverlayWindow4 tags a row with its code's alias, matched whatever the case.
+    [Fact]
+    public void KeyAliasesIgnoreCase()
+    {
+        Assert.True(KeyAliases.njd(StringTable.obq(-942700432).ToUpperInvariant(), out var alias));
+        Assert.Equal(StringTable.obq(-942698621), alias);
+        Assert.False(KeyAliases.njd("no such key", out alias));
+        Assert.Equal(string.Empty, alias);
+    }
+
     [Fact]
     public void ColorSchemeCopyIsIndependent()
     {
