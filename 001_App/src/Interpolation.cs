@@ -2,7 +2,7 @@
 /// Converts between seconds and ticks. A beat is 960 ticks; without a tempo map the tempo is 120
 /// beats a minute, so a second is 1920 ticks.
 /// </summary>
-public static class Interpolation
+internal static partial class Interpolation
 {
     public const int TicksPerBeat = 960;
     public const int DefaultTempo = 120;
