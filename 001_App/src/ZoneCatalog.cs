@@ -14,6 +14,12 @@ public static class ZoneCatalog
         return defaultZone;
     }
 
+    /// <summary>The zone in use: the default one, the only zone the catalog holds.</summary>
+    public static ZoneRecord GetCurrent()
+    {
+        return GetDefault();
+    }
+
     public static ZoneRecord pgn()
     {
         return GetDefault();

@@ -1,0 +1,9 @@
+/// <summary>A capture adapter the program can listen on.</summary>
+public sealed class AdapterInfo
+{
+    public string Id { get; set; } = string.Empty;
+
+    public int Port { get; set; }
+
+    public override string ToString() => Id;
+}

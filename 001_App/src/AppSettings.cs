@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+
+/// <summary>The program's saved settings, as the settings window reads them.</summary>
+public sealed class AppSettings
+{
+    /// <summary>Saved whole numbers, by section and key.</summary>
+    private readonly Dictionary<string, Dictionary<string, int>> sections = new Dictionary<string, Dictionary<string, int>>();
+
+    /// <summary>Saved entry names, one channel each.</summary>
+    private readonly List<string> entries = new List<string>();
+
+    public PlacementSettings Placement { get; set; } = new PlacementSettings();
+
+    /// <summary>The chosen profile and driver, and the defaults that stand when nothing is chosen.</summary>
+    public ProcessSettings process = new ProcessSettings();
+
+    public ProcessingOptions? Options { get; set; }
+
+    public ReportSettings? Preferences { get; set; }
+
+    public PageLayout? Layout { get; set; }
+
+    public ChannelSettings? Channels { get; set; }
+
+    public bool AutoRefresh { get; set; }
+
+    public bool IsLocked { get; set; }
+
+    public bool ShowHidden { get; set; }
+
+    public int Mode { get; set; }
+
+    public int ListenPort { get; set; }
+
+    /// <summary>The port a check falls back to when the entered one is not a valid port.</summary>
+    public int DefaultPort { get; set; } = 16000;
+
+    public string HostName { get; set; } = string.Empty;
+
+    public int HostPort { get; set; }
+
+    public IEnumerable<string> GetEntries()
+    {
+        return entries;
+    }
+
+    /// <summary>The saved number, or 0 when the section or key is missing.</summary>
+    public int ReadInt(string section, string key)
+    {
+        return sections.TryGetValue(section, out Dictionary<string, int>? values) && values.TryGetValue(key, out int value) ? value : 0;
+    }
+
+    public void WriteInt(string section, string key, int value)
+    {
+        if (!sections.TryGetValue(section, out Dictionary<string, int>? values))
+        {
+            values = new Dictionary<string, int>();
+            sections[section] = values;
+        }
+        values[key] = value;
+    }
+
+    public sealed class ProcessSettings
+    {
+        public string ProfileKey { get; set; } = string.Empty;
+
+        public string DriverKey { get; set; } = string.Empty;
+
+        public DefaultKeys Defaults { get; } = new DefaultKeys();
+    }
+
+    /// <summary>Default values by key; a key with no saved default stands for itself.</summary>
+    public sealed class DefaultKeys
+    {
+        private readonly Dictionary<string, string> values = new Dictionary<string, string>();
+
+        public string Resolve(string key)
+        {
+            return values.TryGetValue(key, out string? value) ? value : key;
+        }
+
+        public void Set(string key, string value)
+        {
+            values[key] = value;
+        }
+    }
+
+    /// <summary>The eight hotkey shortcuts and the two-state channel mask.</summary>
+    public sealed class ChannelSettings
+    {
+        public string ChannelOne { get; set; } = string.Empty;
+        public string ChannelTwo { get; set; } = string.Empty;
+        public string ChannelThree { get; set; } = string.Empty;
+        public string ChannelFour { get; set; } = string.Empty;
+        public string ChannelFive { get; set; } = string.Empty;
+        public string ChannelSix { get; set; } = string.Empty;
+        public string ChannelSeven { get; set; } = string.Empty;
+        public string ChannelEight { get; set; } = string.Empty;
+        public int Mask { get; set; }
+    }
+}
+
+/// <summary>The header, body, footer and sidebar switches, and the lists kept with them.</summary>
+public sealed class PageLayout
+{
+    public PagePart? Header { get; set; }
+    public PagePart? Body { get; set; }
+    public PagePart? Footer { get; set; }
+    public PagePart? Sidebar { get; set; }
+    public FilterSettings2? State { get; set; }
+
+    public sealed class PagePart
+    {
+        public bool? Enabled { get; set; }
+        public bool? Visible { get; set; }
+    }
+}
+
+public sealed class FilterSettings2
+{
+    public List<string>? Names { get; set; }
+    public List<string>? Tags { get; set; }
+    public List<string>? Aliases { get; set; }
+    public List<string>? Paths { get; set; }
+    public List<string>? Hosts { get; set; }
+}
+
+/// <summary>A connection driver the settings window offers.</summary>
+public sealed class Descriptor
+{
+    public string DriverKey { get; set; } = string.Empty;
+
+    public string Name { get; set; } = string.Empty;
+
+    public override string ToString() => Name;
+}
