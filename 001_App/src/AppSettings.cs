@@ -1,8 +1,23 @@
+global using Profile = AppSettings;
 using System.Collections.Generic;
 
-/// <summary>The program's saved settings, as the settings window reads them.</summary>
+/// <summary>
+/// The program's saved settings. The code reads the one settings object both as AppSettings and
+/// as Profile; the alias above keeps them one class.
+/// </summary>
 public sealed class AppSettings
 {
+    public SceneSettings Layout { get; set; } = new SceneSettings();
+
+    public ReportSettings Report { get; set; } = new ReportSettings();
+
+    /// <summary>The settings window reads the report settings under this name.</summary>
+    public ReportSettings Preferences
+    {
+        get => Report;
+        set => Report = value;
+    }
+
     /// <summary>Saved whole numbers, by section and key.</summary>
     private readonly Dictionary<string, Dictionary<string, int>> sections = new Dictionary<string, Dictionary<string, int>>();
 
@@ -15,10 +30,6 @@ public sealed class AppSettings
     public ProcessSettings process = new ProcessSettings();
 
     public ProcessingOptions? Options { get; set; }
-
-    public ReportSettings? Preferences { get; set; }
-
-    public PageLayout? Layout { get; set; }
 
     public ChannelSettings? Channels { get; set; }
 
@@ -100,20 +111,11 @@ public sealed class AppSettings
     }
 }
 
-/// <summary>The header, body, footer and sidebar switches, and the lists kept with them.</summary>
-public sealed class PageLayout
+/// <summary>One part of the window's layout; a switch left unset counts as on.</summary>
+public sealed class LayoutPart
 {
-    public PagePart? Header { get; set; }
-    public PagePart? Body { get; set; }
-    public PagePart? Footer { get; set; }
-    public PagePart? Sidebar { get; set; }
-    public FilterSettings2? State { get; set; }
-
-    public sealed class PagePart
-    {
-        public bool? Enabled { get; set; }
-        public bool? Visible { get; set; }
-    }
+    public bool? Enabled { get; set; }
+    public bool? Visible { get; set; }
 }
 
 public sealed class FilterSettings2

@@ -137,7 +137,7 @@ namespace App
         private void RebuildColumns(AppSettings configSnapshot)
         {
             EventRows.Clear();
-            PageLayout layout = configSnapshot.Layout ?? new PageLayout();
+            SceneSettings layout = configSnapshot.Layout ?? new SceneSettings();
             EventRows.Add(new EventRow { Header = Localize(StringTable.Get(-942776727)), IsVisible = layout.Header?.Visible ?? true });
             EventRows.Add(new EventRow { Header = Localize(StringTable.Get(-942775786)), IsVisible = layout.Body?.Visible ?? true });
             EventRows.Add(new EventRow { Header = Localize(StringTable.Get(-943343793)), IsVisible = layout.Footer?.Visible ?? true });
