@@ -188,6 +188,7 @@ namespace App
         private BitmapSource lastCapture;
         private Int32Rect selectedRect;
         private bool hasSelection;
+        private int framePending;
         private HookProc keyboardProc;
         private nint keyboardHook;
         /// <summary>The overlay keeps a fifth of each colour and dims the rest to 55 %.</summary>
@@ -560,7 +561,11 @@ namespace App
             {
                 lastResult = result;
             }
-            Dispatcher.BeginInvoke(new Action(() => ShowFrame(token, captureRect, result, image)));
+            // A frame still waiting for the UI thread is not queued behind; this one is dropped.
+            if (Interlocked.Exchange(ref framePending, 1) == 0)
+            {
+                Dispatcher.BeginInvoke(new Action(() => ShowFrame(token, captureRect, result, image)));
+            }
             (double monitorScaleX, double monitorScaleY) = GetMonitorScale(MonitorFromWindow(handle, 2u), handle);
             ReportStatus(captureRect, clientRect, monitorScaleX, monitorScaleY, result);
             return interval;
@@ -571,6 +576,7 @@ namespace App
         /// </summary>
         private void ShowFrame(CancellationToken token, Int32Rect captureRect, DetectionResult result, BitmapSource image)
         {
+            Volatile.Write(ref framePending, 0);
             if (token.IsCancellationRequested || isClosing || overlay == null)
             {
                 return;
@@ -674,27 +680,43 @@ namespace App
             }
         }
 
+        /// <summary>
+        /// The bounds of a visible window in screen pixels, from its WINDOWINFO.
+        /// </summary>
         private static bool TryGetWindowBounds(nint window, out Int32Rect bounds)
         {
             bounds = default;
-            if (!IsWindowVisible(window) || !GetWindowRect(window, out RectBounds rect) || rect.Right <= rect.Left || rect.Bottom <= rect.Top)
+            // 0x10000000 is WS_VISIBLE.
+            if (!TryGetWindowInfo(window, out RegionResult info) || (info.Mode & 0x10000000) == 0)
             {
                 return false;
             }
-            bounds = new Int32Rect(rect.Left, rect.Top, rect.Right - rect.Left, rect.Bottom - rect.Top);
-            return true;
+            return TryToRect(info.Source, out bounds);
         }
 
         private static bool TryGetClientBounds(nint window, out Int32Rect bounds)
         {
             bounds = default;
-            CircleLocation origin = default;
-            if (!GetClientRect(window, out RectBounds rect) || rect.Right <= 0 || rect.Bottom <= 0 || !ClientToScreen(window, ref origin))
+            return TryGetWindowInfo(window, out RegionResult info) && TryToRect(info.Target, out bounds);
+        }
+
+        private static bool TryGetWindowInfo(nint window, out RegionResult info)
+        {
+            info = new RegionResult { Size = (uint)Marshal.SizeOf<RegionResult>() };
+            try
+            {
+                return GetWindowInfo(window, ref info);
+            }
+            catch
             {
                 return false;
             }
-            bounds = new Int32Rect(origin.X, origin.Y, rect.Right, rect.Bottom);
-            return true;
+        }
+
+        private static bool TryToRect(Box2 box, out Int32Rect rect)
+        {
+            rect = new Int32Rect(box.Left, box.Top, box.Right - box.Left, box.Bottom - box.Top);
+            return rect.Width > 0 && rect.Height > 0;
         }
 
         /// <summary>
@@ -765,13 +787,7 @@ namespace App
         [DllImport("user32.dll")]
         private static extern bool LogicalToPhysicalPointForPerMonitorDPI(nint window, ref CircleLocation point);
         [DllImport("user32.dll")]
-        private static extern bool IsWindowVisible(nint window);
-        [DllImport("user32.dll")]
-        private static extern bool GetWindowRect(nint window, out RectBounds rect);
-        [DllImport("user32.dll")]
-        private static extern bool GetClientRect(nint window, out RectBounds rect);
-        [DllImport("user32.dll")]
-        private static extern bool ClientToScreen(nint window, ref CircleLocation point);
+        private static extern bool GetWindowInfo(nint window, ref RegionResult info);
         [DllImport("user32.dll")]
         private static extern nint GetDC(nint window);
         [DllImport("user32.dll")]
