@@ -36,7 +36,7 @@ public static partial class RemoteConfig
     private static void EnsureLoadRequested()
     {
         var now = System.DateTime.UtcNow;
-        if (isLoaded || (loadRequested && now - lastAttempt < retryInterval))
+        if (isLoaded || now - lastAttempt < retryInterval)
         {
             return;
         }
