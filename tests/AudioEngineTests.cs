@@ -16,20 +16,26 @@ public sealed class AudioEngineTests : IDisposable
     readonly string dir = Directory.CreateTempSubdirectory("engine").FullName;
     readonly string bank;
 
-    // Program 0, not an active group, so note n plays the sample at n + 12: a 2 s sine of 440 Hz
-    // rooted at 69 sounds at 440 Hz for note 57.
-    public AudioEngineTests()
+    // Program 0, not an active group, so note n plays a sample at n + 12: 2 s sines rooted at 69,
+    // of 440 Hz (so note 57 sounds at 440 Hz) and, in a second bank, also of 880 Hz.
+    public AudioEngineTests() => bank = Bank("bank.zip", 440);
+
+    string Bank(string name, params int[] hz)
     {
-        bank = Path.Combine(dir, "bank.zip");
-        using ZipArchive zip = ZipFile.Open(bank, ZipArchiveMode.Create);
+        string path = Path.Combine(dir, name);
+        using ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create);
         var catalog = new
         {
-            Groups = new[] { new { Identifier = 0, IsActive = false, Codes = new[] { 0 } } },
-            Instruments = new[] { new { Title = "sine", Description = "sine.raw", Tag = "", Width = 69, Height = 0, Depth = 127, X = 1, Y = Rate, Z = 32 } },
+            Groups = new[] { new { Identifier = 0, IsActive = false, Codes = hz.Select((_, i) => i).ToArray() } },
+            Instruments = hz.Select(f => new { Title = $"{f}", Description = $"{f}.raw", Tag = "", Width = 69, Height = 0, Depth = 127, X = 1, Y = Rate, Z = 32 }),
         };
         using (Stream s = zip.CreateEntry(SongData.CatalogEntry).Open()) JsonSerializer.Serialize(s, catalog);
-        using (Stream s = zip.CreateEntry("sine.raw").Open())
-            foreach (float v in Sine(440, 2.0)) s.Write(BitConverter.GetBytes(v));
+        foreach (int f in hz)
+        {
+            using Stream s = zip.CreateEntry($"{f}.raw").Open();
+            foreach (float v in Sine(f, 2.0)) s.Write(BitConverter.GetBytes(v));
+        }
+        return path;
     }
 
     public void Dispose() { try { Directory.Delete(dir, true); } catch (IOException) { } }
@@ -49,7 +55,9 @@ public sealed class AudioEngineTests : IDisposable
     static AudioEngine.NoteEvent On(double t, int note) => new(t, true, 1, 0, note, 127, 15, 64);
     static AudioEngine.NoteEvent Off(double t) => new(t, false, 1, 0, 0, 0, 0, 64);
 
-    float[] Render(params AudioEngine.NoteEvent[] events)
+    float[] Render(params AudioEngine.NoteEvent[] events) => Render(bank, events);
+
+    static float[] Render(string bank, params AudioEngine.NoteEvent[] events)
     {
         Assert.True(new AudioEngine().RenderSong(bank, events, Rate, 0.1, null!, CancellationToken.None, out float[] samples));
         return samples;
@@ -86,6 +94,15 @@ public sealed class AudioEngineTests : IDisposable
 
         Assert.InRange(Hz(samples, 0.1, 0.45), 430, 450);
         Assert.InRange(Hz(samples, 0.55, 0.65), 860, 900);
+    }
+
+    [Fact]
+    public void Samples_that_cover_the_same_key_take_turns()
+    {
+        float[] samples = Render(Bank("two.zip", 440, 880), On(0, 57), Off(0.3), On(0.4, 57), Off(0.7));
+
+        Assert.InRange(Hz(samples, 0.05, 0.25), 430, 450);
+        Assert.InRange(Hz(samples, 0.45, 0.65), 860, 900);
     }
 
     [Fact]
@@ -150,6 +167,7 @@ public sealed class AudioEngineTests : IDisposable
         Assert.Equal(0.16, AudioEngine.TicksToSeconds(960, 0, 160), 9);
         Assert.Equal(2.0, new AudioEngine().GetSecondsForTicks(1920, 60), 9);
         Assert.Equal(2f, AudioEngine.GetPitchRatio(72, 60), 4);
+        Assert.Single(Live(out _).ListPresets());
 
         IReadOnlyList<int[]> orders = AudioEngine.GenerateShuffledOrders(2, 20, 7);
         for (int i = 0; i < orders.Count; i++)
