@@ -27,11 +27,16 @@ namespace App
         internal readonly partial struct ScopedKey { }
         internal readonly partial struct CursorInfo { }
         internal readonly partial struct Binding3 { }
-        internal sealed partial class Overlay : System.Windows.FrameworkElement { }
-        internal interface IDataSource { }
+        /// <summary>A surface the track list draws through.</summary>
+        internal interface IDataSource
+        {
+            void SetFont(string family);
+            void SetBars(TintedRect[] items, int count);
+            void SetMeterBars(TintedRect[] items, int count);
+            void SetLabels(TextLabel[] items, int count);
+        }
         internal sealed partial class Clock2 { }
         internal sealed partial class ChartCache { }
-        internal sealed partial class Catalog2 { }
         internal sealed partial class ChartLayoutEngine { }
         internal sealed partial class Sample2<T> { }
 
@@ -60,7 +65,6 @@ namespace App
         internal sealed class Filter { }
         internal static class Repository { public static Recorder CreateDefault() => new(); }
 
-        internal sealed partial class Session { }
         internal sealed partial class ScanState { }
         internal sealed partial class PresetInfo { }
         internal sealed partial class Option { }
@@ -86,8 +90,6 @@ namespace App
         internal readonly partial struct Measurement4 { }
         internal readonly partial struct FrameFlags { }
         internal readonly partial struct DeviceId { }
-        internal sealed partial class Entry { }
-        internal sealed partial class SettingsView { }
         internal sealed partial class NoteFormatter { }
         internal sealed partial class LayoutGroup { }
         internal sealed partial class ItemSet2 { }

@@ -1,0 +1,231 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Media;
+
+namespace App
+{
+    public sealed partial class MainWindow8
+    {
+        private static Color ToColor(Vortice.Mathematics.Color4 color) => Color.FromArgb(
+            (byte)Math.Clamp(color.A * 255f, 0f, 255f), (byte)Math.Clamp(color.R * 255f, 0f, 255f),
+            (byte)Math.Clamp(color.G * 255f, 0f, 255f), (byte)Math.Clamp(color.B * 255f, 0f, 255f));
+
+        private static void DrawBars(DrawingContext context, TintedRect[] bars, int count)
+        {
+            for (int i = 0; i < count && i < bars.Length; i++)
+            {
+                TintedRect bar = bars[i];
+                if (bar != null && bar.Width() > 0f && bar.Height() > 0f)
+                {
+                    context.DrawRectangle(new SolidColorBrush(ToColor(bar.Color())), null, new Rect(bar.X(), bar.Y(), bar.Width(), bar.Height()));
+                }
+            }
+        }
+
+        private static void DrawLabels(DrawingContext context, TextLabel[] labels, int count, string font, double pixelsPerDip)
+        {
+            var typeface = new Typeface(font);
+            for (int i = 0; i < count && i < labels.Length; i++)
+            {
+                TextLabel label = labels[i];
+                if (string.IsNullOrEmpty(label.Text))
+                {
+                    continue;
+                }
+                var text = new FormattedText(label.Text, CultureInfo.CurrentUICulture, FlowDirection.LeftToRight, typeface,
+                    Math.Max(1f, label.FontSize()), new SolidColorBrush(ToColor(label.Color())), pixelsPerDip)
+                {
+                    MaxTextWidth = Math.Max(1f, label.Width()),
+                    MaxLineCount = 1,
+                    Trimming = TextTrimming.CharacterEllipsis,
+                };
+                double x = label.X();
+                if (label.IsCentered())
+                {
+                    x += Math.Max(0d, (label.Width() - text.Width) / 2d);
+                }
+                else if (label.IsRightAligned())
+                {
+                    x += Math.Max(0d, label.Width() - text.Width);
+                }
+                context.DrawText(text, new Point(x, label.Y()));
+            }
+        }
+
+        /// <summary>
+        /// The track list's drawing surface: it keeps the bars, meter bars and labels it is handed
+        /// and draws them with WPF.
+        /// </summary>
+        private sealed class TrackCanvas : FrameworkElement, IDataSource
+        {
+            private string font = "Segoe UI";
+            private TintedRect[] bars = Array.Empty<TintedRect>();
+            private int barCount;
+            private TintedRect[] meters = Array.Empty<TintedRect>();
+            private int meterCount;
+            private TextLabel[] labels = Array.Empty<TextLabel>();
+            private int labelCount;
+
+            public TrackCanvas()
+            {
+                IsHitTestVisible = false;
+            }
+
+            public void SetFont(string family)
+            {
+                font = string.IsNullOrWhiteSpace(family) ? "Segoe UI" : family;
+                InvalidateVisual();
+            }
+
+            public void SetBars(TintedRect[] items, int count)
+            {
+                bars = (TintedRect[])items.Clone();
+                barCount = count;
+                InvalidateVisual();
+            }
+
+            public void SetMeterBars(TintedRect[] items, int count)
+            {
+                meters = (TintedRect[])items.Clone();
+                meterCount = count;
+                InvalidateVisual();
+            }
+
+            public void SetLabels(TextLabel[] items, int count)
+            {
+                labels = (TextLabel[])items.Clone();
+                labelCount = count;
+                InvalidateVisual();
+            }
+
+            protected override void OnRender(DrawingContext drawingContext)
+            {
+                DrawBars(drawingContext, bars, barCount);
+                DrawBars(drawingContext, meters, meterCount);
+                DrawLabels(drawingContext, labels, labelCount, font, VisualTreeHelper.GetDpi(this).PixelsPerDip);
+            }
+        }
+
+        /// <summary>
+        /// The piano roll's overlay (selection, playhead and captions). It draws the rectangles it
+        /// is handed and keeps the frame counters the status tooltip shows.
+        /// </summary>
+        private sealed class Overlay : FrameworkElement
+        {
+            private readonly Stopwatch clock = Stopwatch.StartNew();
+            private TintedRect[] items = Array.Empty<TintedRect>();
+            private int count;
+            private int frames;
+            private int updates;
+            private double lastFrameMs;
+            private double lastUpdateMs;
+            private double renderMs;
+            private double longestFrameMs;
+
+            public void ajbc(TintedRect[] buffer, int itemCount)
+            {
+                items = (TintedRect[])buffer.Clone();
+                count = Math.Clamp(itemCount, 0, items.Length);
+                updates++;
+                lastUpdateMs = clock.Elapsed.TotalMilliseconds;
+                InvalidateVisual();
+            }
+
+            protected override void OnRender(DrawingContext drawingContext)
+            {
+                double start = clock.Elapsed.TotalMilliseconds;
+                DrawBars(drawingContext, items, count);
+                renderMs = clock.Elapsed.TotalMilliseconds - start;
+                double frame = start - lastFrameMs;
+                lastFrameMs = start;
+                longestFrameMs = Math.Max(longestFrameMs, frame);
+                frames++;
+            }
+
+            /// <summary>Layers drawn.</summary>
+            public int ajaz() => count > 0 ? 1 : 0;
+
+            /// <summary>Milliseconds the last frame took to draw.</summary>
+            public double aqgn() => renderMs;
+
+            /// <summary>Frames a second, from the time between the last two frames.</summary>
+            public double ajba() => lastFrameMs <= 0d ? 0d : 1000d / Math.Max(1d, clock.Elapsed.TotalMilliseconds - lastFrameMs + 1d);
+
+            public double ajbb() => lastFrameMs;
+
+            public double ajbc() => lastUpdateMs;
+
+            public double ajbd() => longestFrameMs;
+
+            public double ajbe() => clock.Elapsed.TotalMilliseconds;
+
+            public int aqgr() => frames;
+
+            public int aqgu() => updates;
+
+            public int aqgw() => count;
+
+            public int aqgy() => items.Length;
+
+            public int aqha() => frames - updates;
+
+            public int ajbf() => (int)Math.Round(clock.Elapsed.TotalSeconds);
+        }
+
+        /// <summary>
+        /// The keyboard lanes behind the piano roll: it keeps the first row, row span and offsets
+        /// the window sends (NotifyViewChanged).
+        /// </summary>
+        private sealed class Theme : FrameworkElement
+        {
+            private int firstRow;
+            private double rowSpan = 1d;
+            private double offset;
+            private int barOffset;
+            private int updates;
+
+            public int aisr() => updates;
+
+            public void aisr(int row)
+            {
+                firstRow = row;
+                updates++;
+                InvalidateVisual();
+            }
+
+            public void aisr(double verticalOffset)
+            {
+                offset = verticalOffset;
+                InvalidateVisual();
+            }
+
+            public void aiss(double span)
+            {
+                rowSpan = Math.Max(1d, span);
+                InvalidateVisual();
+            }
+
+            public void aist(int bar)
+            {
+                barOffset = bar;
+                InvalidateVisual();
+            }
+
+            protected override void OnRender(DrawingContext drawingContext)
+            {
+                double rowHeight = Math.Max(1d, ActualHeight / rowSpan);
+                var dark = new SolidColorBrush(Color.FromArgb(24, 0, 0, 0));
+                for (int row = 0; row * rowHeight - offset < ActualHeight; row++)
+                {
+                    int note = 127 - (firstRow + row);
+                    if (note % 12 is 1 or 3 or 6 or 8 or 10)
+                    {
+                        drawingContext.DrawRectangle(dark, null, new Rect(0, row * rowHeight - offset, ActualWidth, rowHeight));
+                    }
+                }
+            }
+        }
+    }
+}
