@@ -109,4 +109,23 @@ public class NoteEditorTests
             File.Delete(path);
         }
     }
+
+    [Fact]
+    public void ChordsCombineIntoCaptionsByStyle()
+    {
+        Assert.True(InputParser.TryReadChord("F#m7/A", out int[] notes));
+        Assert.Equal(new[] { 57, 66, 69, 73, 76 }, notes);
+
+        Assert.True(InputParser.TryCombine(new List<string> { "C", "G" }, 1920, ChordPlayStyle.ArpeggioUp, out InputParser.Combined arpeggio, out _));
+        Assert.True(Projections.TryParse(arpeggio.GetText(), 0, 0, 0d, 5, false, 0, 127, out Batch up, out _, out _));
+        Assert.Equal(new[] { 60, 64, 67, 67, 71, 74 }, up.Notes.Select(n => n.Pitch));
+
+        Assert.True(InputParser.TryCombine(new List<string> { "C", "Am" }, 1920, out InputParser.Candidates voices, out _));
+        Assert.Equal(3, voices.GetItems().Count);
+        Assert.True(Projections.TryParse(voices.GetItems()[1], 0, 0, 0d, 5, false, 0, 127, out Batch second, out _, out _));
+        Assert.Equal(new[] { 64, 72 }, second.Notes.Select(n => n.Pitch));
+
+        Assert.False(InputParser.TryCombine(new List<string> { "C", "Hx" }, 1920, ChordPlayStyle.Block, out _, out string error));
+        Assert.Contains("Hx", error);
+    }
 }
