@@ -42,14 +42,16 @@ namespace App
             SendSettingsSnapshot();
         }
 
-        /// <summary>The window was loaded or resized: the host gets the values it now shows.</summary>
+        /// <summary>The window was loaded or resized: its content is clipped to the rounded border.</summary>
         private void Refresh(AppSettings configSnapshot)
         {
-            if (isLoading || !IsLoaded)
+            double width = ClipBorder.ActualWidth;
+            double height = ClipBorder.ActualHeight;
+            if (width > 0.0 && height > 0.0)
             {
-                return;
+                double radius = ClipBorder.CornerRadius.TopLeft;
+                ClipBorder.Clip = new RectangleGeometry(new Rect(0.0, 0.0, width, height), radius, radius);
             }
-            SendSettingsSnapshot();
         }
 
         private void OnThumbDragStarted(object sender, DragStartedEventArgs e)
@@ -83,7 +85,7 @@ namespace App
                 return;
             }
             hasChanges = true;
-            ReportSettings preferences = settings.Preferences ??= new ReportSettings();
+            ReportSettings preferences = settings.Preferences;
             preferences.UseCompactLayout = UseCompactLayout;
             preferences.EnableLogging = EnableLogging;
             preferences.EnableCache = EnableCache;
@@ -181,22 +183,42 @@ namespace App
 
         public bool IsSecondMode => modeIndex == 1;
 
+        private static Visibility VisibleWhen(bool shown)
+        {
+            return shown ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        /// <summary>Shows the one view of the section whose key matches; the key is remembered.</summary>
         private void ShowViewPanel(string key)
         {
             currentViewPanel = key;
-            OnPropertyChanged(nameof(CurrentViewPanel));
+            ContentScroller1.Visibility = VisibleWhen(key == StringTable.Get(-943343993));
+            ContentScroller2.Visibility = VisibleWhen(key == StringTable.Get(-943355205));
+            ContentScroller3.Visibility = VisibleWhen(key == StringTable.Get(-943354496));
+            ContentScroller4.Visibility = VisibleWhen(key == StringTable.Get(-943354480));
         }
 
         private void ShowModePanel(string key)
         {
             currentModePanel = key;
-            OnPropertyChanged(nameof(CurrentModePanel));
+            LayoutGrid10.Visibility = VisibleWhen(key == StringTable.Get(-942687021));
+            LayoutGrid11.Visibility = VisibleWhen(key == StringTable.Get(-942671352));
+            LayoutGrid12.Visibility = VisibleWhen(key == StringTable.Get(-942678093));
+            LayoutGrid13.Visibility = VisibleWhen(key == StringTable.Get(-942775786));
+            LayoutGrid14.Visibility = VisibleWhen(key == StringTable.Get(-943343750));
+            LayoutGrid15.Visibility = VisibleWhen(key == StringTable.Get(-942775854));
+            LayoutGrid16.Visibility = VisibleWhen(key == StringTable.Get(-942775841));
         }
 
         private void ShowTabPanel(string key)
         {
             currentTabPanel = key;
-            OnPropertyChanged(nameof(CurrentTabPanel));
+            LayoutGrid17.Visibility = VisibleWhen(key == StringTable.Get(-942776727));
+            LayoutGrid18.Visibility = VisibleWhen(key == StringTable.Get(-942776100));
+            LayoutGrid19.Visibility = VisibleWhen(key == StringTable.Get(-942776080));
+            LayoutGrid20.Visibility = VisibleWhen(key == StringTable.Get(-943453899));
+            LayoutGrid21.Visibility = VisibleWhen(key == StringTable.Get(-943424237));
+            LayoutGrid22.Visibility = VisibleWhen(key == StringTable.Get(-942729147));
         }
 
         /// <summary>The keys of the section and mode button styles in the window's resources.</summary>
@@ -213,13 +235,6 @@ namespace App
         {
             CheckPort();
         }
-
-        /// <summary>The sub-page last opened in each section, by its key.</summary>
-        public string CurrentViewPanel => currentViewPanel;
-
-        public string CurrentModePanel => currentModePanel;
-
-        public string CurrentTabPanel => currentTabPanel;
 
         /// <summary>A filter button chooses the key of the row list, as the options' Delimiter.</summary>
         private void ApplyFilterValue(string key)
