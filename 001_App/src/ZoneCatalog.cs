@@ -18,4 +18,21 @@ public static class ZoneCatalog
     {
         return GetDefault();
     }
+
+    public static ZoneRecord Resolve()
+    {
+        return GetDefault();
+    }
+
+    /// <summary>The zone with the code; with one zone in the catalog, always the default one.</summary>
+    public static ZoneRecord Resolve(string code)
+    {
+        return GetDefault();
+    }
+
+    /// <summary>The game mode a zone runs; the default zone names none.</summary>
+    public static string GetMode(string code)
+    {
+        return string.Empty;
+    }
 }

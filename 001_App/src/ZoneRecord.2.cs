@@ -29,6 +29,11 @@ public sealed partial class ZoneRecord
         return _tags;
     }
 
+    public TimeZoneInfo GetTimeZone()
+    {
+        return _timeZone;
+    }
+
     /// <summary>
     /// The system zone with id system when this machine has it; otherwise a zone named id with the
     /// fixed offset and no daylight-saving rules.
