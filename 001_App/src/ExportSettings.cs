@@ -23,16 +23,6 @@ public sealed class ExportSettings
     public PlacementSettings? Format { get; set; } = new();
 }
 
-/// <summary>Names the board shows first (Tags) and the words it leaves out.</summary>
-public sealed class PlacementSettings
-{
-    public FilterConfig? Position { get; set; } = new();
-
-    public FilterConfig? Offset { get; set; } = new();
-
-    public List<string>? Tags { get; set; } = [];
-}
-
 /// <summary>Message the board sends its host when a record is removed.</summary>
 public sealed record ErrorInfo(string Description, int Slot, string Note, string Name);
 

@@ -111,4 +111,9 @@ public sealed class PlacementSettings
     public bool IsOption17 { get; set; }
     public bool IsOption18 { get; set; }
     public bool IsBusy2 { get; set; }
+
+    // The timer board's placement: the names it shows first (Tags) and the words it leaves out.
+    public FilterConfig? Position { get; set; } = new();
+    public FilterConfig? Offset { get; set; } = new();
+    public List<string>? Tags { get; set; } = [];
 }
