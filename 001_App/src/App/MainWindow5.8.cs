@@ -1188,6 +1188,7 @@ namespace App
             {
                 channelOne = value;
                 OnPropertyChanged(nameof(ChannelOne));
+                NotifySettingsChanged();
             }
         }
 
@@ -1198,6 +1199,7 @@ namespace App
             {
                 channelTwo = value;
                 OnPropertyChanged(nameof(ChannelTwo));
+                NotifySettingsChanged();
             }
         }
 
@@ -1208,6 +1210,7 @@ namespace App
             {
                 channelThree = value;
                 OnPropertyChanged(nameof(ChannelThree));
+                NotifySettingsChanged();
             }
         }
 
@@ -1218,6 +1221,7 @@ namespace App
             {
                 channelFour = value;
                 OnPropertyChanged(nameof(ChannelFour));
+                NotifySettingsChanged();
             }
         }
 
@@ -1228,6 +1232,7 @@ namespace App
             {
                 channelFive = value;
                 OnPropertyChanged(nameof(ChannelFive));
+                NotifySettingsChanged();
             }
         }
 
@@ -1238,6 +1243,7 @@ namespace App
             {
                 channelSix = value;
                 OnPropertyChanged(nameof(ChannelSix));
+                NotifySettingsChanged();
             }
         }
 
@@ -1248,6 +1254,7 @@ namespace App
             {
                 channelSeven = value;
                 OnPropertyChanged(nameof(ChannelSeven));
+                NotifySettingsChanged();
             }
         }
 
@@ -1258,6 +1265,7 @@ namespace App
             {
                 channelEight = value;
                 OnPropertyChanged(nameof(ChannelEight));
+                NotifySettingsChanged();
             }
         }
 

@@ -75,8 +75,8 @@ namespace App
         }
 
         /// <summary>
-        /// A preference, a program row or the program order changed: the preferences are written
-        /// back into the settings and both host events are raised.
+        /// A preference, a shortcut, a program row or the program order changed: the preferences
+        /// and shortcuts are written back into the settings and both host events are raised.
         /// </summary>
         private void NotifySettingsChanged()
         {
@@ -108,6 +108,16 @@ namespace App
             preferences.EnableUpdates = EnableUpdates;
             preferences.EnableRemoteAccess = EnableRemoteAccess;
             preferences.EnableWordWrap = EnableWordWrap;
+            AppSettings.ChannelSettings channels = settings.Channels ??= new AppSettings.ChannelSettings();
+            channels.ChannelOne = ChannelOne;
+            channels.ChannelTwo = ChannelTwo;
+            channels.ChannelThree = ChannelThree;
+            channels.ChannelFour = ChannelFour;
+            channels.ChannelFive = ChannelFive;
+            channels.ChannelSix = ChannelSix;
+            channels.ChannelSeven = ChannelSeven;
+            channels.ChannelEight = ChannelEight;
+            channels.Mask = channelMask;
             sessionChanged?.Invoke(settings);
             connectionChanged?.Invoke(preferences);
         }
@@ -140,10 +150,10 @@ namespace App
         {
             EventRows.Clear();
             SceneSettings layout = configSnapshot.Layout ?? new SceneSettings();
-            EventRows.Add(new EventRow { Header = Localize(StringTable.Get(-942776727)), IsVisible = layout.Header?.Visible ?? true });
-            EventRows.Add(new EventRow { Header = Localize(StringTable.Get(-942775786)), IsVisible = layout.Body?.Visible ?? true });
-            EventRows.Add(new EventRow { Header = Localize(StringTable.Get(-943343793)), IsVisible = layout.Footer?.Visible ?? true });
-            EventRows.Add(new EventRow { Header = Localize(StringTable.Get(-942775779)), IsVisible = layout.Sidebar?.Visible ?? true });
+            EventRows.Add(new EventRow { Header = Localize("Header"), IsVisible = layout.Header?.Visible ?? true });
+            EventRows.Add(new EventRow { Header = Localize("Body"), IsVisible = layout.Body?.Visible ?? true });
+            EventRows.Add(new EventRow { Header = Localize("Footer"), IsVisible = layout.Footer?.Visible ?? true });
+            EventRows.Add(new EventRow { Header = Localize("Sidebar"), IsVisible = layout.Sidebar?.Visible ?? true });
         }
 
         /// <summary>One channel row a saved entry; blank names are left out.</summary>
@@ -174,14 +184,15 @@ namespace App
             return modeIndex;
         }
 
-        /// <summary>Only 1 selects the second edit mode; any other value selects the first.</summary>
+        /// <summary>
+        /// Only 1 selects the second edit mode, which lists every program row; any other value
+        /// selects the first, which lists the rows of the chosen program.
+        /// </summary>
         private void SetMode(int mode)
         {
             modeIndex = mode == 1 ? 1 : 0;
-            OnPropertyChanged(nameof(IsSecondMode));
+            RebuildVisibleItems();
         }
-
-        public bool IsSecondMode => modeIndex == 1;
 
         private static Visibility VisibleWhen(bool shown)
         {
@@ -263,11 +274,11 @@ namespace App
             }
         }
 
-        /// <summary>The rows of the chosen program, in their order.</summary>
+        /// <summary>The rows of the chosen program, or every row in the second mode, in their order.</summary>
         private void RebuildVisibleItems()
         {
             HostRowsSecondary.Clear();
-            foreach (EntryItem2 row in HostRows.Where(row => string.Equals(row.StatusSummary, SearchQuery, StringComparison.OrdinalIgnoreCase)).OrderBy(row => row.RetryCount))
+            foreach (EntryItem2 row in HostRows.Where(row => modeIndex == 1 || string.Equals(row.StatusSummary, SearchQuery, StringComparison.OrdinalIgnoreCase)).OrderBy(row => row.RetryCount))
             {
                 HostRowsSecondary.Add(row);
             }
