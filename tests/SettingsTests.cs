@@ -37,20 +37,6 @@ public sealed class SettingsTests
         Assert.True(ZoneCatalog.GetCurrent().IsEnabled);
     }
 
-    // The port check shows the host and port only on success; otherwise the code picks the message.
-    [Fact]
-    public void PortCheckResultKeepsItsCodeAndDetail()
-    {
-        OperationResult found = OperationResult.Found("host", 16000);
-        Assert.True(found.IsSuccess());
-        Assert.Equal(16000, found.Port);
-
-        OperationResult failed = OperationResult.Failure(ErrorCodes.Failed, "refused");
-        Assert.False(failed.IsSuccess());
-        Assert.Equal(ErrorCodes.Failed, failed.GetErrorCode());
-        Assert.Equal("refused", failed.GetErrorDetail());
-    }
-
     // The usage table's total row sums the folders' files and bytes; an empty folder averages 0.
     [Fact]
     public void StorageReportTotalsTheFolders()

@@ -3,7 +3,7 @@ public sealed class AdapterInfo
 {
     public string Id { get; set; } = string.Empty;
 
-    public int Port { get; set; }
+    public ushort Port { get; set; }
 
     public override string ToString() => Id;
 }
