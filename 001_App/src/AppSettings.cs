@@ -25,6 +25,9 @@ public sealed class AppSettings
     /// <summary>The text and icon scale of the overlay rows.</summary>
     public double DisplayScale { get; set; } = 1.0;
 
+    /// <summary>The toolbar's saved settings.</summary>
+    public ServerSettings Server { get; set; } = new ServerSettings();
+
     /// <summary>The folder of the data cache; empty takes the default.</summary>
     public string DataPath { get; set; } = string.Empty;
 }

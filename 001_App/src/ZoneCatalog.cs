@@ -7,7 +7,7 @@ using System;
 /// </summary>
 public static class ZoneCatalog
 {
-    private static readonly ZoneRecord defaultZone = new ZoneRecord(TimeZoneInfo.Utc.Id, false, TimeZoneInfo.Utc.Id, 0, string.Empty, string.Empty, TimeZoneInfo.Utc.Id, TimeSpan.Zero, new TagFilter(TimeZoneInfo.Utc.Id, default), default);
+    private static readonly ZoneRecord defaultZone = new ZoneRecord(TimeZoneInfo.Utc.Id, false, TimeZoneInfo.Utc.Id, 0, string.Empty, string.Empty, TimeZoneInfo.Utc.Id, TimeSpan.Zero, new TagFilter(TimeZoneInfo.Utc.Id, default), ZoneFlags.ScheduleEditor);
 
     public static ZoneRecord GetDefault()
     {
@@ -17,5 +17,17 @@ public static class ZoneCatalog
     public static ZoneRecord pgn()
     {
         return GetDefault();
+    }
+
+    /// <summary>The zone with the given code; the default zone stands for any other code.</summary>
+    public static ZoneRecord pgn(string? code)
+    {
+        return GetDefault();
+    }
+
+    /// <summary>The default zone with its data in the given folder, or in the program's folder.</summary>
+    public static ZoneRecord Resolve(string? dataPath)
+    {
+        return GetDefault().WithPath(string.IsNullOrWhiteSpace(dataPath) ? System.IO.Path.Combine(StoragePaths.ioc(), "cache") : dataPath);
     }
 }

@@ -37,4 +37,65 @@ public sealed partial class ZoneRecord
     {
         return TimeZoneInfo.TryFindSystemTimeZoneById(system, out TimeZoneInfo? zone) ? zone : TimeZoneInfo.CreateCustomTimeZone(id, offset, id, id);
     }
+
+    /// <summary>The folder this record's data lives in; ZoneCatalog.Resolve sets it.</summary>
+    private string _path = string.Empty;
+
+    public TimeZoneInfo alqg()
+    {
+        return _timeZone;
+    }
+
+    public ZoneFlags alqi()
+    {
+        return _flags;
+    }
+
+    public TagFilter alqh()
+    {
+        return _tags;
+    }
+
+    /// <summary>The zone's code, stamped on a profile once its start-up checks pass.</summary>
+    public string alqf()
+    {
+        return _code;
+    }
+
+    public string GetPath()
+    {
+        return _path;
+    }
+
+    public string GetPath(string name)
+    {
+        return System.IO.Path.Combine(_path, name);
+    }
+
+    public Source GetSource()
+    {
+        return new Source(_path);
+    }
+
+    /// <summary>This zone with its data in the given folder.</summary>
+    internal ZoneRecord WithPath(string path)
+    {
+        return new ZoneRecord(_code, _observesDaylightSaving, _name, _order, _region, _abbreviation, _timeZone.Id, _timeZone.BaseUtcOffset, _tags, _flags) { _path = path };
+    }
+
+    /// <summary>A data folder or file that may not exist yet.</summary>
+    public sealed class Source
+    {
+        private readonly string path;
+
+        public Source(string path)
+        {
+            this.path = path;
+        }
+
+        public bool Exists()
+        {
+            return System.IO.File.Exists(path) || System.IO.Directory.Exists(path);
+        }
+    }
 }

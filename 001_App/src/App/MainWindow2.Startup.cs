@@ -1,0 +1,261 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading.Tasks;
+using System.Windows;
+
+namespace App
+{
+    /// <summary>
+    /// The start-up flow's steps, the update check and install, the data cache and the toolbar
+    /// settings.
+    /// </summary>
+    public sealed partial class MainWindow2
+    {
+        private bool hiddenModeActive;
+        private readonly Dictionary<string, CacheLoader.CacheEntry> sourceRecords = new(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, List<CacheLoader.CacheGroupItem>> sourceGroups = new(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<uint, int> queueCounts = new();
+
+        private sealed class RecordHolder
+        {
+            public ConfigRecord Record;
+
+            public bool MatchesName(string name)
+            {
+                return string.Equals(name, Record.GetKey(), StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
+        private sealed class OwnerRef
+        {
+            public MainWindow2 owner;
+
+            public uint id;
+
+            public int count;
+
+            public void Apply()
+            {
+                owner.queueCounts[id] = count;
+                owner.RequestPanelRefresh(true);
+            }
+        }
+
+        private sealed class ErrorHolder2
+        {
+            public ProgressDialog? error;
+
+            public void Report(string text)
+            {
+                error?.Dispatcher.BeginInvoke(new Action(() => error.SetDetail(text)));
+            }
+
+            public void Report(double? progress)
+            {
+                error?.Dispatcher.BeginInvoke(new Action(() => error.SetProgress(progress)));
+            }
+        }
+
+        /// <summary>A missing handler table is created, so the branches below can write to it.</summary>
+        private static void NormalizeSettings(ServerSettings server)
+        {
+            server.Handlers ??= new Dictionary<string, StateSnapshot>(StringComparer.OrdinalIgnoreCase);
+            server.RetryCount = Math.Clamp(server.RetryCount, 1, 60);
+        }
+
+        private bool ConfirmDiscardChanges()
+        {
+            return MessageBox.Show(this, "Switch to hidden mode? Unsaved changes are discarded.", Title, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
+        }
+
+        /// <summary>A hotkey as stored: trimmed, with no spaces around its '+' separators.</summary>
+        private static string NormalizeHotkeyText(string? text)
+        {
+            return string.Join("+", (text ?? string.Empty).Split('+', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+        }
+
+        /// <summary>The hotkey and handler settings take effect: the toolbar lists follow them.</summary>
+        private void ApplyHotkeySettings()
+        {
+            RefreshStatusFlags();
+        }
+
+        private void RefreshToolbarItems()
+        {
+            RaisePropertyChanged(nameof(ShortcutItems));
+            RaisePropertyChanged(nameof(MenuItems));
+        }
+
+        /// <summary>Saves the settings off the UI thread; false when the write failed.</summary>
+        private async Task<bool> SaveAsync(bool force)
+        {
+            AppSettings current = settings;
+            if (current == null && !force)
+            {
+                return true;
+            }
+            try
+            {
+                await Task.Run(() => configStore.Save(current));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                WriteLog(ex.Message);
+                return false;
+            }
+        }
+
+        // The update check's answer: a JSON object with "version", "url", "notes" and "force".
+        private static bool TryParseVersionParts(string version, out int[] parts)
+        {
+            parts = Array.Empty<int>();
+            string[] pieces = (version ?? string.Empty).Trim().TrimStart('v', 'V').Split('.');
+            List<int> values = new();
+            foreach (string piece in pieces)
+            {
+                if (!int.TryParse(piece, NumberStyles.None, CultureInfo.InvariantCulture, out int value))
+                {
+                    return false;
+                }
+                values.Add(value);
+            }
+            parts = values.ToArray();
+            return parts.Length > 0;
+        }
+
+        /// <summary>Compares dotted versions part by part; a missing part counts as 0, and text that is no version sorts first.</summary>
+        private static int CompareVersionStrings(string left, string right)
+        {
+            bool leftValid = TryParseVersionParts(left, out int[] a);
+            bool rightValid = TryParseVersionParts(right, out int[] b);
+            if (!leftValid || !rightValid)
+            {
+                return leftValid.CompareTo(rightValid);
+            }
+            for (int i = 0; i < Math.Max(a.Length, b.Length); i++)
+            {
+                int difference = (i < a.Length ? a[i] : 0).CompareTo(i < b.Length ? b[i] : 0);
+                if (difference != 0)
+                {
+                    return difference;
+                }
+            }
+            return 0;
+        }
+
+        private static bool TryReadBooleanFlag(JsonElement root, out bool value)
+        {
+            value = root.ValueKind == JsonValueKind.Object && root.TryGetProperty("force", out JsonElement element) && element.ValueKind == JsonValueKind.True;
+            return value;
+        }
+
+        private static bool TryReadValueAsString(JsonElement root, out string value)
+        {
+            value = root.ValueKind == JsonValueKind.Object && root.TryGetProperty("version", out JsonElement element) ? (element.ValueKind == JsonValueKind.String ? element.GetString() ?? string.Empty : element.GetRawText()).Trim() : string.Empty;
+            return value.Length > 0;
+        }
+
+        private static string? ExtractUrlFromJson(JsonElement root)
+        {
+            return root.ValueKind == JsonValueKind.Object && root.TryGetProperty("url", out JsonElement element) && element.ValueKind == JsonValueKind.String && Uri.TryCreate(element.GetString(), UriKind.Absolute, out Uri? uri) ? uri.ToString() : null;
+        }
+
+        private static string? ReadTrimmedStringValue(JsonElement root)
+        {
+            return root.ValueKind == JsonValueKind.Object && root.TryGetProperty("notes", out JsonElement element) && element.ValueKind == JsonValueKind.String ? element.GetString()?.Trim() : null;
+        }
+
+        /// <summary>Opens the download page that a forced update points to.</summary>
+        private static void OpenLinkInBrowser()
+        {
+            OpenUrl(StringTable.Get(-943348832));
+        }
+
+        private static void OpenUrl(string url)
+        {
+            try
+            {
+                Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+            }
+            catch (Exception ex) when (ex is System.ComponentModel.Win32Exception or InvalidOperationException)
+            {
+            }
+        }
+
+        private static void TerminateApplication()
+        {
+            Application.Current?.Shutdown();
+        }
+
+        /// <summary>Shows the error, ends the program and returns false for the caller to pass on.</summary>
+        private bool ShowErrorAndQuit(string title, string message)
+        {
+            MessageBox.Show(this, message, title, MessageBoxButton.OK, MessageBoxImage.Error);
+            TerminateApplication();
+            return false;
+        }
+
+        /// <summary>
+        /// Tells the user the zone can't be used, offers its page and ends the program: false, for
+        /// the start-up flow to stop.
+        /// </summary>
+        private bool ConfirmAndShutdown(ZoneRecord zone, string address, string title, string message)
+        {
+            if (MessageBox.Show(this, message, Localization.amsh(title), MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
+            {
+                OpenUrl(address);
+            }
+            TerminateApplication();
+            return false;
+        }
+
+        /// <summary>
+        /// Downloads the new version's installer for the channel, reporting progress, and starts it
+        /// for the program to be replaced once it exits. (true, "") on success; (false, reason)
+        /// otherwise.
+        /// </summary>
+        private static async Task<(bool, string)> ExecuteWithProgressAsync(string version, string url, string channel, Action<string> report, Action<double?> progress)
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"update-{channel}-{version}.exe");
+            try
+            {
+                using HttpClient client = new() { Timeout = TimeSpan.FromMinutes(10) };
+                using HttpResponseMessage response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead).ConfigureAwait(false);
+                response.EnsureSuccessStatusCode();
+                long? total = response.Content.Headers.ContentLength;
+                await using (System.IO.Stream source = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
+                await using (System.IO.FileStream target = System.IO.File.Create(path))
+                {
+                    byte[] buffer = new byte[81920];
+                    long done = 0;
+                    int read;
+                    while ((read = await source.ReadAsync(buffer).ConfigureAwait(false)) > 0)
+                    {
+                        await target.WriteAsync(buffer.AsMemory(0, read)).ConfigureAwait(false);
+                        done += read;
+                        progress(total > 0 ? done * 100.0 / total.Value : null);
+                    }
+                }
+                report(version);
+                Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
+                TerminateApplicationLater();
+                return (true, string.Empty);
+            }
+            catch (Exception ex) when (ex is HttpRequestException or System.IO.IOException or TaskCanceledException or UnauthorizedAccessException or System.ComponentModel.Win32Exception or InvalidOperationException)
+            {
+                return (false, ex.Message);
+            }
+        }
+
+        private static void TerminateApplicationLater()
+        {
+            Application.Current?.Dispatcher.BeginInvoke(new Action(TerminateApplication));
+        }
+    }
+}
