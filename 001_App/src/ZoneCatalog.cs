@@ -25,15 +25,32 @@ public static class ZoneCatalog
         return GetDefault();
     }
 
+<<<<<<< HEAD
     /// <summary>The zone with the given code; the default zone stands for any other code.</summary>
     public static ZoneRecord pgn(string? code)
+=======
+    public static ZoneRecord Resolve()
+>>>>>>> main
     {
         return GetDefault();
     }
 
+<<<<<<< HEAD
     /// <summary>The default zone with its data in the given folder, or in the program's folder.</summary>
     public static ZoneRecord Resolve(string? dataPath)
     {
         return GetDefault().WithPath(string.IsNullOrWhiteSpace(dataPath) ? System.IO.Path.Combine(StoragePaths.ioc(), "cache") : dataPath);
+=======
+    /// <summary>The zone with the code; with one zone in the catalog, always the default one.</summary>
+    public static ZoneRecord Resolve(string code)
+    {
+        return GetDefault();
+    }
+
+    /// <summary>The game mode a zone runs; the default zone names none.</summary>
+    public static string GetMode(string code)
+    {
+        return string.Empty;
+>>>>>>> main
     }
 }
