@@ -25,22 +25,17 @@ public static class ZoneCatalog
         return GetDefault();
     }
 
-<<<<<<< HEAD
     /// <summary>The zone with the given code; the default zone stands for any other code.</summary>
     public static ZoneRecord pgn(string? code)
-=======
-    public static ZoneRecord Resolve()
->>>>>>> main
     {
         return GetDefault();
     }
 
-<<<<<<< HEAD
-    /// <summary>The default zone with its data in the given folder, or in the program's folder.</summary>
-    public static ZoneRecord Resolve(string? dataPath)
+    public static ZoneRecord Resolve()
     {
-        return GetDefault().WithPath(string.IsNullOrWhiteSpace(dataPath) ? System.IO.Path.Combine(StoragePaths.ioc(), "cache") : dataPath);
-=======
+        return GetDefault();
+    }
+
     /// <summary>The zone with the code; with one zone in the catalog, always the default one.</summary>
     public static ZoneRecord Resolve(string code)
     {
@@ -51,6 +46,5 @@ public static class ZoneCatalog
     public static string GetMode(string code)
     {
         return string.Empty;
->>>>>>> main
     }
 }

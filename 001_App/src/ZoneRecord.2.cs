@@ -43,9 +43,6 @@ public sealed partial class ZoneRecord
         return TimeZoneInfo.TryFindSystemTimeZoneById(system, out TimeZoneInfo? zone) ? zone : TimeZoneInfo.CreateCustomTimeZone(id, offset, id, id);
     }
 
-    /// <summary>The folder this record's data lives in; ZoneCatalog.Resolve sets it.</summary>
-    private string _path = string.Empty;
-
     public TimeZoneInfo alqg()
     {
         return _timeZone;
@@ -67,25 +64,20 @@ public sealed partial class ZoneRecord
         return _code;
     }
 
+    /// <summary>The zone's data folder, under the program's folder.</summary>
     public string GetPath()
     {
-        return _path;
+        return System.IO.Path.Combine(StoragePaths.ioc(), "cache", _code);
     }
 
     public string GetPath(string name)
     {
-        return System.IO.Path.Combine(_path, name);
+        return System.IO.Path.Combine(GetPath(), name);
     }
 
     public Source GetSource()
     {
-        return new Source(_path);
-    }
-
-    /// <summary>This zone with its data in the given folder.</summary>
-    internal ZoneRecord WithPath(string path)
-    {
-        return new ZoneRecord(_code, _observesDaylightSaving, _name, _order, _region, _abbreviation, _timeZone.Id, _timeZone.BaseUtcOffset, _tags, _flags) { _path = path };
+        return new Source(GetPath());
     }
 
     /// <summary>A data folder or file that may not exist yet.</summary>
