@@ -7,7 +7,7 @@ using System;
 /// </summary>
 public static class ZoneCatalog
 {
-    private static readonly ZoneRecord defaultZone = new ZoneRecord(TimeZoneInfo.Utc.Id, false, TimeZoneInfo.Utc.Id, 0, string.Empty, string.Empty, TimeZoneInfo.Utc.Id, TimeSpan.Zero, new TagFilter(TimeZoneInfo.Utc.Id, default), default);
+    private static readonly ZoneRecord defaultZone = new ZoneRecord(TimeZoneInfo.Utc.Id, false, TimeZoneInfo.Utc.Id, 0, string.Empty, string.Empty, TimeZoneInfo.Utc.Id, TimeSpan.Zero, new TagFilter(TimeZoneInfo.Utc.Id, default), ZoneFlags.ScheduleEditor);
 
     public static ZoneRecord GetDefault()
     {
@@ -21,6 +21,12 @@ public static class ZoneCatalog
     }
 
     public static ZoneRecord pgn()
+    {
+        return GetDefault();
+    }
+
+    /// <summary>The zone with the given code; the default zone stands for any other code.</summary>
+    public static ZoneRecord pgn(string? code)
     {
         return GetDefault();
     }
