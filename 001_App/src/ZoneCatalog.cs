@@ -7,7 +7,7 @@ using System;
 /// </summary>
 public static class ZoneCatalog
 {
-    private static readonly ZoneRecord defaultZone = new ZoneRecord(TimeZoneInfo.Utc.Id, false, TimeZoneInfo.Utc.Id, 0, string.Empty, string.Empty, TimeZoneInfo.Utc.Id, TimeSpan.Zero, new TagFilter(TimeZoneInfo.Utc.Id, default), default);
+    private static readonly ZoneRecord defaultZone = new ZoneRecord(TimeZoneInfo.Utc.Id, false, TimeZoneInfo.Utc.Id, 0, string.Empty, string.Empty, TimeZoneInfo.Utc.Id, TimeSpan.Zero, new TagFilter(TimeZoneInfo.Utc.Id, default), ZoneFlags.ScheduleEditor);
 
     public static ZoneRecord GetDefault()
     {
@@ -23,5 +23,28 @@ public static class ZoneCatalog
     public static ZoneRecord pgn()
     {
         return GetDefault();
+    }
+
+    /// <summary>The zone with the given code; the default zone stands for any other code.</summary>
+    public static ZoneRecord pgn(string? code)
+    {
+        return GetDefault();
+    }
+
+    public static ZoneRecord Resolve()
+    {
+        return GetDefault();
+    }
+
+    /// <summary>The zone with the code; with one zone in the catalog, always the default one.</summary>
+    public static ZoneRecord Resolve(string code)
+    {
+        return GetDefault();
+    }
+
+    /// <summary>The game mode a zone runs; the default zone names none.</summary>
+    public static string GetMode(string code)
+    {
+        return string.Empty;
     }
 }

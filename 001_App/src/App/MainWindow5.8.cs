@@ -600,14 +600,10 @@ namespace App
         private string filterText1;
         private string filterText2;
         private string filterText3;
-        private string panelKey1;
         private string panelKey2;
         private string panelKey3;
         private string panelKey4;
         private string panelKey5;
-        private string panelKey6;
-        private string panelKey7;
-        private string panelKey8;
         private string pendingPanel;
         private bool featureEnabled1;
         private bool featureEnabled2;
@@ -726,10 +722,10 @@ namespace App
         private int channelMask;
         private bool isLoading;
         private bool hasChanges;
-        private string currentMode = string.Empty;
-        private string currentViewPanel = string.Empty;
-        private string currentTabPanel = string.Empty;
-        private string currentModePanel = string.Empty;
+        private string currentMode;
+        private string currentViewPanel;
+        private string currentTabPanel;
+        private string currentModePanel;
         private ChannelRow? dragItem;
         private bool isEditing;
         private bool isRenumbering;
@@ -1192,6 +1188,7 @@ namespace App
             {
                 channelOne = value;
                 OnPropertyChanged(nameof(ChannelOne));
+                NotifySettingsChanged();
             }
         }
 
@@ -1202,6 +1199,7 @@ namespace App
             {
                 channelTwo = value;
                 OnPropertyChanged(nameof(ChannelTwo));
+                NotifySettingsChanged();
             }
         }
 
@@ -1212,6 +1210,7 @@ namespace App
             {
                 channelThree = value;
                 OnPropertyChanged(nameof(ChannelThree));
+                NotifySettingsChanged();
             }
         }
 
@@ -1222,6 +1221,7 @@ namespace App
             {
                 channelFour = value;
                 OnPropertyChanged(nameof(ChannelFour));
+                NotifySettingsChanged();
             }
         }
 
@@ -1232,6 +1232,7 @@ namespace App
             {
                 channelFive = value;
                 OnPropertyChanged(nameof(ChannelFive));
+                NotifySettingsChanged();
             }
         }
 
@@ -1242,6 +1243,7 @@ namespace App
             {
                 channelSix = value;
                 OnPropertyChanged(nameof(ChannelSix));
+                NotifySettingsChanged();
             }
         }
 
@@ -1252,6 +1254,7 @@ namespace App
             {
                 channelSeven = value;
                 OnPropertyChanged(nameof(ChannelSeven));
+                NotifySettingsChanged();
             }
         }
 
@@ -1262,6 +1265,7 @@ namespace App
             {
                 channelEight = value;
                 OnPropertyChanged(nameof(ChannelEight));
+                NotifySettingsChanged();
             }
         }
 
