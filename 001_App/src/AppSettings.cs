@@ -20,8 +20,11 @@ public sealed class AppSettings
     /// <summary>The interface culture's name; empty follows the system.</summary>
     public string qa4fe65264ef7 { get; set; } = string.Empty;
 
-    /// <summary>Set once the start-up checks have passed for this profile; later starts skip them.</summary>
+    /// <summary>Skips the start-up check on running programs and the update step.</summary>
     public bool q84b1c9e3cc08 { get; set; }
+
+    /// <summary>The zone code the start-up check last passed with.</summary>
+    public string q6f0e3452ed3f { get; set; } = string.Empty;
 
     /// <summary>The text and icon scale of the overlay rows.</summary>
     public double DisplayScale { get; set; } = 1.0;

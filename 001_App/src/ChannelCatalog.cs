@@ -16,4 +16,7 @@ public static class ChannelCatalog
     public static string gti(uint id) => RemoteConfig.NameById(2, id);
 
     public static string gtj(uint id) => RemoteConfig.NameById(3, id);
+
+    /// <summary>How many primary, item and info names are loaded, and whether a load has finished.</summary>
+    public static (int Primary, int Items, int Infos, bool Available) akva() => RemoteConfig.Counts();
 }

@@ -11,6 +11,8 @@ public static partial class RemoteConfig
 
     public static ItemInfo? Find(uint id) => Read(infos, id);
 
+    public static (int Primary, int Items, int Infos, bool Available) Counts() => (primaryNames.Count, itemNames.Count, infoNames.Count, isLoaded);
+
     public static RemoteItem? FindItem(uint id) => Read(items, id);
 
     public static string? LookupItemName(uint id) => Read(itemNames, id);

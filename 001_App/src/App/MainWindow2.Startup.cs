@@ -92,7 +92,7 @@ namespace App
         }
 
         /// <summary>Saves the settings off the UI thread; false when the write failed.</summary>
-        private async Task<bool> SaveAsync(bool force)
+        private async Task<bool> SaveAsync(bool force = false)
         {
             AppSettings current = settings;
             if (current == null && !force)
@@ -256,6 +256,185 @@ namespace App
         private static void TerminateApplicationLater()
         {
             Application.Current?.Dispatcher.BeginInvoke(new Action(TerminateApplication));
+        }
+
+        // RunStartupFlow's state: the re-entry guard, the hidden flag and the programs the check saw.
+        private bool tda;
+        private bool isHidden;
+        private IReadOnlyCollection<string> currentItems = Array.Empty<string>();
+        private NetworkCaptureMonitor? captureMonitor;
+
+        /// <summary>Stores the region in the settings; false when the settings can't be written.</summary>
+        private async Task<bool> SaveSettingAsync(ProgressDialog dialog, string? region)
+        {
+            settings ??= configStore.ancs();
+            settings.qcd17de8832bc = region ?? string.Empty;
+            dialog.SetProgress(5.0);
+            return await SaveAsync(true);
+        }
+
+        /// <summary>The names of the programs running now, for the start-up check.</summary>
+        private IReadOnlyCollection<string> anoq(AppSettings? profile)
+        {
+            try
+            {
+                Process[] processes = Process.GetProcesses();
+                try
+                {
+                    return processes.Select(process => process.ProcessName).ToList();
+                }
+                finally
+                {
+                    foreach (Process process in processes)
+                    {
+                        process.Dispose();
+                    }
+                }
+            }
+            catch (InvalidOperationException)
+            {
+                return null!;
+            }
+        }
+
+        /// <summary>Takes the loaded profile, or the saved one, and lays the window out from it.</summary>
+        private void LoadProfile(AppSettings? profile)
+        {
+            settings = profile ?? configStore.ancs();
+            currentItems = anoq(settings);
+            ApplySavedLayout();
+        }
+
+        /// <summary>Starts loading the zone's name tables; the flow does not wait on the answer.</summary>
+        private async Task<bool> anis()
+        {
+            await ChannelCatalog.gtg(ZoneCatalog.pgn(settings?.qcd17de8832bc));
+            return ChannelCatalog.akva().Available;
+        }
+
+        /// <summary>The zone's catalog must be there: CheckAccessAsync stops the program otherwise.</summary>
+        private Task<bool> CheckForUpdatesAsync()
+        {
+            return CheckAccessAsync();
+        }
+
+        /// <summary>The update step: false once a forced or accepted update is installing.</summary>
+        private Task<bool> ankr(ProgressDialog dialog)
+        {
+            return ShowElementStatus(dialog, settings?.qcd17de8832bc ?? string.Empty);
+        }
+
+        /// <summary>Takes the server's time; an unreachable server leaves the local clock in use.</summary>
+        private async Task<bool> RunSyncAsync()
+        {
+            ServerClock clock = new(ZoneCatalog.pgn(settings?.qcd17de8832bc).BuildUrl(StringTable.obq(-943400953)));
+            await clock.SyncAsync(System.Threading.CancellationToken.None);
+            return true;
+        }
+
+        private Task<bool> InitializeAsync2()
+        {
+            return RefreshCacheAsync();
+        }
+
+        /// <summary>Loads the names catalog of the zone; a missing one leaves the names empty.</summary>
+        private async Task<bool> RefreshDataAsync()
+        {
+            await CatalogReader.ParseCatalogAsync(ZoneCatalog.pgn(settings?.qcd17de8832bc), WriteLog);
+            return true;
+        }
+
+        /// <summary>Starts or stops the capture of combat events.</summary>
+        private Task ToggleAsync(bool on)
+        {
+            captureMonitor?.Stop();
+            captureMonitor = null;
+            if (on && settings != null)
+            {
+                captureMonitor = CreateViewModel(settings);
+                captureMonitor.Start();
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>Writes the settings file once, so the other windows find it.</summary>
+        private Task<bool> ExportAsync()
+        {
+            return SaveAsync(true);
+        }
+
+        /// <summary>The capture needs a port to listen on.</summary>
+        private Task<bool> ValidateAsync()
+        {
+            if (settings != null && (settings.ListenPort <= 0 || settings.ListenPort > 65535))
+            {
+                settings.ListenPort = settings.DefaultPort;
+            }
+            return Task.FromResult(settings != null);
+        }
+
+        private async Task<bool> RunStartupAsync()
+        {
+            await ToggleAsync(true);
+            return true;
+        }
+
+        /// <summary>Stops the capture when the window closes.</summary>
+        private Task<bool> RunShutdownAsync()
+        {
+            Closed += (_, _) => captureMonitor?.Stop();
+            return Task.FromResult(true);
+        }
+
+        private Task InitializeAsync()
+        {
+            ApplyViewState(ConnectionState.Progress);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>Shows the first view; a failure is logged and the view tried once more when the window is idle.</summary>
+        private void LoadPageWithRetry(ProgressDialog dialog)
+        {
+            try
+            {
+                ApplyViewState(ConnectionState.Overview);
+            }
+            catch (InvalidOperationException ex)
+            {
+                WriteLog(ex.Message);
+                Dispatcher.BeginInvoke(new Action(() => ApplyViewState(ConnectionState.Overview)), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
+            }
+        }
+
+        /// <summary>Starts the window's timers.</summary>
+        private void tvd()
+        {
+            refreshTimer.Start();
+            UpdateTimerState();
+        }
+
+        /// <summary>Runs once the window shows: the status views and buttons follow the start.</summary>
+        private void tve()
+        {
+            RefreshStatusFlags();
+        }
+
+        private void MarkRefreshed()
+        {
+            lastCheck = DateTime.UtcNow;
+        }
+
+        /// <summary>After a failed start the capture still runs, so events are not lost; the window stays hidden.</summary>
+        private async Task StartBackgroundWorkAsync()
+        {
+            try
+            {
+                await ToggleAsync(true);
+            }
+            catch (Exception ex)
+            {
+                WriteLog(ex.Message);
+            }
         }
     }
 }

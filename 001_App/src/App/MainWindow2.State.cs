@@ -97,6 +97,7 @@ namespace App
         private uint lastSelectedId;
         private bool pendingRefresh;
         private DateTime lastIndexAt;
+        private DateTime lastCheck;
         private bool isBusy;
         private bool isAutoRefresh = true;
         private bool sum;
