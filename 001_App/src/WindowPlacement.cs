@@ -1,5 +1,5 @@
 /// <summary>Readers for the values the settings window shows from a saved placement.</summary>
-public static class WindowPlacement
+public static partial class WindowPlacement
 {
     /// <summary>The first colour option.</summary>
     public static string Describe(PlacementSettings placement) => placement.OptionOne;
