@@ -29,6 +29,22 @@ public sealed class AppSettings
     /// <summary>The text and icon scale of the overlay rows.</summary>
     public double DisplayScale { get; set; } = 1.0;
 
+    /// <summary>The server address that overrides the zone's.</summary>
+    public ServerAddress q7a7f131fbc9b { get; set; } = new ServerAddress();
+
+    /// <summary>The poll switch: keeps the status poll running.</summary>
+    public PollSettings q72244ea575fa { get; set; } = new PollSettings();
+
+    /// <summary>The tasks whose titles the schedule editor names.</summary>
+    public List<TaskInfo> q025af52deeda { get; set; } = new List<TaskInfo>();
+
+    /// <summary>The schedule editor's saved export settings.</summary>
+    public ExportSettings? Export { get; set; }
+
+    public ExportSettings? akgr() => Export;
+
+    public void euh(ExportSettings export) => Export = export;
+
     /// <summary>The toolbar's saved settings.</summary>
     public ServerSettings Server { get; set; } = new ServerSettings();
 
@@ -159,4 +175,16 @@ public sealed class Descriptor
     public string Name { get; set; } = string.Empty;
 
     public override string ToString() => Name;
+}
+
+/// <summary>A server address; empty uses the zone's.</summary>
+public sealed class ServerAddress
+{
+    public string qc9d55d47050c { get; set; } = string.Empty;
+}
+
+/// <summary>Whether the status poll keeps running.</summary>
+public sealed class PollSettings
+{
+    public bool q2ba6f1c5cbe3 { get; set; }
 }

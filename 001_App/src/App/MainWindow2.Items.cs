@@ -70,3 +70,30 @@ namespace App
         }
     }
 }
+
+namespace App
+{
+    /// <summary>
+    /// The installed add-on the toolbar and the game-folder patch come from: the toolbar entries it
+    /// offers, its handlers' states and the patch file it ships.
+    /// </summary>
+    public sealed class PatchSource
+    {
+        private readonly List<string> entries = new();
+        private readonly List<StateSnapshot> handlers = new();
+        private readonly string patchPath;
+
+        public PatchSource(string patchPath, IEnumerable<string> entries, IEnumerable<StateSnapshot> handlers)
+        {
+            this.patchPath = patchPath;
+            this.entries.AddRange(entries);
+            this.handlers.AddRange(handlers);
+        }
+
+        public IEnumerable<string> GetEntries() => entries;
+
+        public IEnumerable<StateSnapshot> amub() => handlers;
+
+        public string amua() => patchPath;
+    }
+}

@@ -382,5 +382,102 @@ namespace App
             global::WindowPlacement.eow(window, global::WindowPlacement.eow(look), global::WindowPlacement.epo(look), global::WindowPlacement.akdw(look), global::WindowPlacement.eqm(look));
             global::WindowPlacement.eow(window, global::WindowPlacement.akfd(look), global::WindowPlacement.akgd(look), global::WindowPlacement.eox(look));
         }
+
+        // The swap handlers' closures: a pair of panel names and matchers for FindIndex.
+        private sealed class PathPair
+        {
+            public string source;
+
+            public string destination;
+
+            public bool MatchesSource(string name) => name == source;
+
+            public bool MatchesDestination(string name) => name == destination;
+        }
+
+        private sealed class PairHolder
+        {
+            public string First;
+
+            public string Second;
+
+            public bool MatchesFirst(string name) => name == First;
+
+            public bool MatchesSecond(string name) => name == Second;
+        }
+
+        /// <summary>The schedule editor saved its export settings.</summary>
+        private void OnExportSettingsChanged(ExportSettings export)
+        {
+            if (settings == null)
+            {
+                return;
+            }
+            settings.euh(export);
+            configStore.andb(settings);
+            UpdateTimerState();
+        }
+
+        /// <summary>The schedule editor reports a failed entry.</summary>
+        private void OnAlertError(ErrorInfo error)
+        {
+            WriteLog($"{error.Name}: {error.Description} ({error.Slot}) {error.Note}");
+            DispatchNotification(string.IsNullOrWhiteSpace(error.Name) ? Title : error.Name, error.Description, BuildMessageOptions(), null, Localization.amsh(StringTable.obq(-943428378)), error.Note);
+        }
+
+        /// <summary>
+        /// Brings a profile up to date: sections that an older or first save lacks are created, so
+        /// the steps after it can read them. Returns whether anything was added.
+        /// </summary>
+        private bool tmm(AppSettings? profile, bool firstRun)
+        {
+            if (profile == null)
+            {
+                return false;
+            }
+            bool changed = firstRun;
+            if (profile.Layout == null)
+            {
+                profile.Layout = new SceneSettings();
+                changed = true;
+            }
+            if (profile.Report == null)
+            {
+                profile.Report = new ReportSettings();
+                changed = true;
+            }
+            if (profile.Server == null)
+            {
+                profile.Server = new ServerSettings();
+                changed = true;
+            }
+            if (profile.qefb52e7172b7 == null)
+            {
+                profile.qefb52e7172b7 = new CaptureOptions2();
+                changed = true;
+            }
+            return changed;
+        }
+
+        private MainWindow8? noteEditor;
+
+        /// <summary>Opens a document given on the command line in the note editor.</summary>
+        public void aezl(string path)
+        {
+            if (noteEditor == null || !noteEditor.IsLoaded)
+            {
+                noteEditor = new MainWindow8();
+                TrackChildWindow(noteEditor, () => noteEditor = null);
+                noteEditor.Show();
+            }
+            noteEditor.Activate();
+            noteEditor.TryLoadFile(path, true);
+        }
+
+        /// <summary>An enabled handler keeps the status poll running.</summary>
+        private static bool IsActiveDescriptor(StateSnapshot handler)
+        {
+            return handler.Enabled;
+        }
     }
 }

@@ -64,6 +64,7 @@ namespace App
         private TimelineWindow? browserWindow;
         private ScheduleWindow? alertWindow;
         private MainWindow3? linkListWindow;
+        private FilePathWindow? statusView;
         private readonly Dictionary<uint, OverlayWindow2> detailWindows = new();
         // Backing lists of the view's bound collections.
         private readonly ObservableCollection<AccentStyle> firstGroupItems = new();
@@ -92,6 +93,12 @@ namespace App
         // The links window's items: keyed ones, or the single one when there are none.
         private readonly Dictionary<uint, Sample> linkItems = new();
         private Sample? linkItem;
+        // The schedule editor's catalog, and the items whose names the editor's target path takes.
+        private Catalog4? catalog;
+        private readonly Dictionary<uint, RenderSettings> channels = new();
+        private RenderSettings? fallbackEntry;
+        private PatchSource? entrySource;
+
         // Selection and refresh state.
         private uint? selectedId;
         private uint lastSelectedId;
