@@ -9,4 +9,38 @@ public sealed class AppSettings
     public SceneSettings Layout { get; set; } = new SceneSettings();
 
     public ReportSettings Report { get; set; } = new ReportSettings();
+
+    /// <summary>
+    /// The zone code the program runs for (ZoneCatalog.pgn).
+    /// </summary>
+    public string qcd17de8832bc { get; set; } = string.Empty;
+
+    /// <summary>
+    /// The TCP port the capture follows.
+    /// </summary>
+    public int ListenPort { get; set; }
+
+    /// <summary>
+    /// Part of a capture device's name or description; empty lets every device be probed.
+    /// </summary>
+    public string DeviceFilter { get; set; } = string.Empty;
+
+    /// <summary>
+    /// Numbered values by section and key, e.g. the event codes the feed's messages carry.
+    /// </summary>
+    public Dictionary<string, Dictionary<string, int>> Sections { get; set; } = new Dictionary<string, Dictionary<string, int>>();
+
+    public int ReadInt(string section, string key)
+    {
+        return Sections.TryGetValue(section, out Dictionary<string, int>? values) && values.TryGetValue(key, out int value) ? value : 0;
+    }
+
+    /// <summary>
+    /// Whether the value stored under section and key is code; a key that is not stored matches
+    /// no code, not even 0.
+    /// </summary>
+    public bool euh(uint code, string section, string key)
+    {
+        return Sections.TryGetValue(section, out Dictionary<string, int>? values) && values.TryGetValue(key, out int value) && (uint)value == code;
+    }
 }

@@ -18,4 +18,12 @@ public static class ZoneCatalog
     {
         return GetDefault();
     }
+
+    /// <summary>
+    /// The zone with this code; the catalog holds one zone, so every code resolves to it.
+    /// </summary>
+    public static ZoneRecord pgn(string? code)
+    {
+        return GetDefault();
+    }
 }

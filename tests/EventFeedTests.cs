@@ -1,0 +1,154 @@
+using System.IO.Compression;
+using System.Text;
+using System.Text.Json;
+using App;
+using Xunit;
+using static App.CombatEventParser;
+
+namespace Tests;
+
+// The event feed: combat events and server messages parsed from the feed's JSON messages.
+public sealed class EventFeedTests
+{
+    private static readonly string CodeSection = StringTable.Get(-943352443);
+
+    // The profile maps each kind's key in the code section to a code; the test uses 1, 2, ...
+    private static AppSettings ProfileWithCodes(params int[] keyIds)
+    {
+        var codes = new Dictionary<string, int>();
+        for (int i = 0; i < keyIds.Length; i++)
+            codes[StringTable.Get(keyIds[i])] = i + 1;
+        return new AppSettings { Sections = { [CodeSection] = codes } };
+    }
+
+    private static string Message(int code, byte[] payload, double? seconds = 1700000000.25, long sequence = 77)
+    {
+        var message = new Dictionary<string, object> { [StringTable.Get(-943392716)] = code, [StringTable.Get(-943395188)] = sequence, ["payload"] = Convert.ToBase64String(payload) };
+        if (seconds.HasValue)
+            message[StringTable.Get(-943395153)] = seconds.Value;
+        return JsonSerializer.Serialize(message);
+    }
+
+    private static byte[] Bytes(int length, params (int Offset, object Value)[] fields)
+    {
+        byte[] bytes = new byte[length];
+        foreach (var (offset, value) in fields)
+        {
+            byte[] field = value switch
+            {
+                uint v => BitConverter.GetBytes(v),
+                int v => BitConverter.GetBytes(v),
+                long v => BitConverter.GetBytes(v),
+                ulong v => BitConverter.GetBytes(v),
+                float v => BitConverter.GetBytes(v),
+                byte v => new[] { v },
+                byte[] v => v,
+                _ => throw new ArgumentException(value.ToString()),
+            };
+            field.CopyTo(bytes, offset);
+        }
+        return bytes;
+    }
+
+    [Fact]
+    public void EachEventKindParsesFromItsPayload()
+    {
+        int[] keys = { -943346289, -943346259, -943346208, -943346428, -943346391, -943346351, -943039386, -943041642, -943041597, -943041552, -943041746, -943041706 };
+        AppSettings profile = ProfileWithCodes(keys);
+        byte[] fingerprint = { 1, 2, 3, 4, 5, 6, 7, 0xAB };
+        byte[] buff = Bytes(36, (0, 7UL), (8, fingerprint), (16, 1234u), (20, 10f), (24, 2u), (28, 9UL));
+        var cases = new (EventKind Kind, byte[] Payload, Func<CombatEvent, object> Read, object Expected)[]
+        {
+            (EventKind.Attack, Bytes(31, (0, 7u), (8, 9u), (16, 5u), (20, 100u), (24, (byte)1)), e => (e.TargetId, e.Damage, e.HitFlags[StringTable.Get(-943344227)]), (9u, 100u, 1)),
+            (EventKind.Action, Bytes(19, (0, 7u), (8, 3), (12, Encoding.UTF8.GetBytes("Bob")), (15, 42u)), e => (e.ActionName, e.SkillId), ("Bob", 42u)),
+            (EventKind.SelfDamage, Bytes(20, (0, 7u), (8, 9u), (16, 50u)), e => (e.TargetId, e.Amount), (9u, 50L)),
+            (EventKind.BuffStart, buff, e => (e.BuffId, e.Duration, e.Flags, e.TargetId), (1234u, 10f, 2u, 9u)),
+            (EventKind.BuffEnd, Bytes(16, (0, 7u), (8, fingerprint)), e => e.Fingerprint, BitConverter.ToString(fingerprint).Replace(StringTable.Get(-943325917), "").ToLowerInvariant()),
+            (EventKind.BuffUpdate, buff, e => e.GetAuraId(), 1234u),
+            (EventKind.BreakOn, Bytes(16, (0, 9u), (8, 3u), (12, 0.5f)), e => (e.BreakValue, e.BreakRatio), (3u, 0.5f)),
+            (EventKind.BreakOff, Bytes(4, (0, 9u)), e => e.TargetId, 9u),
+            (EventKind.BreakCheck, Bytes(13, (0, 9u), (8, 0.25f), (12, (byte)1)), e => (e.CheckValue, e.IsBroken), (0.25f, true)),
+            (EventKind.BreakMaximumUpdate, Bytes(16, (0, 9u), (8, 1000L)), e => e.BreakMaximum, 1000L),
+            (EventKind.ShieldUpdate, Bytes(24, (0, 9u), (8, 5L), (16, 10L)), e => (e.Shield, e.ShieldMaximum), (5L, 10L)),
+            (EventKind.ImmuneUpdate, Bytes(13, (0, 9u), (8, 2)), e => (e.ImmuneFlags, e.IsImmune), (2, true)),
+        };
+        for (int i = 0; i < cases.Length; i++)
+        {
+            var (kind, payload, read, expected) = cases[i];
+            Assert.True(TryParseJsonEvent(Message(i + 1, payload), profile, out CombatEvent e, out string error), kind + ": " + error);
+            Assert.Equal((kind, (uint)(i + 1), 77L), (e.Kind, e.EventCode, e.Sequence));
+            Assert.Equal(expected, read(e));
+        }
+        Assert.Equal(new DateTime(2023, 11, 14, 22, 13, 20, 250, DateTimeKind.Utc), TryParseJsonEvent(Message(1, cases[0].Payload), profile, out CombatEvent timed, out _) ? timed.Timestamp.ToUniversalTime() : default);
+    }
+
+    [Fact]
+    public void TruncatedOrUnknownEventsAreRefusedWithTheirError()
+    {
+        AppSettings profile = ProfileWithCodes(-943346289, -943346259);
+        Assert.False(TryParseJsonEvent(Message(1, new byte[30]), profile, out CombatEvent attack, out string error));
+        Assert.Equal($"{StringTable.Get(-943041667)}30{StringTable.Get(-943354240)}", error);
+        Assert.Equal(EventKind.Unknown, attack.Kind);
+        Assert.False(TryParseJsonEvent(Message(3, new byte[40]), profile, out _, out error));
+        Assert.Equal(StringTable.Get(-943391492), error);
+        // Every offset an action was tried at is named in its error, not only the last one.
+        Assert.False(TryParseJsonEvent(Message(2, new byte[12]), profile, out _, out error));
+        foreach (int offset in new[] { 0, 2, 4 })
+            Assert.Contains($"{StringTable.Get(-943041859)}{offset}{StringTable.Get(-943353952)}", error);
+    }
+
+    [Fact]
+    public void AnEventWithoutATimeIsStampedNowOnBothPaths()
+    {
+        AppSettings profile = ProfileWithCodes(-943346259);
+        using JsonDocument document = JsonDocument.Parse(Message(1, Bytes(19, (0, 7u), (8, 3), (12, Encoding.UTF8.GetBytes("Bob"))), seconds: null));
+        DateTime before = DateTime.Now;
+        Assert.True(TryParseJsonElement(document.RootElement, profile, out CombatEvent json, out _));
+        Assert.True(TryParseLegacyEvent(document.RootElement, 1, out CombatEvent legacy, out _, RegionBuild.LegacyPreJuly16, false));
+        Assert.InRange(json.Timestamp, before, DateTime.Now);
+        Assert.InRange(legacy.Timestamp, before, DateTime.Now);
+    }
+
+    [Fact]
+    public void RegionalBuildsReadTheRegionalActionLayout()
+    {
+        // An 8-byte source, the UTF-16 name's byte length, the name, then the 29-byte trailer.
+        byte[] payload = Bytes(45, (0, 7UL), (8, 4), (12, Encoding.Unicode.GetBytes("ab")), (24, 1.5f), (28, 2.5f), (33, 9UL), (41, 42u));
+        using JsonDocument document = JsonDocument.Parse(Message(1, payload));
+        Assert.True(TryParseLegacyEvent(document.RootElement, 1, out CombatEvent action, out string error, RegionBuild.KoreaOct15, true), error);
+        Assert.Equal(("ab", 7u, 9u, 42u, 1.5f), (action.ActionName, action.SourceId, action.TargetId, action.SkillId, action.PositionX));
+        Assert.False(TryParseLegacyEvent(document.RootElement, 1, out _, out _, RegionBuild.KoreaOct15, false));
+    }
+
+    [Fact]
+    public void MusicStartGivesTheSameTextsWithAndWithoutBrotli()
+    {
+        AppSettings profile = ProfileWithCodes(-943352829);
+        string marked = StringTable.Get(-942972615) + " " + string.Concat(Enumerable.Repeat("la ", 40)).Trim();
+        byte[] text = Encoding.ASCII.GetBytes(marked + "\n");
+        using var compressed = new MemoryStream();
+        using (var brotli = new BrotliStream(compressed, CompressionLevel.Optimal, true))
+            brotli.Write(text);
+        byte[] plainBlob = new byte[] { 9, 9 }.Concat(text).ToArray();
+        byte[] brotliBlob = new byte[4].Concat(compressed.ToArray()).ToArray();
+        Assert.True(brotliBlob.AsSpan().IndexOf(Encoding.ASCII.GetBytes(StringTable.Get(-942972615))) < 0);
+
+        string Parse(byte[] blob)
+        {
+            byte[] title = Encoding.Unicode.GetBytes("Song");
+            byte[] payload = new byte[16 + 4 + title.Length + 4 + 4 + blob.Length + 6];
+            int offset = 16;
+            BitConverter.GetBytes(title.Length).CopyTo(payload, offset);
+            title.CopyTo(payload, offset += 4);
+            offset += title.Length + 4; // the second text is empty
+            BitConverter.GetBytes(blob.Length).CopyTo(payload, offset);
+            blob.CopyTo(payload, offset += 4);
+            Assert.True(MessageParser.TryParseMessage(Message(1, payload), profile, out MessageParser.ServerMessage message, out string error), error);
+            Assert.Equal((MessageParser.MessageKind.MusicStart, "Song"), (message.Kind, message.PrimaryText));
+            return message.EmbeddedText;
+        }
+
+        Assert.Equal(marked, Parse(plainBlob));
+        Assert.Equal(Parse(plainBlob), Parse(brotliBlob));
+    }
+}
