@@ -15,10 +15,10 @@ public sealed class EventFeedTests
     // The profile maps each kind's key in the code section to a code; the test uses 1, 2, ...
     private static AppSettings ProfileWithCodes(params int[] keyIds)
     {
-        var codes = new Dictionary<string, int>();
+        var profile = new AppSettings();
         for (int i = 0; i < keyIds.Length; i++)
-            codes[StringTable.Get(keyIds[i])] = i + 1;
-        return new AppSettings { Sections = { [CodeSection] = codes } };
+            profile.WriteInt(CodeSection, StringTable.Get(keyIds[i]), i + 1);
+        return profile;
     }
 
     private static string Message(int code, byte[] payload, double? seconds = 1700000000.25, long sequence = 77)
