@@ -67,6 +67,9 @@ public sealed class AppSettings
 
     public int ListenPort { get; set; }
 
+    /// <summary>Part of a capture device's name or description; empty lets every device be probed.</summary>
+    public string DeviceFilter { get; set; } = string.Empty;
+
     /// <summary>The port a check falls back to when the entered one is not a valid port.</summary>
     public int DefaultPort { get; set; } = 16000;
 
@@ -83,6 +86,15 @@ public sealed class AppSettings
     public int ReadInt(string section, string key)
     {
         return sections.TryGetValue(section, out Dictionary<string, int>? values) && values.TryGetValue(key, out int value) ? value : 0;
+    }
+
+    /// <summary>
+    /// Whether the number saved under section and key is code; a key that is not saved matches no
+    /// code, not even 0.
+    /// </summary>
+    public bool euh(uint code, string section, string key)
+    {
+        return sections.TryGetValue(section, out Dictionary<string, int>? values) && values.TryGetValue(key, out int value) && (uint)value == code;
     }
 
     public void WriteInt(string section, string key, int value)
