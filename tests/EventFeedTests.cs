@@ -1,4 +1,6 @@
 using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using App;
@@ -7,7 +9,9 @@ using static App.CombatEventParser;
 
 namespace Tests;
 
-// The event feed: combat events and server messages parsed from the feed's JSON messages.
+// The event feed: JSON messages captured from the server's TCP traffic (live, on the loopback
+// device: the tests need libpcap and the right to capture), the search for the port that carries
+// them, and the combat events and server messages parsed from them.
 public sealed class EventFeedTests
 {
     private static readonly string CodeSection = StringTable.Get(-943352443);
@@ -150,5 +154,91 @@ public sealed class EventFeedTests
 
         Assert.Equal(marked, Parse(plainBlob));
         Assert.Equal(Parse(plainBlob), Parse(brotliBlob));
+    }
+
+    // A server on 127.0.0.1 that sends each message in the list in turn, split across writes.
+    private static async Task ServeAsync(TcpListener listener, Func<int, string> message, int count, int pauseMs, CancellationToken cancel)
+    {
+        using TcpClient client = new TcpClient();
+        Task connecting = client.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port, cancel).AsTask();
+        using Socket server = await listener.AcceptSocketAsync(cancel);
+        await connecting;
+        server.NoDelay = true;
+        for (int i = 0; i < count && !cancel.IsCancellationRequested; i++)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(message(i) + "\n");
+            await server.SendAsync(bytes.AsMemory(0, bytes.Length / 2), cancel);
+            await Task.Delay(pauseMs / 2, cancel);
+            await server.SendAsync(bytes.AsMemory(bytes.Length / 2), cancel);
+            await Task.Delay(pauseMs / 2, cancel);
+        }
+    }
+
+    private static string CodeMessage(int code, int number) => $"{{\"{StringTable.Get(-943392716)}\": {code}, \"n\": {number}}}";
+
+    [Fact]
+    public async Task CapturedMessagesReachTheHandlerInOrder()
+    {
+        using var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var received = new List<string>();
+        var done = new TaskCompletionSource();
+        var monitor = new NetworkCaptureMonitor(new AppSettings { ListenPort = ((IPEndPoint)listener.LocalEndpoint).Port }, async message =>
+        {
+            await Task.Delay(20); // a slow handler still gets the messages one at a time, in order
+            lock (received)
+                received.Add(message);
+            if (received.Count == 2)
+                done.TrySetResult();
+        }, _ => { }, null);
+        monitor.Start("lo");
+        try
+        {
+            await ServeAsync(listener, i => CodeMessage(7, i), 2, 200, CancellationToken.None);
+            await done.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        }
+        finally
+        {
+            monitor.Stop();
+        }
+        Assert.Equal(new[] { CodeMessage(7, 0), CodeMessage(7, 1) }, received);
+    }
+
+    [Fact]
+    public async Task DiscoveryFindsThePortCarryingTheGamesMessagesOrReportsNotFound()
+    {
+        using var quiet = new TcpListener(IPAddress.Loopback, 0);
+        using var listener = new TcpListener(IPAddress.Loopback, 0);
+        quiet.Start();
+        listener.Start();
+        ushort port = (ushort)((IPEndPoint)listener.LocalEndpoint).Port;
+        var targets = new[] { new AdapterInfo { Port = (ushort)((IPEndPoint)quiet.LocalEndpoint).Port }, new AdapterInfo { Port = port } };
+        AppSettings settings = ProfileWithCodes();
+        settings.DeviceFilter = "lo";
+        using var cancel = new CancellationTokenSource();
+        Task serving = ServeAsync(listener, i => CodeMessage(5, i), 1000, 200, cancel.Token);
+        try
+        {
+            // Code 5 is no code of the game's until the profile names it.
+            OperationResult none = await NetworkProbe.RunProbeLoopAsync(settings, targets, _ => { }, null, false, CancellationToken.None);
+            Assert.Equal(ErrorCodes.NotFound, none.GetErrorCode());
+
+            settings.WriteInt(CodeSection, StringTable.Get(-943349561), 5);
+            var progress = new List<CellEntry>();
+            OperationResult found = await NetworkProbe.RunProbeLoopAsync(settings, targets, _ => { }, progress.Add, false, CancellationToken.None);
+            Assert.True(found.IsSuccess());
+            Assert.Equal(("lo", port), (found.Host, found.Port));
+            Assert.Equal(new[] { 1, 2 }, progress.Select(entry => entry.Number));
+
+            DiscoveryResult probe = await NetworkProbe.RunProbeAsync(settings, targets[1..], _ => { }, null, false, CancellationToken.None);
+            Assert.Equal(ErrorCodes.Found, probe.Code);
+            Assert.Equal(PathMode.Accepted, probe.Best.Mode);
+            Assert.True(probe.Best.Depth > 1);
+        }
+        finally
+        {
+            cancel.Cancel();
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => serving);
+        }
     }
 }

@@ -88,6 +88,12 @@ public sealed class AppSettings
         return sections.TryGetValue(section, out Dictionary<string, int>? values) && values.TryGetValue(key, out int value) ? value : 0;
     }
 
+    /// <summary>The numbers saved in a section.</summary>
+    public IEnumerable<int> ReadValues(string section)
+    {
+        return sections.TryGetValue(section, out Dictionary<string, int>? values) ? values.Values : Enumerable.Empty<int>();
+    }
+
     /// <summary>
     /// Whether the number saved under section and key is code; a key that is not saved matches no
     /// code, not even 0.

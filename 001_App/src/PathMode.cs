@@ -8,4 +8,10 @@ public enum PathMode
     Paused,
     Completed,
     Failed,
+    // The steps of a port probe's row (NetworkProbe) under their own names.
+    Pending = Idle,
+    Testing = Running,
+    Rejected = Paused,
+    Accepted = Completed,
+    Error = Failed,
 }
