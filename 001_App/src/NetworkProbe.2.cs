@@ -13,7 +13,7 @@ internal static partial class NetworkProbe
 	/// The capture devices with an address of the family probed; throws when the capture library
 	/// can't list them.
 	/// </summary>
-	private static IReadOnlyList<CaptureDevice> GetCaptureDevices(AppSettings settings, bool useIpv6)
+	internal static IReadOnlyList<CaptureDevice> GetCaptureDevices(AppSettings settings, bool useIpv6)
 	{
 		AddressFamily family = useIpv6 ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork;
 		return CaptureDeviceList.New().OfType<LibPcapLiveDevice>()

@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media;
 
 namespace App
@@ -209,7 +213,9 @@ namespace App
 
         private void OnOpenSettingsClick(object sender, RoutedEventArgs e)
         {
-            MainWindow5 window = new(settings, NetworkProbe.GetCaptureDevices()) { Owner = this };
+            // The capture devices, each offered on the listening port.
+            List<AdapterInfo> adapters = NetworkProbe.GetCaptureDevices(settings, false).Select(device => new AdapterInfo { Id = device.Name, Port = (ushort)Math.Clamp(settings.ListenPort, 0, ushort.MaxValue) }).ToList();
+            MainWindow5 window = new(settings, adapters) { Owner = this };
             window.ShowDialog();
             configStore.Save(settings);
             RefreshStatusFlags();
@@ -478,6 +484,57 @@ namespace App
         private static bool IsActiveDescriptor(StateSnapshot handler)
         {
             return handler.Enabled;
+        }
+
+        public MainWindow2()
+        {
+            InitializeComponent();
+            DataContext = this;
+            baseMinWidth = MinWidth;
+            baseMinHeight = MinHeight;
+            // The keys the panels, buttons and splitters answer to come from the string table.
+            Border[] top = { TopPanel1, TopPanel2, TopPanel3, TopPanel4 };
+            Border[] bottom = { BottomPanel1, BottomPanel2, BottomPanel3, BottomPanel4 };
+            Border[] primary = { panelBorder1, panelBorder2, panelBorder3, panelBorder4, panelBorder5, panelBorder6 };
+            for (int i = 0; i < top.Length; i++)
+            {
+                top[i].Tag = topPanelDefaults[i];
+                bottom[i].Tag = bottomPanelDefaults[i];
+            }
+            for (int i = 0; i < primary.Length; i++)
+            {
+                primary[i].Tag = primaryPanelNames[i];
+            }
+            TopSplitter1.Tag = StringTable.Get(-943438933);
+            TopSplitter2.Tag = StringTable.Get(-943438921);
+            TopSplitter3.Tag = StringTable.Get(-943439726);
+            BottomSplitter1.Tag = StringTable.Get(-943439710);
+            BottomSplitter2.Tag = StringTable.Get(-943439695);
+            BottomSplitter3.Tag = StringTable.Get(-943439676);
+            refreshTimer.Tick += (_, _) =>
+            {
+                if (activeSink != null && activeSink.IsLoaded)
+                {
+                    RefreshGrid(activeSink, true);
+                }
+                if (audioWindow != null && audioWindow.IsLoaded)
+                {
+                    RefreshListView(audioWindow);
+                }
+            };
+            countdownTimer.Tick += (_, _) => CompleteCountdown();
+            warningTimer.Tick += (_, _) => CheckWarningTimer();
+            panelTimer.Tick += (_, _) => RefreshPanels();
+            pollTimer.Tick += (_, _) => RefreshStatus();
+            Loaded += (_, _) => RunStartupFlow();
+            Closing += (_, _) =>
+            {
+                isClosing2 = true;
+                UpdateTimerState();
+                refreshTimer.Stop();
+                panelTimer.Stop();
+            };
+            UrlBuilder.BaseAddress ??= string.IsNullOrWhiteSpace(settings.q7a7f131fbc9b.qc9d55d47050c) ? null : settings.q7a7f131fbc9b.qc9d55d47050c;
         }
     }
 }

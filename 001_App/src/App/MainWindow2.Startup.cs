@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 
@@ -349,10 +350,12 @@ namespace App
         {
             captureMonitor?.Stop();
             captureMonitor = null;
+            // A new offset drops what a stopped monitor still hands on.
+            Interlocked.Increment(ref busyCounter);
             if (on && settings != null)
             {
                 captureMonitor = CreateViewModel(settings);
-                captureMonitor.Start();
+                captureMonitor.Start(settings.process.Defaults.Resolve(StringTable.Get(-943420428)));
             }
             return Task.CompletedTask;
         }
