@@ -128,4 +128,16 @@ public class NoteEditorTests
         Assert.False(InputParser.TryCombine(new List<string> { "C", "Hx" }, 1920, ChordPlayStyle.Block, out _, out string error));
         Assert.Contains("Hx", error);
     }
+
+    [Fact]
+    public void ShorterCaptionSpellingPlaysTheSameNotes()
+    {
+        string original = "o5 l8 c8 d8 o5 e4 f8";
+        string simplified = PairMatcher.qsu(original);
+
+        Assert.Equal("l8 c d e4 f", simplified);
+        Assert.True(PairMatcher.qsu(original, simplified));
+        Assert.False(PairMatcher.qsu(original, "l8 c d e f"));
+        Assert.Equal(new[] { "c4", " ", "d", "<", "e8." }, PairMatcher.StringSplitter.qzm("c4 d<e8.").ToArray());
+    }
 }
