@@ -219,7 +219,6 @@ namespace App
         private void BuildScore()
         {
             List<LayoutSettings3> steps = helperFactory?.Steps ?? new List<LayoutSettings3>();
-            TimeScale tempo = GetFrameIndexTable();
             var views = ImmutableArray.CreateBuilder<ViewOptions2>();
             for (int i = 0; i < steps.Count; i++)
             {
@@ -230,9 +229,8 @@ namespace App
                 }
                 foreach (Batch.Note note in batch.Notes)
                 {
-                    double start = tempo.qjo(note.Start);
-                    double length = tempo.qjo(note.Start + note.Length) - start;
-                    views.Add(new ViewOptions2(MidiMessageKind.NoteOn, start, length, i % 16, note.Pitch, note.Velocity, i, 0, step.Columns, null, 1, 1d, step.MinValue, step.MaxValue, note.Caret, step.Rows / 127d));
+                    // The score counts in ticks; the render layout converts to seconds.
+                    views.Add(new ViewOptions2(MidiMessageKind.NoteOn, note.Start, note.Length, i % 16, note.Pitch, note.Velocity, i, 0, step.Columns, null, 1, 1d, step.MinValue, step.MaxValue, note.Caret, step.Rows / 127d));
                 }
             }
             var ordered = views.OrderBy(view => view.GetTime()).ToImmutableArray();
@@ -242,7 +240,7 @@ namespace App
                 mask = (mask ^ (ulong)view.GetHashCode()) * 1099511628211UL;
             }
             CurrentScore = new IndexedBatch(steps.Count, mask, ordered);
-            afob = ordered.Length == 0 ? 0d : ordered.Max(view => Interpolation.pxt(view.GetTime() + view.GetDuration()));
+            afob = ordered.Length == 0 ? 0d : ordered.Max(view => view.GetTime() + view.GetDuration());
         }
 
         // Transport.

@@ -20,7 +20,6 @@ namespace App
         internal sealed partial class ModuleInfo { }
         internal readonly partial struct Range2 { }
         internal readonly partial struct Sample3 { }
-        internal readonly partial struct Alert { }
         internal readonly partial struct TickPoint { }
         internal readonly partial struct PriceLabel { }
         internal readonly partial struct Gesture { }
@@ -83,7 +82,6 @@ namespace App
         internal readonly partial struct FilterSettings { }
         internal readonly partial struct Checkpoint { }
         internal readonly partial struct PlacementRecord { }
-        internal readonly partial struct NoteSpan { }
         internal readonly partial struct Vector3Data { }
         internal readonly partial struct StepResult2 { }
         internal readonly partial struct Span2 { }
