@@ -82,6 +82,9 @@ internal sealed class TimeScale
         return qjn(start + Math.Max(0d, width)) - qjn(start);
     }
 
+    /// <summary>Ticks that a span of seconds covers from a start time.</summary>
+    public double qjn(double start, double width) => qjn(start, width, 0d);
+
     /// <summary>A tick position as this map counts it: never before tick 0.</summary>
     public double qjp(double tick)
     {

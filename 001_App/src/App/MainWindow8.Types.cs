@@ -16,11 +16,8 @@ namespace App
 
         internal sealed partial class LoadoutSet { }
         internal readonly partial struct HitInfo { }
-        internal sealed partial class Series { }
-        internal sealed partial class ModuleInfo { }
         internal readonly partial struct Range2 { }
         internal readonly partial struct Sample3 { }
-        internal readonly partial struct TickPoint { }
         internal readonly partial struct PriceLabel { }
         internal readonly partial struct Gesture { }
         internal readonly partial struct ScopedKey { }
@@ -34,9 +31,6 @@ namespace App
             void SetMeterBars(TintedRect[] items, int count);
             void SetLabels(TextLabel[] items, int count);
         }
-        internal sealed partial class Clock2 { }
-        internal sealed partial class ChartCache { }
-        internal sealed partial class ChartLayoutEngine { }
         internal sealed partial class Sample2<T> { }
 
         internal enum Loader { Default, qca7981b46ecf, qb10fb966d720, q932da5e8e314, q99a52df3ff3d, qadc95605a1b3 }
@@ -45,7 +39,6 @@ namespace App
 
         // Held by fields that no job reads yet.
         internal sealed class Easing { }
-        internal sealed class Axis { }
         internal sealed class Tooltip { }
         internal sealed class Timeline { }
         internal sealed class Throttle { }
@@ -65,7 +58,6 @@ namespace App
         internal static class Repository { public static Recorder CreateDefault() => new(); }
 
         internal sealed partial class ScanState { }
-        internal sealed partial class PresetInfo { }
         internal sealed partial class Option { }
         internal static partial class Provider { }
         internal sealed partial class AnalyzerFactory { }
@@ -80,9 +72,7 @@ namespace App
         internal readonly partial struct aa { }
         internal readonly partial struct ScaleParams { }
         internal readonly partial struct FilterSettings { }
-        internal readonly partial struct Checkpoint { }
         internal readonly partial struct PlacementRecord { }
-        internal readonly partial struct Vector3Data { }
         internal readonly partial struct StepResult2 { }
         internal readonly partial struct Span2 { }
         internal readonly partial struct Measurement4 { }
