@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -355,6 +356,225 @@ namespace App
                 State.Suffix = Value;
                 State.RefreshPreview();
             }
+        }
+    }
+}
+
+namespace App
+{
+    public sealed partial class MainWindow8
+    {
+        /// <summary>State of the time-signature dialog (ShowSettingsDialog).</summary>
+        private sealed class DurationDialogState
+        {
+            public bool useCurrentPosition;
+            public double normalizedValue;
+            public int normalizedBarCount;
+            public int normalizedChannel;
+            public Window dialog = null!;
+            public TextBox beatInput = null!;
+            public TextBox barCountInput = null!;
+            public TextBox Third = null!;
+
+            /// <summary>Reads the boxes; a value that does not parse keeps the suggestion.</summary>
+            public void OnOkClick(object sender, RoutedEventArgs e)
+            {
+                if (useCurrentPosition && double.TryParse(beatInput.Text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double value))
+                {
+                    normalizedValue = System.Math.Max(0d, value);
+                }
+                if (int.TryParse(barCountInput.Text, out int count))
+                {
+                    normalizedBarCount = System.Math.Max(1, count);
+                }
+                if (int.TryParse(Third.Text, out int channel) && IsSmallPowerOfTwo(channel))
+                {
+                    normalizedChannel = channel;
+                }
+                dialog.DialogResult = true;
+            }
+        }
+
+        /// <summary>State of the text-marker dialog (ShowEntryDialog).</summary>
+        private sealed class EntryDialogState
+        {
+            public bool useCurrentPosition;
+            public double normalizedValue;
+            public string normalizedText = string.Empty;
+            public Window dialog = null!;
+            public TextBox beatInput = null!;
+            public TextBox outputBox = null!;
+
+            public void OnOkClick(object sender, RoutedEventArgs e)
+            {
+                if (useCurrentPosition && double.TryParse(beatInput.Text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double value))
+                {
+                    normalizedValue = System.Math.Max(0d, value);
+                }
+                normalizedText = (outputBox.Text ?? string.Empty).Trim();
+                dialog.DialogResult = true;
+            }
+        }
+
+        /// <summary>The tick of a time signature being added, to find it again after the list is rebuilt.</summary>
+        private sealed class PointBuilder
+        {
+            public long ticks;
+
+            public bool agfw(Clip clip) => clip.GetTrackId() == ticks;
+        }
+
+        /// <summary>The edited time signature, to find it again after the list is rebuilt.</summary>
+        private sealed class ImportState
+        {
+            public long ByteCount;
+            public int ChannelCount;
+            public int Duration;
+
+            public bool agvu(Clip clip) => clip.GetTrackId() == ByteCount && clip.GetTrackValue() == ChannelCount && clip.GetTrackLabel() == Duration;
+        }
+
+        /// <summary>Finds the instrument item of a program.</summary>
+        private sealed class ChoiceFilter
+        {
+            public int agpa;
+
+            public bool agpb(CachedItem item) => item.agtf() == agpa;
+        }
+
+        /// <summary>Keeps the row under the pointer after a wheel zoom.</summary>
+        private sealed class MouseWheelState
+        {
+            public MainWindow8 agur = null!;
+            public double agus;
+
+            public void agut() => agur.SetVerticalOffset(agus, true);
+        }
+
+        /// <summary>Puts the follow mark on the caption box after a click, once the caret has moved.</summary>
+        private sealed class TextBoxContext
+        {
+            public MainWindow8 window = null!;
+            public TextBox? inputBox;
+
+            public void agkr()
+            {
+                if (inputBox == null)
+                {
+                    return;
+                }
+                window.aflk = inputBox.CaretIndex;
+                window.SetFollowChecked(window.GetInputBoxIndex(inputBox));
+                window.RequestRender(false, -1);
+            }
+        }
+
+        /// <summary>The pointer position a timeline build is for, and the item bounds it uses.</summary>
+        private sealed class SizeContext
+        {
+            public MainWindow8 owner = null!;
+            public int itemIndex;
+            public double pointerX;
+            public double pointerY;
+
+            public Rect GetItemBounds(Profile2 note) => owner.GetNoteBounds(note);
+        }
+
+        /// <summary>An encoder choice of the render-options dialog.</summary>
+        private sealed class Option
+        {
+            public Option(string key, string label)
+            {
+                Key = key;
+                Label = label;
+            }
+
+            private string Key { get; }
+
+            public string Label { get; }
+
+            public string GetKey() => Key;
+        }
+
+        private static class Provider
+        {
+            /// <summary>The video encoders found; this program ships none.</summary>
+            public static IReadOnlyList<Option> GetOptions() => System.Array.Empty<Option>();
+        }
+
+        /// <summary>The page of the score the status bar shows.</summary>
+        private sealed class PageSelector
+        {
+            public int SelectedIndex { get; private set; } = -1;
+
+            public void SetSelectedIndex(int index) => SelectedIndex = index;
+        }
+
+        /// <summary>Asks how to import a project file before it is read.</summary>
+        private sealed class OptionsWindow : Window
+        {
+            private readonly CheckBox tempo = new() { Content = "Keep tempo markers", IsChecked = true, Margin = new Thickness(0, 0, 0, 6) };
+            private readonly CheckBox muted = new() { Content = "Import muted tracks", IsChecked = true, Margin = new Thickness(0, 0, 0, 6) };
+
+            public OptionsWindow(string path)
+            {
+                Title = System.IO.Path.GetFileName(path);
+                Width = 320;
+                SizeToContent = SizeToContent.Height;
+                ResizeMode = ResizeMode.NoResize;
+                WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                var ok = new Button { Content = "OK", Width = 80, IsDefault = true, Margin = new Thickness(0, 0, 6, 0) };
+                ok.Click += (_, _) => DialogResult = true;
+                var cancel = new Button { Content = "Cancel", Width = 80, IsCancel = true };
+                var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
+                buttons.Children.Add(ok);
+                buttons.Children.Add(cancel);
+                var panel = new StackPanel { Margin = new Thickness(12) };
+                panel.Children.Add(tempo);
+                panel.Children.Add(muted);
+                panel.Children.Add(buttons);
+                Content = panel;
+            }
+
+            public ScanState GetOptions() => new() { KeepTempo = tempo.IsChecked == true, KeepMuted = muted.IsChecked == true };
+        }
+
+        /// <summary>Checks the sound bank and the instrument list in the background at start-up.</summary>
+        private sealed class AnalyzerFactory : System.IDisposable
+        {
+            public static AnalyzerFactory okw() => new();
+
+            public System.Threading.Tasks.Task<FrameFlags> okw(System.Threading.CancellationToken token)
+            {
+                return System.Threading.Tasks.Task.Run(() =>
+                {
+                    token.ThrowIfCancellationRequested();
+                    var bank = new System.IO.FileInfo(CacheKeys.oxx());
+                    List<ReportModel> segments = CacheKeys.LoadManifest(CacheKeys.GetManifestKey())?.Segments ?? CacheKeys.GetDefaultSegments();
+                    return new FrameFlags(segments.Count, bank.Exists ? bank.Length / 1024 : 0);
+                }, token);
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+
+        /// <summary>What the start-up check found: instruments listed and the sound bank's size in KiB.</summary>
+        private readonly struct FrameFlags
+        {
+            private readonly int instruments;
+            private readonly long bankKilobytes;
+
+            public FrameFlags(int instruments, long bankKilobytes)
+            {
+                this.instruments = instruments;
+                this.bankKilobytes = bankKilobytes;
+            }
+
+            public int ajzb() => instruments;
+
+            public long ajzc() => bankKilobytes;
         }
     }
 }

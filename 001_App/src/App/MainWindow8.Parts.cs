@@ -122,12 +122,5 @@ namespace App
 {
     public sealed partial class MainWindow8
     {
-        private sealed partial class SizeContext { }
-        private sealed partial class PointBuilder { }
-        private sealed partial class ImportState { }
-        private sealed partial class ChoiceFilter { }
-        private sealed partial class MouseWheelState { }
-        private sealed partial class EntryDialogState { }
-        private sealed partial class DurationDialogState { }
     }
 }

@@ -57,12 +57,7 @@ namespace App
         internal sealed class Filter { }
         internal static class Repository { public static Recorder CreateDefault() => new(); }
 
-        internal sealed partial class ScanState { }
-        internal sealed partial class Option { }
-        internal static partial class Provider { }
-        internal sealed partial class AnalyzerFactory { }
         internal sealed partial class CaptionCache { }
-        internal sealed partial class PageSelector { }
         internal readonly partial struct ow { }
         internal readonly partial struct ot { }
         internal readonly partial struct oy { }
@@ -76,12 +71,10 @@ namespace App
         internal readonly partial struct StepResult2 { }
         internal readonly partial struct Span2 { }
         internal readonly partial struct Measurement4 { }
-        internal readonly partial struct FrameFlags { }
         internal readonly partial struct DeviceId { }
         internal sealed partial class NoteFormatter { }
         internal sealed partial class LayoutGroup { }
         internal sealed partial class ItemSet2 { }
-        internal sealed partial class OptionsWindow : System.Windows.Window { }
         internal enum rl { }
     }
 
