@@ -9,17 +9,11 @@ namespace App
         // Types of the note editor (MainWindow8) that its files use and the first commit lacks.
 
         /// <summary>The piano-roll's visible selection: the notes in view and the view's extent.</summary>
-        internal readonly partial struct Selection { }
 
         /// <summary>Identifies one note of a track's caption: the track, the caption line and the caret where the note starts.</summary>
         internal readonly record struct CellKey(int Track, int Line, int Caret);
 
-        internal sealed partial class LoadoutSet { }
-        internal readonly partial struct HitInfo { }
-        internal readonly partial struct Range2 { }
-        internal readonly partial struct Sample3 { }
         internal readonly partial struct PriceLabel { }
-        internal readonly partial struct Gesture { }
         internal readonly partial struct ScopedKey { }
         internal readonly partial struct CursorInfo { }
         internal readonly partial struct Binding3 { }
@@ -43,8 +37,6 @@ namespace App
         internal sealed class Timeline { }
         internal sealed class Throttle { }
         internal sealed class Recorder { }
-        internal sealed class Queue2<T> { }
-        internal sealed class Pool<T> { }
         internal sealed class Player { }
         internal sealed class Pivot { }
         internal sealed class Guide { }
@@ -52,30 +44,21 @@ namespace App
         internal sealed class Note { }
         internal sealed class Debouncer { }
         internal sealed class ChunkList<T> { }
-        internal sealed class Config { public static readonly Config Default = new(); }
         internal sealed class Preset { public static readonly Preset Default = new(); }
         internal sealed class Filter { }
         internal static class Repository { public static Recorder CreateDefault() => new(); }
 
-        internal sealed partial class CaptionCache { }
-        internal readonly partial struct ow { }
-        internal readonly partial struct ot { }
         internal readonly partial struct oy { }
-        internal readonly partial struct oi { }
         internal readonly partial struct bv { }
         internal readonly partial struct aji { }
         internal readonly partial struct aa { }
         internal readonly partial struct ScaleParams { }
         internal readonly partial struct FilterSettings { }
         internal readonly partial struct PlacementRecord { }
-        internal readonly partial struct StepResult2 { }
-        internal readonly partial struct Span2 { }
-        internal readonly partial struct Measurement4 { }
         internal readonly partial struct DeviceId { }
         internal sealed partial class NoteFormatter { }
         internal sealed partial class LayoutGroup { }
         internal sealed partial class ItemSet2 { }
-        internal enum rl { }
     }
 
 }

@@ -1,0 +1,326 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Linq;
+using System.Windows;
+
+namespace App
+{
+    public sealed partial class MainWindow8
+    {
+        /// <summary>
+        /// The piano roll's view: the notes in view, the row count and height, the view's end, the
+        /// horizontal scale (pixels a second) and the first row.
+        /// </summary>
+        private readonly struct Selection
+        {
+            private readonly ImmutableArray<Profile2> notes;
+            private readonly int rows;
+            private readonly double rowHeight;
+            private readonly double end;
+            private readonly double scale;
+            private readonly int firstRow;
+
+            public Selection(ImmutableArray<Profile2> notes, int rows, double rowHeight, double end, double scale, int firstRow)
+            {
+                this.notes = notes;
+                this.rows = rows;
+                this.rowHeight = rowHeight;
+                this.end = end;
+                this.scale = scale;
+                this.firstRow = firstRow;
+            }
+
+            public ImmutableArray<Profile2> dkx() => notes.IsDefault ? ImmutableArray<Profile2>.Empty : notes;
+
+            public int dky() => rows;
+
+            public double ajwf() => rowHeight;
+
+            public double ajwg() => end;
+
+            public double ajwh() => scale;
+
+            public int ajwe() => firstRow;
+        }
+
+        /// <summary>Where the pointer is in the roll: its point, its content point, the time and the row under it.</summary>
+        private readonly struct HitInfo
+        {
+            private readonly Point point;
+            private readonly Point content;
+            private readonly double time;
+            private readonly int row;
+
+            public HitInfo(Point point, Point content, double time, int row)
+            {
+                this.point = point;
+                this.content = content;
+                this.time = time;
+                this.row = row;
+            }
+
+            public Point hak() => point;
+
+            public Point haj() => content;
+
+            public double akwn() => time;
+
+            public int akwo() => row;
+        }
+
+        private static class HitTester
+        {
+            /// <summary>Whether a point lies inside an element of the given size.</summary>
+            public static bool eau(Point point, double width, double height) => point.X >= 0d && point.Y >= 0d && point.X < width && point.Y < height;
+
+            /// <summary>The time and row under a point of the roll.</summary>
+            public static HitInfo eau(LayoutMetrics metrics)
+            {
+                Point point = metrics.GetCenter();
+                var content = new Point(point.X + metrics.GetNameX(), point.Y + metrics.GetNameY() - metrics.GetPrice1X());
+                double scale = Math.Max(1e-07, metrics.GetPrice1Y());
+                double rowHeight = Math.Max(1e-07, metrics.GetPrice2Y());
+                int row = Math.Clamp(127 - (int)Math.Floor(content.Y / rowHeight) - metrics.GetWidth(), 0, 127);
+                return new HitInfo(point, content, Math.Max(0d, content.X / scale), row);
+            }
+        }
+
+        /// <summary>The roll's drawing area.</summary>
+        private readonly struct Gesture
+        {
+            private readonly Rect area;
+            private readonly double top;
+            private readonly double bottom;
+
+            public Gesture(Rect area, double top, double bottom)
+            {
+                this.area = area;
+                this.top = top;
+                this.bottom = bottom;
+            }
+
+            public Rect rio() => area;
+
+            public double riq() => top;
+
+            public double rir() => bottom;
+        }
+
+        /// <summary>An overlay item of the roll: a span with its start, length and row.</summary>
+        private readonly record struct ow(double Start, double Length, int Row)
+        {
+            public double __nada6703ca9ab2d272d1badbb() => Start;
+
+            public int __n0e7515cdd1fae50105d1e11d() => Row;
+        }
+
+        /// <summary>What the roll's overlay shows: the active item, the pending and text items and the mode they are drawn in.</summary>
+        private struct LoadoutSet
+        {
+            private ow? active;
+            private ow? hovered;
+            private ow[]? pending;
+            private ow[]? texts;
+            private int mode;
+
+            public ow? amcc() => active;
+
+            public ow? mhe() => hovered;
+
+            public void mhe(ow? value) => hovered = value;
+
+            public void mhe(ow[] values) => pending = values;
+
+            public ow[] mhd() => pending ?? Array.Empty<ow>();
+
+            public ow[] amce() => texts ?? Array.Empty<ow>();
+
+            public int amcd() => mode;
+        }
+
+        /// <summary>A marker of the roll: its start and length.</summary>
+        private readonly struct Sample3
+        {
+            private readonly double start;
+            private readonly double length;
+
+            public Sample3(double start, double length)
+            {
+                this.start = start;
+                this.length = length;
+            }
+
+            public double ajzi() => start;
+
+            public double dwp() => length;
+
+            public Sample3 dwo(double value) => new(value, length);
+
+            public Sample3 dwp(double value) => new(start, value);
+        }
+
+        /// <summary>A region of the roll: its start and length.</summary>
+        private readonly struct Range2
+        {
+            private readonly double start;
+            private readonly double length;
+
+            public Range2(double start, double length)
+            {
+                this.start = start;
+                this.length = length;
+            }
+
+            public double ajzf() => start;
+
+            public double ajzg() => length;
+
+            public Range2 dwc(double value) => new(value, length);
+
+            public Range2 dwd(double value) => new(start, value);
+        }
+
+        /// <summary>A horizontal window of the roll: its first and last visible time.</summary>
+        private readonly struct ot
+        {
+            private readonly double first;
+            private readonly double last;
+
+            public ot(double first, double last)
+            {
+                this.first = first;
+                this.last = last;
+            }
+
+            public double his() => first;
+
+            public double hit() => last;
+        }
+
+        /// <summary>A scroll step: the new offset and whether it moved.</summary>
+        private readonly struct oi
+        {
+            private readonly double offset;
+            private readonly bool moved;
+
+            public oi(double offset, bool moved)
+            {
+                this.offset = offset;
+                this.moved = moved;
+            }
+
+            public double akzb() => offset;
+
+            public bool hha() => moved;
+        }
+
+        private enum rl
+        {
+            None,
+            Select,
+            Move,
+        }
+
+        /// <summary>The index of the notes a frame was built from: their count and the frame.</summary>
+        private sealed class Config
+        {
+            public static readonly Config Default = new(0, 0UL);
+
+            private readonly int count;
+            private readonly ulong frame;
+
+            public Config(int count, ulong frame)
+            {
+                this.count = count;
+                this.frame = frame;
+            }
+
+            public int alzy() => count;
+
+            public ulong alzw() => frame;
+        }
+
+        /// <summary>A hash of the notes a frame drew.</summary>
+        private readonly struct Measurement4
+        {
+            private readonly ulong hash;
+
+            public Measurement4(ulong hash)
+            {
+                this.hash = hash;
+            }
+
+            public ulong ajvv() => hash;
+        }
+
+        /// <summary>Remembers the caption layout last drawn, so an unchanged one is not drawn again.</summary>
+        private sealed class CaptionCache
+        {
+            private Layout? last;
+
+            public void ancp() => last = null;
+
+            public bool rkv(in Layout layout)
+            {
+                if (last.HasValue && last.Value.Equals(layout))
+                {
+                    return false;
+                }
+                last = layout;
+                return true;
+            }
+        }
+
+        /// <summary>Everything a caption overlay depends on.</summary>
+        private readonly record struct Layout(double End, ulong State, int Count, RenderMode Mode, int Track, ulong Frame, bool HasEdge, double Edge, double Left, double Right, double Offset, int Rows, double RowHeight, double Scale, Rect Area, double FontScale);
+
+        /// <summary>The note the roll holds under the pointer, from the notes in view.</summary>
+        private sealed class Pool<T> where T : struct
+        {
+            private T? last;
+
+            /// <summary>The first note of a track sounding at a time, if any.</summary>
+            public T? nuo(ImmutableArray<Profile2> notes, Config index, int track, double time, double end)
+            {
+                last = null;
+                foreach (Profile2 note in notes)
+                {
+                    double start = note.__nada6703ca9ab2d272d1badbb();
+                    if (note.__n0e7515cdd1fae50105d1e11d() == track && start <= time && start + note.NoteLength() > time && note is T found)
+                    {
+                        last = found;
+                        break;
+                    }
+                }
+                return last;
+            }
+
+            public T? nut() => last;
+        }
+
+        /// <summary>The notes sounding at a time.</summary>
+        private sealed class Queue2<T>
+        {
+            public Measurement4 ibc(ImmutableArray<Profile2> notes, Config index, double time, double end, ulong frame, List<Profile2> into, Func<int, bool> visible)
+            {
+                into.Clear();
+                ulong hash = 1469598103934665603UL;
+                foreach (Profile2 note in notes)
+                {
+                    double start = note.__nada6703ca9ab2d272d1badbb();
+                    if (start <= time && start + note.NoteLength() > time && visible(note.__n0e7515cdd1fae50105d1e11d()))
+                    {
+                        into.Add(note);
+                        hash = (hash ^ (ulong)note.GetHashCode()) * 1099511628211UL;
+                    }
+                }
+                return new Measurement4(hash ^ frame);
+            }
+
+            public void ibd()
+            {
+            }
+        }
+    }
+}
