@@ -89,18 +89,19 @@ namespace App
         /// <summary>The roll's drawing area.</summary>
         private readonly struct Gesture
         {
-            private readonly Rect area;
+            private readonly double span;
             private readonly double top;
             private readonly double bottom;
 
-            public Gesture(Rect area, double top, double bottom)
+            public Gesture(double span, double top, double bottom)
             {
-                this.area = area;
+                this.span = span;
                 this.top = top;
                 this.bottom = bottom;
             }
 
-            public Rect rio() => area;
+            /// <summary>The visible height of the roll.</summary>
+            public double rio() => span;
 
             public double riq() => top;
 
@@ -273,7 +274,7 @@ namespace App
         }
 
         /// <summary>Everything a caption overlay depends on.</summary>
-        private readonly record struct Layout(double End, ulong State, int Count, RenderMode Mode, int Track, ulong Frame, bool HasEdge, double Edge, double Left, double Right, double Offset, int Rows, double RowHeight, double Scale, Rect Area, double FontScale);
+        private readonly record struct Layout(double End, ulong State, int Count, RenderMode Mode, int Track, ulong Frame, bool HasEdge, double Edge, double Left, double Right, double Offset, int Rows, double RowHeight, double Scale, double Span, double FontScale);
 
         /// <summary>The note the roll holds under the pointer, from the notes in view.</summary>
         private sealed class Pool<T> where T : struct

@@ -249,6 +249,8 @@ namespace App
 
                 public static int agjq(TickPoint left, TickPoint right) => left.Seconds.CompareTo(right.Seconds);
 
+                public static int agjq(Sample2 left, Sample2 right) => left.GetOffset().CompareTo(right.GetOffset());
+
                 public static RetryOptions agjr(Clip clip) => clip.agqo();
 
                 public static CellKey agkg(Profile2 note) => NoteKey(note);

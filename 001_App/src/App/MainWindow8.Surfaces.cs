@@ -124,6 +124,21 @@ namespace App
             private double renderMs;
             private double longestFrameMs;
 
+            private double playheadX;
+            private double scrollX;
+            private double scrollY;
+
+            /// <summary>The playhead's x in the view.</summary>
+            public void ajaz(double x)
+            {
+                playheadX = x;
+                InvalidateVisual();
+            }
+
+            public void ajba(double horizontalOffset) => scrollX = horizontalOffset;
+
+            public void ajbb(double verticalOffset) => scrollY = verticalOffset;
+
             public void ajbc(TintedRect[] buffer, int itemCount)
             {
                 items = (TintedRect[])buffer.Clone();
@@ -137,6 +152,10 @@ namespace App
             {
                 double start = clock.Elapsed.TotalMilliseconds;
                 DrawBars(drawingContext, items, count);
+                if (playheadX >= 0d && playheadX <= ActualWidth)
+                {
+                    drawingContext.DrawRectangle(Brushes.OrangeRed, null, new Rect(playheadX, 0d, 1.5d, ActualHeight));
+                }
                 renderMs = clock.Elapsed.TotalMilliseconds - start;
                 double frame = start - lastFrameMs;
                 lastFrameMs = start;

@@ -38,7 +38,7 @@ namespace App
         internal sealed class Throttle { }
         internal sealed class Recorder { }
         internal sealed class Player { }
-        internal sealed class Pivot { }
+        
         internal sealed class Guide { }
         internal sealed class Gap { }
         internal sealed class Note { }
