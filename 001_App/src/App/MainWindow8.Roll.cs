@@ -323,5 +323,104 @@ namespace App
             {
             }
         }
+
+        /// <summary>Pixel geometry of the roll.</summary>
+        private static class GeometryHelper
+        {
+            /// <summary>Pixels a second at zoom 1.</summary>
+            private const double PixelsPerSecond = 100d;
+
+            /// <summary>The pixels a second of a zoom factor.</summary>
+            public static double pij(double zoom) => Math.Max(1e-07, zoom) * PixelsPerSecond;
+
+            /// <summary>The x of a time at a scale, plus an offset.</summary>
+            public static double pij(double seconds, double scale, double offset) => seconds * scale + offset;
+
+            /// <summary>The roll's drawing area from the heights around it.</summary>
+            public static Gesture pij(double rulerHeight, double headerHeight, double topSpacing, double bottomSpacing, double viewportHeight,
+                double? scrollerTop, double? scrollerHeight, double? indicatorTop, double? indicatorHeight, double scrollHeight)
+            {
+                double top = scrollerTop ?? indicatorTop ?? rulerHeight + headerHeight + topSpacing;
+                double span = scrollerHeight ?? indicatorHeight ?? Math.Max(1d, Math.Min(scrollHeight, viewportHeight - top - bottomSpacing));
+                return new Gesture(Math.Max(1d, span), top, top + Math.Max(1d, span));
+            }
+
+            /// <summary>A row's height for a font size.</summary>
+            public static double pik(float fontSize) => Math.Max(4d, fontSize + 4d);
+        }
+
+        /// <summary>Timing rules of the playback worker.</summary>
+        private static class OffsetMath
+        {
+            /// <summary>The playback offset for the time elapsed; a seek's easing is spent before time moves on.</summary>
+            public static double aljt(double elapsed, double easing) => Math.Max(0d, elapsed - Math.Max(0d, easing) * Math.Exp(-elapsed * 8d));
+
+            /// <summary>How much of a seek's easing is still to be spent.</summary>
+            public static double jdb(double elapsed, double easing) => Math.Max(0d, easing) * Math.Exp(-Math.Max(0d, elapsed) * 8d);
+
+            public static double jdb(double time) => time;
+
+            /// <summary>Whether an item is due.</summary>
+            public static bool jcz(double time, double now) => time <= now;
+
+            /// <summary>Whether an item is over already, allowing for the output latency.</summary>
+            public static bool jcz(double time, double now, double latencyMs) => time + Math.Max(0d, latencyMs) / 1000d < now;
+
+            public static double jda(double time) => time;
+
+            public static bool jda(double time, double now) => time <= now;
+
+            /// <summary>Whether a scheduled item is still on time, allowing for the output latency.</summary>
+            public static bool jda(double time, double now, double latencyMs) => time + Math.Max(0d, latencyMs) / 1000d >= now;
+        }
+
+        /// <summary>Grid steps and snapping of the roll.</summary>
+        private static class Layout2
+        {
+            /// <summary>The finest halving of a beat whose width stays at 12 pixels or more; a chosen step wins.</summary>
+            public static double iop(double ticksPerBeat, double? chosen, double width, double duration, double scale)
+            {
+                if (chosen.HasValue && chosen.Value > 0d)
+                {
+                    return chosen.Value;
+                }
+                double step = Math.Max(1d, width);
+                double pixels = duration / Interpolation.TicksPerSecond * scale;
+                while (step / 2d >= ticksPerBeat / 16d && pixels / 2d >= 12d)
+                {
+                    step /= 2d;
+                    pixels /= 2d;
+                }
+                return step;
+            }
+
+            /// <summary>The step to use: the chosen one, else the coarser of the fitted and the grid's.</summary>
+            public static double iop(double ticksPerBeat, double fitted, double grid, double? chosen) => chosen ?? Math.Max(fitted, grid);
+
+            /// <summary>Snaps a time to the nearest note edge of a track within tolerance pixels.</summary>
+            public static bool iop<T>(IReadOnlyList<Profile2> notes, int track, int from, double time, double scale, double tolerance, out double snapped)
+            {
+                snapped = time;
+                double best = Math.Max(0d, tolerance) / Math.Max(1e-07, scale);
+                bool found = false;
+                foreach (Profile2 note in notes)
+                {
+                    if (note.__n0e7515cdd1fae50105d1e11d() != track)
+                    {
+                        continue;
+                    }
+                    foreach (double edge in new[] { note.__nada6703ca9ab2d272d1badbb(), note.__nada6703ca9ab2d272d1badbb() + note.NoteLength() })
+                    {
+                        if (Math.Abs(edge - time) <= best)
+                        {
+                            best = Math.Abs(edge - time);
+                            snapped = edge;
+                            found = true;
+                        }
+                    }
+                }
+                return found;
+            }
+        }
     }
 }
