@@ -8,7 +8,7 @@ namespace App
     public sealed partial class MainWindow8
     {
         /// <summary>The compiled state of a document: its notes in seconds and its timeline lists.</summary>
-        private sealed class ModuleInfo
+        internal sealed class ModuleInfo
         {
             public ModuleInfo(ImmutableArray<ViewOptions2> views, ImmutableArray<Operation> operations, ImmutableArray<Fragment> fragments, ImmutableArray<Block> blocks, ulong identity)
             {
@@ -30,6 +30,28 @@ namespace App
             private ulong Identity { get; }
 
             public ulong GetIdentityHash() => Identity;
+
+            /// <summary>The state as text: one line per note (seconds, length, track, note, velocity, program), then the timeline lists.</summary>
+            public IEnumerable<string> ToDump()
+            {
+                var culture = System.Globalization.CultureInfo.InvariantCulture;
+                foreach (ViewOptions2 view in Views)
+                {
+                    yield return string.Format(culture, "note {0:0.###} {1:0.###} {2} {3} {4} {5}", view.GetTime(), view.GetDuration(), view.GetVoice(), view.GetNote(), view.GetVelocity(), view.GetProgram());
+                }
+                foreach (Operation operation in Operations)
+                {
+                    yield return string.Format(culture, "tempo {0} {1}", operation.GetDuration(), operation.GetKind());
+                }
+                foreach (Fragment fragment in Fragments)
+                {
+                    yield return string.Format(culture, "signature {0} {1}/{2}", fragment.Tick, fragment.Beats, fragment.Unit);
+                }
+                foreach (Block block in Blocks)
+                {
+                    yield return string.Format(culture, "marker {0} {1}", block.Tick, block.Text);
+                }
+            }
         }
 
         /// <summary>Compiles a document's captions and timeline lists.</summary>
