@@ -20,11 +20,30 @@ public sealed class AppSettings
     /// <summary>The interface culture's name; empty follows the system.</summary>
     public string qa4fe65264ef7 { get; set; } = string.Empty;
 
-    /// <summary>Set once the start-up checks have passed for this profile; later starts skip them.</summary>
+    /// <summary>Skips the start-up check on running programs and the update step.</summary>
     public bool q84b1c9e3cc08 { get; set; }
+
+    /// <summary>The zone code the start-up check last passed with.</summary>
+    public string q6f0e3452ed3f { get; set; } = string.Empty;
 
     /// <summary>The text and icon scale of the overlay rows.</summary>
     public double DisplayScale { get; set; } = 1.0;
+
+    /// <summary>The server address that overrides the zone's.</summary>
+    public ServerAddress q7a7f131fbc9b { get; set; } = new ServerAddress();
+
+    /// <summary>The poll switch: keeps the status poll running.</summary>
+    public PollSettings q72244ea575fa { get; set; } = new PollSettings();
+
+    /// <summary>The tasks whose titles the schedule editor names.</summary>
+    public List<TaskInfo> q025af52deeda { get; set; } = new List<TaskInfo>();
+
+    /// <summary>The schedule editor's saved export settings.</summary>
+    public ExportSettings? Export { get; set; }
+
+    public ExportSettings? akgr() => Export;
+
+    public void euh(ExportSettings export) => Export = export;
 
     /// <summary>The toolbar's saved settings.</summary>
     public ServerSettings Server { get; set; } = new ServerSettings();
@@ -64,6 +83,9 @@ public sealed class AppSettings
 
     public int ListenPort { get; set; }
 
+    /// <summary>Part of a capture device's name or description; empty lets every device be probed.</summary>
+    public string DeviceFilter { get; set; } = string.Empty;
+
     /// <summary>The port a check falls back to when the entered one is not a valid port.</summary>
     public int DefaultPort { get; set; } = 16000;
 
@@ -80,6 +102,21 @@ public sealed class AppSettings
     public int ReadInt(string section, string key)
     {
         return sections.TryGetValue(section, out Dictionary<string, int>? values) && values.TryGetValue(key, out int value) ? value : 0;
+    }
+
+    /// <summary>The numbers saved in a section.</summary>
+    public IEnumerable<int> ReadValues(string section)
+    {
+        return sections.TryGetValue(section, out Dictionary<string, int>? values) ? values.Values : Enumerable.Empty<int>();
+    }
+
+    /// <summary>
+    /// Whether the number saved under section and key is code; a key that is not saved matches no
+    /// code, not even 0.
+    /// </summary>
+    public bool euh(uint code, string section, string key)
+    {
+        return sections.TryGetValue(section, out Dictionary<string, int>? values) && values.TryGetValue(key, out int value) && (uint)value == code;
     }
 
     public void WriteInt(string section, string key, int value)
@@ -156,4 +193,16 @@ public sealed class Descriptor
     public string Name { get; set; } = string.Empty;
 
     public override string ToString() => Name;
+}
+
+/// <summary>A server address; empty uses the zone's.</summary>
+public sealed class ServerAddress
+{
+    public string qc9d55d47050c { get; set; } = string.Empty;
+}
+
+/// <summary>Whether the status poll keeps running.</summary>
+public sealed class PollSettings
+{
+    public bool q2ba6f1c5cbe3 { get; set; }
 }
