@@ -14,6 +14,15 @@ namespace App
         /// <summary>Id of a record waiting to be highlighted; nothing sets it yet.</summary>
         private string pendingGroupId = string.Empty;
 
+        /// <summary>Whether the host reports its patch installed; the title bar shows it.</summary>
+        public bool IsRunning { get; private set; }
+
+        public void SetRunning(bool running)
+        {
+            IsRunning = running;
+            RaisePropertyChanged(nameof(IsRunning));
+        }
+
         private void StartRefreshTimer(object? sender, RoutedEventArgs e) => refreshTimer.Start();
 
         private void StopRefreshTimer(object? sender, EventArgs e) => refreshTimer.Stop();
