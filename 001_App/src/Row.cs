@@ -1,6 +1,2 @@
-/// <summary>
-/// One row of the Battlesheet window's stats (MainWindow9's alerts).
-/// </summary>
-public sealed class Row
-{
-}
+// The Battlesheet window's rows (MainWindow9's alerts) are the ranked stats entries.
+global using Row = MetricSample2;

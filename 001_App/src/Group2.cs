@@ -1,0 +1,6 @@
+/// <summary>
+/// A group of items.
+/// </summary>
+public sealed class Group2
+{
+}

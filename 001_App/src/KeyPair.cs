@@ -1,0 +1,6 @@
+/// <summary>
+/// A key and its value.
+/// </summary>
+public sealed class KeyPair
+{
+}

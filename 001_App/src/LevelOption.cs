@@ -1,0 +1,6 @@
+/// <summary>
+/// A level to choose.
+/// </summary>
+public sealed class LevelOption
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A record of an item group.
+/// </summary>
+public sealed class Record2
+{
+}
