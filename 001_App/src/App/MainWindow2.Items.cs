@@ -97,3 +97,46 @@ namespace App
         public string amua() => patchPath;
     }
 }
+
+namespace App
+{
+    // Types the main window's nested records hold; the code reads no members of them.
+    public sealed class UsageRecord
+    {
+    }
+
+    public sealed class HotkeyAction
+    {
+    }
+
+    public sealed class FileSizeEntry
+    {
+    }
+
+    public sealed class Worker
+    {
+    }
+
+    public sealed class Checkpoint2
+    {
+    }
+
+    public sealed class ui
+    {
+    }
+
+    public sealed class SeriesBundle
+    {
+    }
+
+    public sealed class DocumentLoader
+    {
+    }
+
+    public static class KeywordTables
+    {
+        public sealed class Header
+        {
+        }
+    }
+}
