@@ -27,4 +27,16 @@ public sealed class AppSettings
 
     /// <summary>The folder of the data cache; empty takes the default.</summary>
     public string DataPath { get; set; } = string.Empty;
+
+    /// <summary>The party roster the overlay can list (by name, in roster order).</summary>
+    public PartySettings Party { get; set; } = new PartySettings();
+
+    /// <summary>The per-id overlays show as tool windows (no taskbar button).</summary>
+    public bool UseToolWindows { get; set; }
+}
+
+/// <summary>The party roster: one Setting (Name) per member.</summary>
+public sealed class PartySettings
+{
+    public System.Collections.Generic.List<Setting> Members { get; set; } = new System.Collections.Generic.List<Setting>();
 }

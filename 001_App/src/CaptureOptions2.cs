@@ -45,4 +45,21 @@ public sealed class CaptureOptions2
     public bool qe0f9d9b80cd2 { get; set; }
 
     public bool qbf9339bf5ccf { get; set; }
+
+    /// <summary>A per-id overlay's lane: the channel (Prefix) and name (Suffix) it shows for; blank is any.</summary>
+    public string Prefix { get; set; } = string.Empty;
+
+    public string Suffix { get; set; } = string.Empty;
+
+    /// <summary>A per-id overlay stays topmost while locked or compact (IsVisible).</summary>
+    public bool IsLocked { get; set; }
+
+    public bool IsVisible { get; set; }
+
+    /// <summary>A per-id overlay's saved place and scale; no place keeps the default one.</summary>
+    public double? Left { get; set; }
+
+    public double? Top { get; set; }
+
+    public double Scale { get; set; } = 1.0;
 }

@@ -97,4 +97,7 @@ public sealed class RenderSettings
     public int GetRequiredLevel() => RequiredLevel;
     public IReadOnlyList<string> GetSources() => Sources;
     public string GetExportText() => ExportText;
+
+    /// <summary>The name's title, before the first separator.</summary>
+    public string GetShortName() => (Name ?? string.Empty).Split(StringTable.Get(-943357568), 2)[0];
 }

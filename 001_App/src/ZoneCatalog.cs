@@ -18,4 +18,10 @@ public static class ZoneCatalog
     {
         return GetDefault();
     }
+
+    /// <summary>A zone code as keys use it: trimmed and upper-case; null is empty.</summary>
+    public static string Normalize(string? code)
+    {
+        return (code ?? string.Empty).Trim().ToUpperInvariant();
+    }
 }
