@@ -16,20 +16,26 @@ public sealed class AudioEngineTests : IDisposable
     readonly string dir = Directory.CreateTempSubdirectory("engine").FullName;
     readonly string bank;
 
-    // Program 0, not an active group, so note n plays the sample at n + 12: a 2 s sine of 440 Hz
-    // rooted at 69 sounds at 440 Hz for note 57.
-    public AudioEngineTests()
+    // Program 0, not an active group, so note n plays a sample at n + 12: 2 s sines rooted at 69,
+    // of 440 Hz (so note 57 sounds at 440 Hz) and, in a second bank, also of 880 Hz.
+    public AudioEngineTests() => bank = Bank("bank.zip", 440);
+
+    string Bank(string name, params int[] hz)
     {
-        bank = Path.Combine(dir, "bank.zip");
-        using ZipArchive zip = ZipFile.Open(bank, ZipArchiveMode.Create);
+        string path = Path.Combine(dir, name);
+        using ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create);
         var catalog = new
         {
-            Groups = new[] { new { Identifier = 0, IsActive = false, Codes = new[] { 0 } } },
-            Instruments = new[] { new { Title = "sine", Description = "sine.raw", Tag = "", Width = 69, Height = 0, Depth = 127, X = 1, Y = Rate, Z = 32 } },
+            Groups = new[] { new { Identifier = 0, IsActive = false, Codes = hz.Select((_, i) => i).ToArray() } },
+            Instruments = hz.Select(f => new { Title = $"{f}", Description = $"{f}.raw", Tag = "", Width = 69, Height = 0, Depth = 127, X = 1, Y = Rate, Z = 32 }),
         };
         using (Stream s = zip.CreateEntry(SongData.CatalogEntry).Open()) JsonSerializer.Serialize(s, catalog);
-        using (Stream s = zip.CreateEntry("sine.raw").Open())
-            foreach (float v in Sine(440, 2.0)) s.Write(BitConverter.GetBytes(v));
+        foreach (int f in hz)
+        {
+            using Stream s = zip.CreateEntry($"{f}.raw").Open();
+            foreach (float v in Sine(f, 2.0)) s.Write(BitConverter.GetBytes(v));
+        }
+        return path;
     }
 
     public void Dispose() { try { Directory.Delete(dir, true); } catch (IOException) { } }
@@ -49,7 +55,9 @@ public sealed class AudioEngineTests : IDisposable
     static AudioEngine.NoteEvent On(double t, int note) => new(t, true, 1, 0, note, 127, 15, 64);
     static AudioEngine.NoteEvent Off(double t) => new(t, false, 1, 0, 0, 0, 0, 64);
 
-    float[] Render(params AudioEngine.NoteEvent[] events)
+    float[] Render(params AudioEngine.NoteEvent[] events) => Render(bank, events);
+
+    static float[] Render(string bank, params AudioEngine.NoteEvent[] events)
     {
         Assert.True(new AudioEngine().RenderSong(bank, events, Rate, 0.1, null!, CancellationToken.None, out float[] samples));
         return samples;
@@ -86,6 +94,15 @@ public sealed class AudioEngineTests : IDisposable
 
         Assert.InRange(Hz(samples, 0.1, 0.45), 430, 450);
         Assert.InRange(Hz(samples, 0.55, 0.65), 860, 900);
+    }
+
+    [Fact]
+    public void Samples_that_cover_the_same_key_take_turns()
+    {
+        float[] samples = Render(Bank("two.zip", 440, 880), On(0, 57), Off(0.3), On(0.4, 57), Off(0.7));
+
+        Assert.InRange(Hz(samples, 0.05, 0.25), 430, 450);
+        Assert.InRange(Hz(samples, 0.45, 0.65), 860, 900);
     }
 
     [Fact]
@@ -150,6 +167,7 @@ public sealed class AudioEngineTests : IDisposable
         Assert.Equal(0.16, AudioEngine.TicksToSeconds(960, 0, 160), 9);
         Assert.Equal(2.0, new AudioEngine().GetSecondsForTicks(1920, 60), 9);
         Assert.Equal(2f, AudioEngine.GetPitchRatio(72, 60), 4);
+        Assert.Single(Live(out _).ListPresets());
 
         IReadOnlyList<int[]> orders = AudioEngine.GenerateShuffledOrders(2, 20, 7);
         for (int i = 0; i < orders.Count; i++)
@@ -157,5 +175,45 @@ public sealed class AudioEngineTests : IDisposable
             Assert.Equal([0, 1], orders[i].Order());
             if (i > 0) Assert.NotEqual(orders[i - 1][1], orders[i][0]);
         }
+    }
+}
+
+// SceneRenderer needs a Direct3D device, which Linux lacks; its geometry builders need none, so
+// one frame's dynamic layer (bands and playhead) is built through them directly.
+public sealed class SceneRendererTests
+{
+    const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+    static FrameState Roll(float playheadX, params TintedRect[] bands) => new(
+        new Vortice.Mathematics.Color4(0, 0, 0, 1), 20, 20, 0, 100, 80, 0, 0, playheadX, 24, 96, 10,
+        [], 0, [], 0, [], 0, [], 0, [], 0, false, "", "", PanelKind.Roll, 0, 127, 0, 127, -1, 0, 0, bands, bands.Length, 1, 1, 1);
+
+    static int DynamicVertices(FrameState state)
+    {
+        var renderer = new SceneRenderer();
+        typeof(SceneRenderer).GetField("_viewportWidth", Private)!.SetValue(renderer, 200);
+        typeof(SceneRenderer).GetField("_viewportHeight", Private)!.SetValue(renderer, 100);
+        typeof(SceneRenderer).GetMethod("BuildDynamicLayer", Private)!.Invoke(renderer, [state]);
+        return (int)typeof(SceneRenderer).GetField("_vertexCount", Private)!.GetValue(renderer)!;
+    }
+
+    [Fact]
+    public void A_band_is_a_rounded_shape_clipped_to_the_content_and_the_playhead_a_bar_or_an_arrow()
+    {
+        var color = new Vortice.Mathematics.Color4(1, 1, 1, 1);
+        // Two bars and five slice pairs of six vertices, then six for the playhead.
+        Assert.Equal(78, DynamicVertices(Roll(50, new TintedRect(10, 30, 40, 10, color))));
+        // Off to the right the playhead is a three-vertex arrow; a band above the content is clipped away.
+        Assert.Equal(3, DynamicVertices(Roll(500, new TintedRect(10, 0, 40, 10, color))));
+    }
+
+    [Fact]
+    public void Without_a_device_the_renderer_does_not_start_and_draws_nothing()
+    {
+        var renderer = new SceneRenderer();
+        Assert.False(renderer.Initialize(IntPtr.Zero, 200, 100));
+        Assert.False(renderer.IsReady());
+        renderer.Clear(new Vortice.Mathematics.Color4(0, 0, 0, 1));
+        Assert.Equal(0, renderer.GetTextDrawCount());
     }
 }
