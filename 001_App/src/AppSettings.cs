@@ -66,6 +66,9 @@ public sealed class AppSettings
 
     public bool ShowHidden { get; set; }
 
+    /// <summary>The ranked tables list only units with a known name.</summary>
+    public bool IsDriverSelectionMode { get; set; }
+
     public int Mode { get; set; }
 
     public int ListenPort { get; set; }

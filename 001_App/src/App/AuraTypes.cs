@@ -47,13 +47,13 @@ public sealed class CacheRecord
 
     public uint DisplayPid { get; set; }
 
-    public long MaxCount { get; set; }
+    public uint MaxCount { get; set; }
 
-    public long Length { get; set; }
+    public uint Length { get; set; }
 
     public bool IsChecked { get; set; }
 
-    public long Count { get; set; }
+    public int Count { get; set; }
 
     public Rule? Rules { get; set; }
 

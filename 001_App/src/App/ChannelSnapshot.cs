@@ -46,7 +46,7 @@ public sealed partial class Candidate
 
     public long Size { get; set; }
 
-    public long Revision { get; set; }
+    public int Revision { get; set; }
 
     public uint GetId() => VersionId;
 

@@ -99,7 +99,6 @@ namespace App
 
         // The overlays: tracked ids, lanes, sticky badge keys, names and the refresh flags.
         private readonly List<uint> itemIds = new();
-        private readonly Dictionary<uint, int> queueCounts = new();
         private readonly Dictionary<uint, ServiceMode> serviceModes = new();
         private readonly Dictionary<string, byte> alertKeys = new(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, byte> ignoreFlags = new(StringComparer.OrdinalIgnoreCase);
@@ -1020,7 +1019,7 @@ namespace App
         }
 
         /// <summary>The recent hit records: which target a unit hit last.</summary>
-        private sealed class RecentSamples
+        private sealed partial class RecentSamples
         {
             private readonly List<PlayerProfile> samples = new();
 
