@@ -62,7 +62,6 @@ namespace App
         private bool hasOverride;
         private bool compactView;
         private bool isRefreshing;
-        private DateTime lastCheck;
         private DateTime lastFlush;
         private uint currentBookId;
         private uint currentRevision;
