@@ -48,7 +48,6 @@ namespace App
         // The session's data and the grid snapshot it was last shown as.
         private readonly Dictionary<uint, ChannelSnapshot> snapshots = new();
         private readonly Dictionary<uint, Candidate> channelsById = new();
-        private readonly Dictionary<uint, RenderSettings> channels = new();
         private readonly Dictionary<uint, string> namesById = new();
         private readonly Dictionary<uint, string> channelNames = new();
         private readonly Dictionary<string, CacheRecord> recordsByKey = new();
