@@ -5,6 +5,7 @@ public static class Defaults
 {
     private static string mode = string.Empty;
     private static int columnCount = 5;
+    private static int extraCount = 4;
 
     public static void Configure(string regionMode) => mode = regionMode ?? string.Empty;
 
@@ -13,4 +14,9 @@ public static class Defaults
     public static string Configure() => mode;
 
     public static int GetConfiguredLimit() => columnCount;
+
+    /// <summary>The number of extra task choices: the catalog's extra items, 4 (the fixed ones) until it is ready.</summary>
+    public static void ConfigureExtra(int count) => extraCount = count;
+
+    public static int GetConfiguredExtraLimit() => extraCount;
 }

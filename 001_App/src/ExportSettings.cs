@@ -83,6 +83,7 @@ public sealed class Catalog4
     private readonly IReadOnlyList<Endpoint> primaryItems;
     private readonly IReadOnlyList<Endpoint> secondaryItems;
     private readonly IReadOnlyList<Endpoint> extraItems;
+    private readonly Dictionary<long, RequestInfo2> requests = new();
 
     public Catalog4(IReadOnlyList<Endpoint> endpoints, IReadOnlyList<Endpoint> primaryItems, IReadOnlyList<Endpoint> secondaryItems, IReadOnlyList<Endpoint> extraItems)
     {
@@ -101,6 +102,9 @@ public sealed class Catalog4
     public IReadOnlyList<Endpoint> GetSecondaryItems() => secondaryItems;
 
     public IReadOnlyList<Endpoint> GetExtraItems() => extraItems;
+
+    /// <summary>The quests, by id.</summary>
+    public Dictionary<long, RequestInfo2> ajzw() => requests;
 }
 
 /// <summary>The day and week boundaries of one instant; a new value means the day part rolled over.</summary>
