@@ -20,8 +20,11 @@ public sealed class AppSettings
     /// <summary>The interface culture's name; empty follows the system.</summary>
     public string qa4fe65264ef7 { get; set; } = string.Empty;
 
-    /// <summary>Set once the start-up checks have passed for this profile; later starts skip them.</summary>
+    /// <summary>Skips the start-up check on running programs and the update step.</summary>
     public bool q84b1c9e3cc08 { get; set; }
+
+    /// <summary>The zone code the start-up check last passed with.</summary>
+    public string q6f0e3452ed3f { get; set; } = string.Empty;
 
     /// <summary>The text and icon scale of the overlay rows.</summary>
     public double DisplayScale { get; set; } = 1.0;
@@ -64,6 +67,9 @@ public sealed class AppSettings
 
     public int ListenPort { get; set; }
 
+    /// <summary>Part of a capture device's name or description; empty lets every device be probed.</summary>
+    public string DeviceFilter { get; set; } = string.Empty;
+
     /// <summary>The port a check falls back to when the entered one is not a valid port.</summary>
     public int DefaultPort { get; set; } = 16000;
 
@@ -88,6 +94,15 @@ public sealed class AppSettings
     public int ReadInt(string section, string key)
     {
         return sections.TryGetValue(section, out Dictionary<string, int>? values) && values.TryGetValue(key, out int value) ? value : 0;
+    }
+
+    /// <summary>
+    /// Whether the number saved under section and key is code; a key that is not saved matches no
+    /// code, not even 0.
+    /// </summary>
+    public bool euh(uint code, string section, string key)
+    {
+        return sections.TryGetValue(section, out Dictionary<string, int>? values) && values.TryGetValue(key, out int value) && (uint)value == code;
     }
 
     public void WriteInt(string section, string key, int value)
