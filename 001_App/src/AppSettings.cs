@@ -93,14 +93,6 @@ public sealed class AppSettings
 
     public int HostPort { get; set; }
 
-    /// <summary>The timer board's state (ScheduleWindow's records and checklists).</summary>
-    [System.Text.Json.Serialization.JsonInclude]
-    private ExportSettings? board;
-
-    public ExportSettings? akgr() => board;
-
-    public void euh(ExportSettings value) => board = value;
-
     public IEnumerable<string> GetEntries()
     {
         return entries;
