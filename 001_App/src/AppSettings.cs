@@ -51,6 +51,12 @@ public sealed class AppSettings
     /// <summary>The folder of the data cache; empty takes the default.</summary>
     public string DataPath { get; set; } = string.Empty;
 
+    /// <summary>The party roster the overlay can list (by name, in roster order).</summary>
+    public PartySettings Party { get; set; } = new PartySettings();
+
+    /// <summary>The per-id overlays show as tool windows (no taskbar button).</summary>
+    public bool UseToolWindows { get; set; }
+
     /// <summary>The settings window reads the report settings under this name.</summary>
     public ReportSettings Preferences
     {
@@ -78,6 +84,9 @@ public sealed class AppSettings
     public bool IsLocked { get; set; }
 
     public bool ShowHidden { get; set; }
+
+    /// <summary>The ranked tables list only units with a known name.</summary>
+    public bool IsDriverSelectionMode { get; set; }
 
     public int Mode { get; set; }
 
@@ -193,6 +202,12 @@ public sealed class Descriptor
     public string Name { get; set; } = string.Empty;
 
     public override string ToString() => Name;
+}
+
+/// <summary>The party roster: one Setting (Name) per member.</summary>
+public sealed class PartySettings
+{
+    public List<Setting> Members { get; set; } = new List<Setting>();
 }
 
 /// <summary>A server address; empty uses the zone's.</summary>
