@@ -321,7 +321,7 @@ namespace App
                 .ToList();
 
             /// <summary>The sound bank the player loads.</summary>
-            public static string oxx() => Path.Combine(Folder, "bank.sf2");
+            public static string oxx() => Path.Combine(Folder, "bank.zip");
         }
 
         /// <summary>Folders under the program's data folder.</summary>
