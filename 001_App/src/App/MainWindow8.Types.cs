@@ -57,7 +57,6 @@ namespace App
         internal readonly partial struct PlacementRecord { }
         internal readonly partial struct DeviceId { }
         internal sealed partial class NoteFormatter { }
-        internal sealed partial class LayoutGroup { }
         internal sealed partial class ItemSet2 { }
     }
 
