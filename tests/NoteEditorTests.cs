@@ -140,4 +140,30 @@ public class NoteEditorTests
         Assert.False(PairMatcher.qsu(original, "l8 c d e f"));
         Assert.Equal(new[] { "c4", " ", "d", "<", "e8." }, PairMatcher.StringSplitter.qzm("c4 d<e8.").ToArray());
     }
+
+    [Fact]
+    public void LegacyProjectLoadsWithImportOptionsAndFillsGaps()
+    {
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".json");
+        try
+        {
+            File.WriteAllText(path, "{\"owner\":\"old\",\"steps\":[{\"title\":\"a\",\"enabled\":true,\"caption\":\"c d\"},{\"title\":\"b\",\"enabled\":false}],\"items\":[{\"lifetimeTicks\":0,\"idleSeconds\":90}]}");
+
+            AppDocument all = LookupCache.Load(path, new ScanState(), null);
+            Assert.Equal("old", all.Owner);
+            Assert.Equal(2, all.Steps.Count);
+            Assert.NotNull(all.Links);
+            Assert.Equal(90, Assert.Single(all.Items).IdleSeconds);
+
+            Assert.True(LookupCache.TryLoad(path, new ScanState { KeepMuted = false, KeepTempo = false }, out AppDocument cached));
+            Assert.Equal("a", Assert.Single(cached.Steps).Title);
+            Assert.Empty(cached.Items);
+            // The cache hands out copies: the first load is untouched.
+            Assert.Equal(2, all.Steps.Count);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
 }
