@@ -468,9 +468,11 @@ public sealed partial class MainWindow9
 		}
 	}
 
-	private static string FormatConnectionEntry(KeyValuePair<uint, long> entry)
+	/// <summary>One id of the tooltip's top list: its label from the buckets (or the id) and its total.</summary>
+	private string FormatConnectionEntry(KeyValuePair<uint, long> entry)
 	{
-		return $"{entry.Key}: {FormatValue(entry.Value)}";
+		string label = pendingRequests.Select(n => n.GetLabelsById()).FirstOrDefault(n => n.ContainsKey(entry.Key))?[entry.Key] ?? entry.Key.ToString();
+		return $"{label}: {FormatValue(entry.Value)}";
 	}
 
 	// The handlers Connect wires.
