@@ -17,6 +17,9 @@ internal readonly partial struct Profile2
     /// <summary>The caption (input box) the note is written in.</summary>
     public int __n0e7515cdd1fae50105d1e11d() => currentPlayers;
 
+    /// <summary>The track (script index) the note belongs to.</summary>
+    public int NoteTrack() => totalPlayers;
+
     /// <summary>The note's row (its pitch).</summary>
     public int __need817a507cbbbccf8f9454f() => roomsOpen;
 

@@ -140,27 +140,6 @@ namespace App
             public int amcd() => mode;
         }
 
-        /// <summary>A marker of the roll: its start and length.</summary>
-        private readonly struct Sample3
-        {
-            private readonly double start;
-            private readonly double length;
-
-            public Sample3(double start, double length)
-            {
-                this.start = start;
-                this.length = length;
-            }
-
-            public double ajzi() => start;
-
-            public double dwp() => length;
-
-            public Sample3 dwo(double value) => new(value, length);
-
-            public Sample3 dwp(double value) => new(start, value);
-        }
-
         /// <summary>A region of the roll: its start and length.</summary>
         private readonly struct Range2
         {
@@ -421,6 +400,124 @@ namespace App
                 }
                 return found;
             }
+        }
+
+        /// <summary>The time window a pixel window covers, widened by a margin in pixels.</summary>
+        private static class wx
+        {
+            public static ot jpa(double startPixels, double endPixels, double scale, double minTime, double marginPixels)
+            {
+                double pixelsPerSecond = Math.Max(1e-07, scale);
+                double first = Math.Max(minTime, (startPixels - Math.Max(0d, marginPixels)) / pixelsPerSecond);
+                double last = Math.Max(first, (endPixels + Math.Max(0d, marginPixels)) / pixelsPerSecond);
+                return new ot(first, last);
+            }
+        }
+
+        /// <summary>Scrolling while the pointer is held near an edge of the roll.</summary>
+        private static class aft
+        {
+            /// <summary>The offset moves by how far the pointer is inside the margin of either edge; it never goes below 0.</summary>
+            public static oi lxo(double x, double width, double offset, double margin)
+            {
+                double step = 0d;
+                if (x < margin)
+                {
+                    step = x - margin;
+                }
+                else if (x > width - margin)
+                {
+                    step = x - (width - margin);
+                }
+                double next = Math.Max(0d, offset + step);
+                return new oi(next, Math.Abs(next - offset) > 1e-09);
+            }
+        }
+
+        /// <summary>Tokens and hashes that tell the overlay's frames apart.</summary>
+        private static class tt
+        {
+            /// <summary>The next frame token.</summary>
+            public static ulong itz(ulong token) => unchecked(token + 1UL);
+
+            /// <summary>An FNV-1a hash of the note under the pointer or of the notes sounding.</summary>
+            public static ulong itz<T>(T? single, IReadOnlyList<T>? list) where T : struct
+            {
+                ulong hash = 1469598103934665603UL;
+                if (single.HasValue)
+                {
+                    hash = unchecked((hash ^ (ulong)single.Value.GetHashCode()) * 1099511628211UL);
+                }
+                if (list != null)
+                {
+                    for (int i = 0; i < list.Count; i++)
+                    {
+                        hash = unchecked((hash ^ (ulong)list[i].GetHashCode()) * 1099511628211UL);
+                    }
+                }
+                return hash;
+            }
+        }
+
+        /// <summary>What the roll's overlay draws and how many entries that takes.</summary>
+        private static class axb
+        {
+            /// <summary>Without notes nothing is highlighted; a chosen track highlights its one note, otherwise every sounding note is.</summary>
+            public static RenderMode qmz(bool isPlaying, int track, ImmutableArray<Profile2> notes)
+            {
+                if (notes.IsDefaultOrEmpty)
+                {
+                    return default;
+                }
+                return track >= 0 && !isPlaying ? RenderMode.qf1f354675c02 : RenderMode.q6b588a4ce435;
+            }
+
+            /// <summary>The entries of the highlighted notes.</summary>
+            public static int qmz(bool hasSingle, int listCount) => (hasSingle ? 1 : 0) + Math.Max(0, listCount);
+
+            /// <summary>All overlay entries of a frame.</summary>
+            public static int qmz(int noteCount, int textCount, bool hasHovered, bool hasEdge, bool isDragging, int selectedCount, bool hasRect)
+            {
+                int count = Math.Max(0, noteCount) + Math.Max(0, textCount) + (hasHovered ? 1 : 0) + (hasEdge ? 1 : 0);
+                if (isDragging)
+                {
+                    count += Math.Max(0, selectedCount) + (hasRect ? 1 : 0);
+                }
+                return count;
+            }
+        }
+
+        /// <summary>The overlay's entry buffer.</summary>
+        private static class atv
+        {
+            /// <summary>Grows the buffer to hold at least count entries; it never shrinks.</summary>
+            public static void pum(ref TintedRect[] buffer, int count)
+            {
+                if (buffer == null || buffer.Length < count)
+                {
+                    Array.Resize(ref buffer, Math.Max(count, (buffer?.Length ?? 0) * 2));
+                }
+            }
+        }
+
+        /// <summary>The colours of the tracks.</summary>
+        private static class ColorPalette
+        {
+            private static readonly (byte, byte, byte)[] Colors =
+            {
+                (86, 156, 214), (220, 120, 90), (120, 200, 120), (206, 145, 220),
+                (230, 200, 90), (90, 200, 200), (240, 130, 170), (160, 160, 240),
+            };
+
+            /// <summary>The colour of a track; the list repeats, and a negative index counts as 0.</summary>
+            public static (byte, byte, byte) jdo(int index) => Colors[Math.Max(0, index) % Colors.Length];
+        }
+
+        /// <summary>The keys that select notes.</summary>
+        private static class CellKeys
+        {
+            /// <summary>A note's key: its caption, line 0 and where its text starts.</summary>
+            public static CellKey pue(Profile2 note) => new(note.__n0e7515cdd1fae50105d1e11d(), 0, note.__nae31926d1310c0c1087a24b2());
         }
     }
 }
