@@ -14,8 +14,7 @@ namespace App
         // and daily (-943355817).
         private static readonly string[] categoryNames = { StringTable.obq(-943355862), StringTable.obq(-943355844), StringTable.obq(-943355817) };
 
-        /// <summary>The quest catalog and the session (character) the sync counts for.</summary>
-        private Catalog4? catalog;
+        /// <summary>The session (character) the sync counts for; the catalog is MainWindow2.State.cs's.</summary>
         private CacheEntry? activeSession;
 
         private readonly Dictionary<long, CachedItem> cachedItems = new();
