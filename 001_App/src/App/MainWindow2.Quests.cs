@@ -57,6 +57,12 @@ namespace App
             return record;
         }
 
+        /// <summary>The session's server (room): the name of its slot.</summary>
+        private static string tmn(CacheEntry session)
+        {
+            return Translations.Resolve(session.aoej());
+        }
+
         /// <summary>Whether the session is the character with this name (case ignored) and slot.</summary>
         private static bool IsSameRecord(CacheEntry session, string? name, int slot)
         {
