@@ -85,6 +85,9 @@ public sealed class AppSettings
 
     public bool ShowHidden { get; set; }
 
+    /// <summary>The ranked tables list only units with a known name.</summary>
+    public bool IsDriverSelectionMode { get; set; }
+
     public int Mode { get; set; }
 
     public int ListenPort { get; set; }
@@ -201,6 +204,12 @@ public sealed class Descriptor
     public override string ToString() => Name;
 }
 
+/// <summary>The party roster: one Setting (Name) per member.</summary>
+public sealed class PartySettings
+{
+    public List<Setting> Members { get; set; } = new List<Setting>();
+}
+
 /// <summary>A server address; empty uses the zone's.</summary>
 public sealed class ServerAddress
 {
@@ -211,10 +220,4 @@ public sealed class ServerAddress
 public sealed class PollSettings
 {
     public bool q2ba6f1c5cbe3 { get; set; }
-}
-
-/// <summary>The party roster: one Setting (Name) per member.</summary>
-public sealed class PartySettings
-{
-    public List<Setting> Members { get; set; } = new List<Setting>();
 }

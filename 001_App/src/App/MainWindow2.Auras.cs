@@ -48,7 +48,6 @@ namespace App
         // The session's data and the grid snapshot it was last shown as.
         private readonly Dictionary<uint, ChannelSnapshot> snapshots = new();
         private readonly Dictionary<uint, Candidate> channelsById = new();
-        private readonly Dictionary<uint, RenderSettings> channels = new();
         private readonly Dictionary<uint, string> namesById = new();
         private readonly Dictionary<uint, string> channelNames = new();
         private readonly Dictionary<string, CacheRecord> recordsByKey = new();
@@ -62,7 +61,6 @@ namespace App
         private bool hasOverride;
         private bool compactView;
         private bool isRefreshing;
-        private DateTime lastCheck;
         private DateTime lastFlush;
         private uint currentBookId;
         private uint currentRevision;
@@ -99,7 +97,6 @@ namespace App
 
         // The overlays: tracked ids, lanes, sticky badge keys, names and the refresh flags.
         private readonly List<uint> itemIds = new();
-        private readonly Dictionary<uint, int> queueCounts = new();
         private readonly Dictionary<uint, ServiceMode> serviceModes = new();
         private readonly Dictionary<string, byte> alertKeys = new(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, byte> ignoreFlags = new(StringComparer.OrdinalIgnoreCase);
@@ -1020,7 +1017,7 @@ namespace App
         }
 
         /// <summary>The recent hit records: which target a unit hit last.</summary>
-        private sealed class RecentSamples
+        private sealed partial class RecentSamples
         {
             private readonly List<PlayerProfile> samples = new();
 
