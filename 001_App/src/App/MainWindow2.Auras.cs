@@ -129,21 +129,6 @@ namespace App
             return brush;
         }
 
-        /// <summary>Wires the countdown, warning, refresh and panel timers to their ticks.</summary>
-        private void HookOverlayTimers()
-        {
-            countdownTimer.Tick += (_, _) => CompleteCountdown();
-            warningTimer.Tick += (_, _) => CheckWarningTimer();
-            panelTimer.Tick += (_, _) => RefreshPanels();
-            refreshTimer.Tick += (_, _) =>
-            {
-                if (isRefreshing)
-                {
-                    RefreshGrid(activeSink, false);
-                }
-            };
-        }
-
         // ---- Countdown and readiness ----
 
         /// <summary>Ends the countdown and the readiness and alert state of the cycle.</summary>
@@ -376,7 +361,7 @@ namespace App
             return record.IsChecked && IsAlternateBlockedCode(record.Code());
         }
 
-        /// <summary>Codes counted by the recovery badge: those whose rule has no category of its own.</summary>
+        /// <summary>Codes the recovery badge counts (and times by their end): the special auras.</summary>
         private static bool IsAlternateBlockedCode(uint code)
         {
             return code != 0u && specialIds.Contains(code);
@@ -500,7 +485,7 @@ namespace App
             return true;
         }
 
-        /// <summary>The offset stored for an id, from its dataset's saved duration.</summary>
+        /// <summary>The effect duration stored for an id (0 or less is none).</summary>
         private bool TryGetOffset(uint id, out int seconds)
         {
             return baseDurations.TryGetValue(id, out seconds) && seconds > 0;
@@ -646,9 +631,10 @@ namespace App
             return entry;
         }
 
-        private static double GetScaleX(CaptureOptions2 options) => Math.Clamp(options.q6eeac8cdd84e, 0.05, 1.0);
+        // The overlay window's own ranges: opacity 0.2 to 1, scale 0.3 to 1.6.
+        private static double GetScaleX(CaptureOptions2 options) => Math.Clamp(options.q6eeac8cdd84e, 0.2, 1.0);
 
-        private static double GetScaleY(CaptureOptions2 options) => options.Scale > 0.0 ? Math.Clamp(options.Scale, 0.5, 3.0) : 1.0;
+        private static double GetScaleY(CaptureOptions2 options) => options.Scale > 0.0 ? Math.Clamp(options.Scale, 0.3, 1.6) : 1.0;
 
         private static bool TryGetSavedPoint(CaptureOptions2 options, out Point point)
         {
