@@ -131,6 +131,18 @@ namespace App
 
         // ---- Countdown and readiness ----
 
+        /// <summary>
+        /// The countdown overlay's requests: a chosen duration starts the countdown, and its edit
+        /// switch sets the active state (whose change the overlay shows through SetEditing).
+        /// </summary>
+        private CountdownOverlayWindow WireCountdownOverlay(CountdownOverlayWindow window)
+        {
+            window.DurationRequested += StartCountdown;
+            window.LockChanged += SetActive2;
+            window.SetEditing(autoStartEnabled);
+            return window;
+        }
+
         /// <summary>Ends the countdown and the readiness and alert state of the cycle.</summary>
         private void ResetAll2()
         {
@@ -274,6 +286,20 @@ namespace App
         }
 
         // ---- Overlay refresh ----
+
+        /// <summary>The overlay's requests: a row's primary command selects its unit, dismiss closes it.</summary>
+        private OverlayWindow WireChartView(OverlayWindow window)
+        {
+            window.ItemCommandRequested += (id, command) =>
+            {
+                if (command == 0)
+                {
+                    SelectedPageId = id;
+                }
+            };
+            window.DismissRequested += window.Close;
+            return window;
+        }
 
         /// <summary>Closes the per-id overlays when no id is tracked any more.</summary>
         private void CloseOpenPopups()

@@ -234,7 +234,7 @@ namespace App
         // The bottom panels' buttons.
         private void OnTimerClick(object sender, RoutedEventArgs e)
         {
-            audioWindow = ToggleWindow(audioWindow, () => new CountdownOverlayWindow(), () => audioWindow = null);
+            audioWindow = ToggleWindow(audioWindow, () => WireCountdownOverlay(new CountdownOverlayWindow()), () => audioWindow = null);
             if (audioWindow != null)
             {
                 ApplyReportSettings(audioWindow, null);
@@ -243,7 +243,7 @@ namespace App
 
         private void ToggleOptionsWindow(object sender, RoutedEventArgs e)
         {
-            chartView = ToggleWindow(chartView, () => new OverlayWindow(), () => chartView = null);
+            chartView = ToggleWindow(chartView, () => WireChartView(new OverlayWindow()), () => chartView = null);
             if (chartView != null)
             {
                 ApplyReportSettings(chartView, null);
