@@ -75,6 +75,11 @@ public sealed class RenderSettings
     public int GetSpirit() => Spirit;
     public float? GetSpiritBonus() => SpiritBonus;
     public int GetSocketTier() => SocketTier;
+
+    /// <summary>The name and slot a session is matched against.</summary>
+    public string ajuv() => Name;
+
+    public int dem() => SocketTier;
     public int GetArmor() => Armor;
     public int GetPower() => Power;
     public int GetStamina() => Stamina;

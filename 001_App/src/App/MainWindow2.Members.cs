@@ -253,7 +253,21 @@ namespace App
 
         private void ToggleTimeline(object sender, RoutedEventArgs e)
         {
-            activeSink = ToggleWindow(activeSink, () => new MainWindow9(), () => activeSink = null);
+            activeSink = ToggleWindow(activeSink, () => new MainWindow9(
+                settings.HostName,
+                ResetAll2,
+                level =>
+                {
+                    settings.Report.Level = level;
+                    configStore.andb(settings);
+                    RequestPanelRefresh(true);
+                },
+                id => SelectedPageId = id,
+                id => SelectedViewId = id,
+                SelectItem,
+                (start, end, peak) => RequestPanelRefresh(true),
+                () => _ = ToggleAsync(false),
+                visible => RefreshStatusFlags()), () => activeSink = null);
         }
 
         private void OnOpenPanelClicked(object sender, RoutedEventArgs e)
