@@ -234,7 +234,7 @@ namespace App
         // The bottom panels' buttons.
         private void OnTimerClick(object sender, RoutedEventArgs e)
         {
-            audioWindow = ToggleWindow(audioWindow, () => new CountdownOverlayWindow(), () => audioWindow = null);
+            audioWindow = ToggleWindow(audioWindow, () => WireCountdownOverlay(new CountdownOverlayWindow()), () => audioWindow = null);
             if (audioWindow != null)
             {
                 ApplyReportSettings(audioWindow, null);
@@ -243,7 +243,7 @@ namespace App
 
         private void ToggleOptionsWindow(object sender, RoutedEventArgs e)
         {
-            chartView = ToggleWindow(chartView, () => new OverlayWindow(), () => chartView = null);
+            chartView = ToggleWindow(chartView, () => WireChartView(new OverlayWindow()), () => chartView = null);
             if (chartView != null)
             {
                 ApplyReportSettings(chartView, null);
@@ -253,7 +253,21 @@ namespace App
 
         private void ToggleTimeline(object sender, RoutedEventArgs e)
         {
-            activeSink = ToggleWindow(activeSink, () => new MainWindow9(), () => activeSink = null);
+            activeSink = ToggleWindow(activeSink, () => new MainWindow9(
+                settings.HostName,
+                ResetAll2,
+                level =>
+                {
+                    settings.Report.Level = level;
+                    configStore.andb(settings);
+                    RequestPanelRefresh(true);
+                },
+                id => SelectedPageId = id,
+                id => SelectedViewId = id,
+                SelectItem,
+                (start, end, peak) => RequestPanelRefresh(true),
+                () => _ = ToggleAsync(false),
+                visible => RefreshStatusFlags()), () => activeSink = null);
         }
 
         private void OnOpenPanelClicked(object sender, RoutedEventArgs e)
