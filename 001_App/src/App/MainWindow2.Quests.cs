@@ -193,7 +193,8 @@ namespace App
 
         /// <summary>
         /// Per category: the progress a snapshot showed and the ids counted then. The count is that
-        /// progress plus the ids seen since, or the ids alone before any snapshot.
+        /// progress plus the ids seen since (never fewer than the ids), or the ids alone before any
+        /// snapshot; it is held in 0..limit.
         /// </summary>
         private sealed class ProgressCounter
         {
@@ -207,7 +208,7 @@ namespace App
 
             public int rgk(string key, int ids, int limit)
             {
-                int count = seeds.TryGetValue(key, out (int Done, int Ids) seed) ? seed.Done + Math.Max(0, ids - seed.Ids) : ids;
+                int count = seeds.TryGetValue(key, out (int Done, int Ids) seed) ? Math.Max(ids, seed.Done + Math.Max(0, ids - seed.Ids)) : ids;
                 return Math.Clamp(count, 0, Math.Max(0, limit));
             }
         }
