@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
 
 namespace App
 {
@@ -516,8 +517,309 @@ namespace App
         /// <summary>The keys that select notes.</summary>
         private static class CellKeys
         {
-            /// <summary>A note's key: its caption, line 0 and where its text starts.</summary>
-            public static CellKey pue(Profile2 note) => new(note.__n0e7515cdd1fae50105d1e11d(), 0, note.__nae31926d1310c0c1087a24b2());
+            /// <summary>A note's key, the same as the selection's converters give.</summary>
+            public static CellKey pue(Profile2 note) => new(note.GetCount(), note.GetLimit(), note.GetPriority());
+        }
+
+        /// <summary>The text forms of notes and rows that the clipboard carries.</summary>
+        private static class Parser
+        {
+            /// <summary>The length of the note text that starts at a caret: the pitch, its accidental, then length digits and dots.</summary>
+            internal static int NoteTextLength(string text, int caret)
+            {
+                if (caret < 0 || caret >= text.Length || !IsPitchToken(text.Substring(caret, 1)))
+                {
+                    return 0;
+                }
+                int i = caret + 1;
+                if (i < text.Length && (text[i] == '+' || text[i] == '#' || text[i] == '-'))
+                {
+                    i++;
+                }
+                while (i < text.Length && (char.IsDigit(text[i]) || text[i] == '.'))
+                {
+                    i++;
+                }
+                return i - caret;
+            }
+
+            /// <summary>The text of one note of a caption; false when no note starts at its caret.</summary>
+            public static bool ott<T>(string caption, Profile2 note, out NoteFormatter formatter)
+            {
+                string text = caption ?? string.Empty;
+                int caret = note.GetCaretIndex();
+                int length = NoteTextLength(text, caret);
+                formatter = new NoteFormatter(length > 0 ? text.Substring(caret, length) : string.Empty);
+                return length > 0;
+            }
+
+            /// <summary>The texts of the selected notes, in caption order, joined by spaces.</summary>
+            public static DeviceId otu<TNote, TKey>(IReadOnlyList<Profile2> notes, ISet<CellKey> keys, Func<Profile2, CellKey> keyOf, Func<int, string> captionOf)
+            {
+                var parts = new List<string>();
+                foreach (Profile2 note in notes.OrderBy(n => n.GetCount()).ThenBy(n => n.GetCaretIndex()))
+                {
+                    if (keys.Contains(keyOf(note)) && ott<Profile2>(captionOf(note.GetCount()) ?? string.Empty, note, out NoteFormatter formatter))
+                    {
+                        parts.Add(formatter.ncm());
+                    }
+                }
+                return new DeviceId(string.Join(" ", parts), parts.Count);
+            }
+
+            /// <summary>Nothing copied.</summary>
+            public static DeviceId ott() => new(string.Empty, 0);
+
+            /// <summary>Clipboard text read as notes: the lines joined by spaces.</summary>
+            public static DeviceId ott(string text)
+            {
+                string[] parts = (text ?? string.Empty).Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                return new DeviceId(string.Join(" ", parts), parts.Length);
+            }
+
+            /// <summary>Text inserted at a caret; the caret ends after it.</summary>
+            public static ItemDescriptor ott(string text, string insert, int caret)
+            {
+                string source = text ?? string.Empty;
+                int at = Math.Clamp(caret, 0, source.Length);
+                string added = insert ?? string.Empty;
+                if (at > 0 && !char.IsWhiteSpace(source[at - 1]))
+                {
+                    added = " " + added;
+                }
+                if (at < source.Length && !char.IsWhiteSpace(source[at]))
+                {
+                    added += " ";
+                }
+                return new ItemDescriptor(source.Insert(at, added), at + added.Length, string.Empty);
+            }
+
+            /// <summary>Rows from the text CopyRows puts on the clipboard: its opening, the captions between separators, its closing.</summary>
+            public static bool ott(string text, out Bundle bundle)
+            {
+                string source = (text ?? string.Empty).Trim();
+                string open = StringTable.Get(-942972615);
+                string close = StringTable.Get(-942972604);
+                if (!source.StartsWith(open, StringComparison.Ordinal) || !source.EndsWith(close, StringComparison.Ordinal) || source.Length < open.Length + close.Length)
+                {
+                    bundle = new Bundle(Array.Empty<LayoutSettings3>(), string.Empty);
+                    return false;
+                }
+                string body = source.Substring(open.Length, source.Length - open.Length - close.Length);
+                var rows = new List<LayoutSettings3>();
+                foreach (string caption in body.Split(StringTable.Get(-943424048)))
+                {
+                    rows.Add(new LayoutSettings3 { Caption = caption.Trim() });
+                }
+                bundle = new Bundle(rows, string.Empty);
+                return true;
+            }
+        }
+
+        /// <summary>The text of one note.</summary>
+        internal sealed partial class NoteFormatter
+        {
+            private readonly string text;
+
+            public NoteFormatter(string text) => this.text = text;
+
+            public string ncm() => text;
+        }
+
+        /// <summary>Notes copied as text: the text and how many notes it holds.</summary>
+        internal readonly partial struct DeviceId
+        {
+            public DeviceId(string name, int count)
+            {
+                Name = name;
+                Count = count;
+            }
+
+            public string Name { get; }
+
+            public int Count { get; }
+
+            /// <summary>The text kept for a later paste.</summary>
+            public string jko() => Name;
+
+            /// <summary>What the log shows: the count of notes.</summary>
+            public int allm() => Count;
+
+            /// <summary>The text to paste.</summary>
+            public string dwi() => Name ?? string.Empty;
+        }
+
+        /// <summary>Whether edits may overlap other notes of the same row.</summary>
+        private bool apwx() => allowOverlap;
+
+        /// <summary>Warns about an edit that was refused.</summary>
+        private void agbm(string message)
+        {
+            ShowTip(Localize(message));
+        }
+
+        /// <summary>The topmost note whose drawn bounds hold a point.</summary>
+        private Profile2? apyw(Selection selection, Point point)
+        {
+            ImmutableArray<Profile2> notes = selection.dkx();
+            for (int i = notes.Length - 1; i >= 0; i--)
+            {
+                if (GetNoteBounds(notes[i]).Contains(point))
+                {
+                    return notes[i];
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Whether a note moves with others: it is one of several selected notes.</summary>
+        private bool apyu(Profile2 note) => watchedSymbols.Count > 1 && watchedSymbols.Contains(CellKeys.pue(note));
+
+        /// <summary>The selection a sweep starts from (and, once it ends, the one it made).</summary>
+        private void agem()
+        {
+            selectedSymbols = new HashSet<CellKey>(watchedSymbols);
+        }
+
+        /// <summary>Selects the notes whose drawn bounds meet a sweep's rectangle, added to the sweep's start selection when additive.</summary>
+        private void agbb(IReadOnlyList<Profile2> notes, int rows, double rowHeight, double scale, Rect area, bool additive, bool live)
+        {
+            watchedSymbols.Clear();
+            if (additive)
+            {
+                watchedSymbols.UnionWith(selectedSymbols);
+            }
+            for (int i = 0; i < notes.Count; i++)
+            {
+                if (GetNoteBounds(notes[i]).IntersectsWith(area))
+                {
+                    watchedSymbols.Add(CellKeys.pue(notes[i]));
+                }
+            }
+        }
+
+        /// <summary>Ends a velocity paint: the log gets the message and the roll is drawn again.</summary>
+        private void apwk(string message)
+        {
+            afms = false;
+            lastBar = -1;
+            AppendLog(message);
+            RequestRender(true, -1);
+        }
+
+        /// <summary>Ends a velocity paint from its element, releasing the mouse.</summary>
+        private void agbb(FrameworkElement element, string message)
+        {
+            if (element != null && element.IsMouseCaptured)
+            {
+                element.ReleaseMouseCapture();
+            }
+            apwk(message);
+        }
+
+        /// <summary>Ends a move, resize or pen gesture: its flags are cleared, the cursor is reset and the roll may be drawn again.</summary>
+        private void agbb(FrameworkElement element, bool redraw)
+        {
+            isPanning = false;
+            isResizing = false;
+            afma = false;
+            if (element != null)
+            {
+                element.Cursor = null;
+            }
+            if (redraw)
+            {
+                RequestRender(true, -1);
+            }
+        }
+
+        /// <summary>Puts text into a caption box, then the caret; the change handlers run unless quiet.</summary>
+        private void agbb(TextBox box, int index, string text, int? caret, bool notify)
+        {
+            SetTextBoxText(box, text, !notify);
+            if (caret.HasValue)
+            {
+                SetEditCaret(index, caret.Value);
+            }
+        }
+
+        /// <summary>Moves every selected note by the same offset; later notes of a caption go first, so the earlier ones' carets stay valid.</summary>
+        private bool agbb(Profile2 anchor, double deltaStart, int deltaRow, out Profile2? moved)
+        {
+            moved = null;
+            if (afll is not { } selection)
+            {
+                return false;
+            }
+            var keys = new HashSet<CellKey>(watchedSymbols);
+            var done = new HashSet<CellKey>();
+            foreach (Profile2 note in selection.dkx().Where(n => keys.Contains(CellKeys.pue(n))).OrderByDescending(n => n.GetCaretIndex()).ToList())
+            {
+                double start = Math.Max(0d, note.__nada6703ca9ab2d272d1badbb() + deltaStart);
+                int row = Math.Clamp(note.__need817a507cbbbccf8f9454f() + deltaRow, 0, 127);
+                if (TryResolveEditByIndex(note, start, row, out Profile2 updated))
+                {
+                    done.Add(CellKeys.pue(updated));
+                    if (note == anchor)
+                    {
+                        moved = updated;
+                    }
+                }
+            }
+            if (done.Count == 0)
+            {
+                return false;
+            }
+            watchedSymbols.Clear();
+            watchedSymbols.UnionWith(done);
+            return true;
+        }
+
+        /// <summary>Selects one note and puts the caret on it.</summary>
+        private bool apyt(Profile2 note)
+        {
+            watchedSymbols.Clear();
+            watchedSymbols.Add(CellKeys.pue(note));
+            MoveCaretTo(note);
+            RequestRender(true, -1);
+            return true;
+        }
+
+        /// <summary>Cuts the selected notes (or the anchor note) out of their captions; false when none was removed.</summary>
+        private bool apvz()
+        {
+            var notes = new List<Profile2>();
+            if (afll is { } selection)
+            {
+                notes.AddRange(selection.dkx().Where(n => watchedSymbols.Contains(CellKeys.pue(n))));
+            }
+            if (notes.Count == 0 && anchorKeyframe.HasValue)
+            {
+                notes.Add(anchorKeyframe.Value);
+            }
+            if (notes.Count == 0)
+            {
+                return false;
+            }
+            CommitCurrentState();
+            int removed = 0;
+            foreach (Profile2 note in notes.OrderByDescending(n => n.GetCaretIndex()))
+            {
+                TextBox box = GetInputBox(note.GetCount());
+                string text = box?.Text ?? string.Empty;
+                int caret = note.GetCaretIndex();
+                int length = Parser.NoteTextLength(text, caret);
+                if (box == null || length <= 0)
+                {
+                    continue;
+                }
+                SetTextBoxText(box, text.Remove(caret, length), false);
+                removed++;
+            }
+            watchedSymbols.Clear();
+            anchorKeyframe = null;
+            RequestRender(true, -1);
+            return removed > 0;
         }
     }
 }
