@@ -1,30 +1,67 @@
+using System.Runtime.CompilerServices;
 using Xunit;
 
 namespace Tests;
 
-// The start-up steps before the first window: the go/no-go gate and the program's folders.
+// The start-up steps outside the windows: the go/no-go gate, the program's folders, the settings
+// store and the check on running programs.
 public sealed class StartupTests
 {
+    static readonly string Root = Directory.CreateTempSubdirectory("storage").FullName;
+
+    // The program's folders live under these; StoragePaths reads them once, before any test runs.
+    // A file stands where the local folder goes, so creating the folders fails there.
+    [ModuleInitializer]
+    internal static void UseTemporaryFolders()
+    {
+        Directory.CreateDirectory(Path.Combine(Root, "config"));
+        Directory.CreateDirectory(Path.Combine(Root, "data"));
+        File.WriteAllText(Path.Combine(Root, "data", "CounterMS"), "");
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "data"));
+    }
+
     [Fact]
     public void GateRefusesAnythingButTheTargetedWindowsRelease()
     {
-        Assert.Equal(OperatingSystem.IsWindowsVersionAtLeast(10, 0, 19041), StartupGate.ljl());
         Assert.False(StartupGate.ljl()); // these tests run on Linux
     }
 
     [Fact]
     public void StorageCreatesTheRoamingFolderAndThrowsWhenTheLocalOneCannotBeMade()
     {
-        string root = Directory.CreateTempSubdirectory("storage").FullName;
-        Directory.CreateDirectory(Path.Combine(root, "config"));
-        Directory.CreateDirectory(Path.Combine(root, "data"));
-        File.WriteAllText(Path.Combine(root, "data", "CounterMS"), ""); // a file where the local folder goes
-        // Read once, when StoragePaths is first used.
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(root, "config"));
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(root, "data"));
-
         Assert.ThrowsAny<IOException>(StoragePaths.algl);
-        Assert.True(Directory.Exists(Path.Combine(root, "config", "CounterMS")));
-        Directory.Delete(root, true);
+        Assert.True(Directory.Exists(Path.Combine(Root, "config", "CounterMS")));
+    }
+
+    [Fact]
+    public void SettingsComeBackAsSavedAndAFirstStartFindsNone()
+    {
+        ConfigStore store = new();
+        Assert.False(store.ancr());
+        Assert.Equal(string.Empty, store.ancs().qcd17de8832bc);
+
+        AppSettings saved = store.ancs();
+        saved.qcd17de8832bc = "EU";
+        saved.Layout.Keys = ["b", "a"];
+        saved.Report.Level = 2;
+        saved.Server.Handlers["x"] = new StateSnapshot { Enabled = true, Level = 40 };
+        store.Save(saved);
+
+        Assert.True(store.ancr());
+        AppSettings loaded = store.ancs();
+        Assert.Equal("EU", loaded.qcd17de8832bc);
+        Assert.Equal(["b", "a"], loaded.Layout.Keys);
+        Assert.Equal(2, loaded.Report.Level);
+        Assert.Equal(40, loaded.Server.Handlers["X"].Level);
+    }
+
+    [Fact]
+    public void RunningGameStopsTheStartAndAFailedListingIsNoPass()
+    {
+        string game = string.Concat(new[] { -943343338, -943343329, -943343324, -943343315, -943343302, -943343329, -943343293 }.Select(StringTable.obq));
+        Assert.Equal(ErrorChoice.None, uj.iyb(["explorer", "notepad"]));
+        Assert.Equal(ErrorChoice.ValSwitchApp, uj.iyb(["explorer", game.ToUpperInvariant()]));
+        Assert.Equal(ErrorChoice.Unknown, uj.iyb(null));
     }
 }

@@ -12,7 +12,14 @@ public sealed class ServerSettings
 
     public string LogPath { get; set; } = string.Empty;
 
-    public Dictionary<string, StateSnapshot> Handlers { get; set; } = new(StringComparer.OrdinalIgnoreCase);
+    private Dictionary<string, StateSnapshot> handlers = new(StringComparer.OrdinalIgnoreCase);
+
+    /// <summary>Handlers by key, any case; a loaded table keeps that comparison.</summary>
+    public Dictionary<string, StateSnapshot> Handlers
+    {
+        get => handlers;
+        set => handlers = new Dictionary<string, StateSnapshot>(value ?? new Dictionary<string, StateSnapshot>(), StringComparer.OrdinalIgnoreCase);
+    }
 }
 
 /// <summary>One toolbar handler's state.</summary>
