@@ -22,6 +22,8 @@ namespace App
             [nameof(ChatWindow)] = _ => new ChatWindow(),
             [nameof(ResultsWindow)] = _ => new ResultsWindow(),
             [nameof(LogWindow)] = args => new LogWindow(Argument(args, 1), Argument(args, 2)),
+            [nameof(InputDialog)] = _ => new InputDialog(new ColorScheme()),
+            [nameof(ConfirmDialog)] = _ => new ConfirmDialog(FeatureFlags2.CreateDefault()),
         };
 
         /// <summary>The names the start accepts.</summary>
