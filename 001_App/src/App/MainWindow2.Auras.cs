@@ -497,12 +497,12 @@ namespace App
         /// <summary>Auras whose end the event reports itself.</summary>
         private bool IsDisabledCode(uint auraId) => reportedDurationIds.Contains(auraId);
 
-        /// <summary>A duration the feed sends for an effect with no end.</summary>
-        private static bool IsSentinelValue(float seconds) => float.IsInfinity(seconds) || seconds < 0f || seconds >= 86400f;
+        /// <summary>A duration the feed sends for an effect with no end: the parser's permanent one, 9999 s or more either way.</summary>
+        private static bool IsSentinelValue(float seconds) => float.IsFinite(seconds) && MathF.Abs(seconds) >= 9999f;
 
         private static bool TryAddSeconds(DateTime start, float seconds, out DateTime end)
         {
-            if (float.IsNaN(seconds) || float.IsInfinity(seconds) || seconds <= 0f || seconds > 86400f)
+            if (float.IsNaN(seconds) || seconds <= 0f || seconds >= 9999f)
             {
                 end = start;
                 return false;
