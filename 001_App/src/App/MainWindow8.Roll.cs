@@ -821,5 +821,76 @@ namespace App
             RequestRender(true, -1);
             return removed > 0;
         }
+
+        /// <summary>Shows the note the pointer would draw or pick as the overlay's hovered item; true when that changed.</summary>
+        private bool UpdateHoverTrack(Selection selection, Point position)
+        {
+            Sample3? hit = HitTestTrack(selection, position);
+            LoadoutSet state = afou;
+            state.mhe(hit is { } sample ? new ow(sample.ajzi(), sample.dwp(), sample.dwo()) : (ow?)null);
+            return TrySetState(state);
+        }
+
+        /// <summary>Whether a pointer over a note moves it or resizes it.</summary>
+        private readonly record struct DragKind(bool Move)
+        {
+            public bool nbz() => Move;
+        }
+
+        private static class DragMath
+        {
+            /// <summary>Within 6 pixels of a note's end (3 when precise) the note is resized; elsewhere it is moved.</summary>
+            public static DragKind eyv(Profile2 note, double x, double scale, double offset, bool precise)
+            {
+                double end = (note.__nada6703ca9ab2d272d1badbb() + note.NoteLength()) * Math.Max(1e-07, scale) + offset;
+                double grip = precise ? 3d : 6d;
+                return new DragKind(end - x > grip);
+            }
+        }
+
+        /// <summary>A level meter's step: the new level it keeps and the level it shows.</summary>
+        private readonly record struct StepResult2(double Ratio, double Scale)
+        {
+            public double kvn() => Ratio;
+
+            public double kvo() => Scale;
+        }
+
+        /// <summary>The track list's level meters.</summary>
+        private static class Distributor
+        {
+            /// <summary>Counts, per track, the notes sounding at a time; a solo track leaves the others at 0, and a disabled track stays at 0.</summary>
+            public static void dwk<T>(IReadOnlyList<Profile2> notes, Config config, int count, double time, int solo, Func<int, bool> enabled, int[] counts)
+            {
+                Array.Clear(counts, 0, Math.Min(count, counts.Length));
+                for (int i = 0; i < notes.Count; i++)
+                {
+                    Profile2 note = notes[i];
+                    int track = note.NoteTrack();
+                    double start = note.__nada6703ca9ab2d272d1badbb();
+                    if (track < 0 || track >= count || track >= counts.Length || start > time || start + note.NoteLength() <= time)
+                    {
+                        continue;
+                    }
+                    if ((solo >= 0 && track != solo) || !enabled(track))
+                    {
+                        continue;
+                    }
+                    counts[track]++;
+                }
+            }
+
+            /// <summary>A sounding track jumps to its velocity's level; a silent one falls back over about a quarter second.</summary>
+            public static StepResult2 dwj(int sounding, int velocity, double level, bool isPlaying, double stepMs)
+            {
+                double target = isPlaying && sounding > 0 ? Math.Clamp(velocity / 127d, 0d, 1d) : 0d;
+                double next = target >= level ? target : level * Math.Exp(-Math.Max(0d, stepMs) / 250d);
+                if (next < 0.001)
+                {
+                    next = 0d;
+                }
+                return new StepResult2(next, next);
+            }
+        }
     }
 }

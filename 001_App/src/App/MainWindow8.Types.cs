@@ -11,12 +11,86 @@ namespace App
         /// <summary>The piano-roll's visible selection: the notes in view and the view's extent.</summary>
 
         /// <summary>Identifies one note of a track's caption: the track, the caption line and the caret where the note starts.</summary>
-        internal readonly record struct CellKey(int Track, int Line, int Caret);
+        internal record struct CellKey(int Track, int Line, int Caret)
+        {
+            // A key may also carry a measure (a start and a length), which equality leaves out
+            // while both stay 0.
+            public double Start { get; set; }
+
+            public double Length { get; set; }
+
+            public double ajrm() => Start;
+
+            public double ajrn() => Length;
+
+            public void cqz(double value) => Start = value;
+
+            public void cra(double value) => Length = value;
+        }
 
         internal readonly partial struct PriceLabel { }
-        internal readonly partial struct ScopedKey { }
-        internal readonly partial struct CursorInfo { }
-        internal readonly partial struct Binding3 { }
+        /// <summary>An edit that set a value: the new caption text, the range written and the note after it.</summary>
+        internal readonly partial struct ScopedKey
+        {
+            private readonly string text;
+            private readonly (int Start, int Length) span;
+            private readonly Profile2 target;
+
+            public ScopedKey(string text, (int Start, int Length) span, Profile2 target)
+            {
+                this.text = text;
+                this.span = span;
+                this.target = target;
+            }
+
+            public string ToText() => text ?? string.Empty;
+
+            public (int Start, int Length) GetSpan() => span;
+
+            public Profile2 GetTarget() => target;
+        }
+
+        /// <summary>An edit of a note's label: the new caption text, whether it changed, the note after it and the caret.</summary>
+        internal readonly partial struct CursorInfo
+        {
+            private readonly string text;
+            private readonly bool modified;
+            private readonly Profile2 target;
+            private readonly int caret;
+
+            public CursorInfo(string text, bool modified, Profile2 target, int caret)
+            {
+                this.text = text;
+                this.modified = modified;
+                this.target = target;
+                this.caret = caret;
+            }
+
+            public string GetText() => text ?? string.Empty;
+
+            public bool IsModified() => modified;
+
+            public Profile2 GetTarget() => target;
+
+            public int GetCaret() => caret;
+        }
+
+        /// <summary>An edit shown as a readout: the new caption text and the note after it.</summary>
+        internal readonly partial struct Binding3
+        {
+            private readonly GroupedItems source;
+            private readonly Profile2 target;
+
+            public Binding3(GroupedItems source, Profile2 target)
+            {
+                this.source = source;
+                this.target = target;
+            }
+
+            public GroupedItems GetSource() => source;
+
+            public Profile2 GetTarget() => target;
+        }
         /// <summary>A surface the track list draws through.</summary>
         internal interface IDataSource
         {
