@@ -313,16 +313,17 @@ namespace App
             return ChannelCatalog.akva().Available;
         }
 
-        /// <summary>The zone's catalog must be there: CheckAccessAsync stops the program otherwise.</summary>
-        private Task<bool> CheckForUpdatesAsync()
+        /// <summary>Fetches the zone's current text map; an unreachable server leaves the last one.</summary>
+        private async Task<bool> CheckForUpdatesAsync()
         {
-            return CheckAccessAsync();
+            await JsonCatalog.FetchMapAsync();
+            return true;
         }
 
-        /// <summary>The update step: false once a forced or accepted update is installing.</summary>
+        /// <summary>The zone's catalog must be there: CheckAccessAsync stops the program otherwise.</summary>
         private Task<bool> ankr(ProgressDialog dialog)
         {
-            return ShowElementStatus(dialog, settings?.qcd17de8832bc ?? string.Empty);
+            return CheckAccessAsync();
         }
 
         /// <summary>Takes the server's time; an unreachable server leaves the local clock in use.</summary>
