@@ -194,7 +194,7 @@ namespace App
             RefreshStatus(index >= 0 ? string.Empty : lastMessage);
         }
 
-        private void UpdateViewport(double? horizontal, double? vertical, double time, bool force)
+        private void UpdateViewport(double? horizontal, double? vertical, double? time, bool force)
         {
             if (horizontal.HasValue)
             {
@@ -206,7 +206,7 @@ namespace App
             }
             if (force)
             {
-                baseTime = Math.Max(0d, time);
+                baseTime = Math.Max(0d, time ?? baseTime);
             }
             NotifyViewChanged(afoi, maxCandles, afol, afon);
             RequestRender(false, -1);

@@ -892,5 +892,23 @@ namespace App
                 return new StepResult2(next, next);
             }
         }
+
+        private static class ExpressionHelpers
+        {
+            /// <summary>The note the selection stands for: the one selected note, else the anchor note while it is still in view.</summary>
+            public static bool izn<TNote, TKey>(ImmutableArray<Profile2> notes, ISet<CellKey> keys, Func<Profile2, CellKey> keyOf, Profile2? anchor, out Profile2 found)
+            {
+                found = default;
+                foreach (Profile2 note in notes)
+                {
+                    if (keys.Count == 1 ? keys.Contains(keyOf(note)) : anchor.HasValue && note == anchor.Value)
+                    {
+                        found = note;
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
     }
 }

@@ -28,7 +28,8 @@ namespace App
             public void cra(double value) => Length = value;
         }
 
-        internal readonly partial struct PriceLabel { }
+        /// <summary>A time-signature mark of the ruler: where it stands, its beats and its alpha level.</summary>
+        internal readonly record struct PriceLabel(double Position, int Beats, int Alpha);
         /// <summary>An edit that set a value: the new caption text, the range written and the note after it.</summary>
         internal readonly partial struct ScopedKey
         {
@@ -107,7 +108,6 @@ namespace App
 
         // Held by fields that no job reads yet.
         internal sealed class Easing { }
-        internal sealed class Tooltip { }
         internal sealed class Timeline { }
         internal sealed class Throttle { }
         internal sealed class Recorder { }
@@ -122,12 +122,16 @@ namespace App
         internal sealed class Filter { }
         internal static class Repository { public static Recorder CreateDefault() => new(); }
 
-        internal readonly partial struct oy { }
+        /// <summary>What the ruler is drawn from: the scale, the offsets, the visible range, the extent, the marker positions and the pending position.</summary>
+        internal readonly record struct oy(double Scale, double PixelScale, double Left, double Top, double Width, double Height, double Start, double End, double Extent, List<double> Markers, double? Pending);
         internal readonly partial struct bv { }
-        internal readonly partial struct aji { }
+        /// <summary>The ruler's hover line: its time, the scale, the top, the scroll offset and the height.</summary>
+        internal readonly record struct aji(double Time, double Scale, double Top, double Offset, double Height);
         internal readonly partial struct aa { }
-        internal readonly partial struct ScaleParams { }
-        internal readonly partial struct FilterSettings { }
+        /// <summary>The roll's geometry an overlay item is placed by: rows, row height, scale, height, font size and the visible bounds.</summary>
+        internal readonly record struct ScaleParams(int Rows, double RowHeight, double Scale, double Height, double FontSize, double Left, double Right);
+        /// <summary>What the measure overlays are drawn from: the scale, the first bar, the range, the height, the extent and the pending and edge labels.</summary>
+        internal readonly record struct FilterSettings(double Scale, int FirstBar, double Start, double End, double Height, double Extent, double? Pending, string PendingText, double? Edge, string EdgeText);
         internal readonly partial struct PlacementRecord { }
         internal readonly partial struct DeviceId { }
         internal sealed partial class NoteFormatter { }
@@ -136,4 +140,5 @@ namespace App
 
 }
 
-internal readonly partial struct Band { }
+/// <summary>The roll's geometry notes are drawn by: rows, row height, scale, height, font size, whether ties are drawn, and the visible bounds.</summary>
+internal readonly record struct Band(int Rows, double RowHeight, double Scale, double Height, double FontSize, bool Tied, double Left, double Right);
