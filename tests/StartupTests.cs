@@ -64,4 +64,19 @@ public sealed class StartupTests
         Assert.Equal(ErrorChoice.ValSwitchApp, uj.iyb(["explorer", game.ToUpperInvariant()]));
         Assert.Equal(ErrorChoice.Unknown, uj.iyb(null));
     }
+
+    [Fact]
+    public async Task DataCacheLoadsFromTheZonesFolderAndIsMissingWithoutAFile()
+    {
+        ZoneRecord zone = ZoneCatalog.Resolve();
+        Assert.Null(await CacheLoader.LoadAsync(zone));
+
+        Directory.CreateDirectory(zone.GetPath());
+        File.WriteAllText(zone.GetPath("cache.json"), """{"entries": {"a": 1, "b": {"x": 2}}, "groups": {"g": [1, 2, 3], "h": 5}}""");
+        CacheLoader.CacheCatalog? catalog = await CacheLoader.LoadAsync(zone);
+        Assert.NotNull(catalog);
+        Assert.Equal(2, catalog.GetEntries().Count);
+        Assert.Equal(3, catalog.GetGroups()["G"].Count);
+        Assert.Empty(catalog.GetGroups()["h"]);
+    }
 }
