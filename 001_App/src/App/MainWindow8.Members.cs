@@ -220,6 +220,7 @@ namespace App
         {
             List<LayoutSettings3> steps = helperFactory?.Steps ?? new List<LayoutSettings3>();
             var views = ImmutableArray.CreateBuilder<ViewOptions2>();
+            var rollNotes = ImmutableArray.CreateBuilder<Profile2>();
             for (int i = 0; i < steps.Count; i++)
             {
                 LayoutSettings3 step = steps[i];
@@ -231,6 +232,9 @@ namespace App
                 {
                     // The score counts in ticks; the render layout converts to seconds.
                     views.Add(new ViewOptions2(MidiMessageKind.NoteOn, note.Start, note.Length, i % 16, note.Pitch, note.Velocity, i, 0, step.Columns, null, 1, 1d, step.MinValue, step.MaxValue, note.Caret, step.Rows / 127d));
+                    // The roll's note, in ticks: only the selected track's caption stands in an input
+                    // box (line 0), so only its notes can be edited; the others get line -1.
+                    rollNotes.Add(new Profile2(i == selectedIndex ? 0 : -1, note.Pitch, note.Caret, note.Start, note.Length, i, note.Velocity, string.Empty, 0, string.Empty, false));
                 }
             }
             var ordered = views.OrderBy(view => view.GetTime()).ToImmutableArray();
@@ -241,6 +245,7 @@ namespace App
             }
             CurrentScore = new IndexedBatch(steps.Count, mask, ordered);
             afob = ordered.Length == 0 ? 0d : ordered.Max(view => view.GetTime() + view.GetDuration());
+            afll = new Selection(rollNotes.ToImmutable(), 128, GeometryHelper.pik(GetFontSize()), afob, afll?.ajwh() ?? afok, 0);
         }
 
         // Transport.

@@ -268,7 +268,7 @@ namespace App
                 foreach (Profile2 note in notes)
                 {
                     double start = note.__nada6703ca9ab2d272d1badbb();
-                    if (note.__n0e7515cdd1fae50105d1e11d() == track && start <= time && start + note.NoteLength() > time && note is T found)
+                    if (note.NoteTrack() == track && start <= time && start + note.NoteLength() > time && note is T found)
                     {
                         last = found;
                         break;
@@ -290,7 +290,7 @@ namespace App
                 foreach (Profile2 note in notes)
                 {
                     double start = note.__nada6703ca9ab2d272d1badbb();
-                    if (start <= time && start + note.NoteLength() > time && visible(note.__n0e7515cdd1fae50105d1e11d()))
+                    if (start <= time && start + note.NoteLength() > time && visible(note.NoteTrack()))
                     {
                         into.Add(note);
                         hash = (hash ^ (ulong)note.GetHashCode()) * 1099511628211UL;
@@ -385,7 +385,7 @@ namespace App
                 bool found = false;
                 foreach (Profile2 note in notes)
                 {
-                    if (note.__n0e7515cdd1fae50105d1e11d() != track)
+                    if (note.NoteTrack() != track)
                     {
                         continue;
                     }
