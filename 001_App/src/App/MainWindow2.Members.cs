@@ -215,7 +215,13 @@ namespace App
         {
             // The capture devices, each offered on the listening port.
             List<AdapterInfo> adapters = NetworkProbe.GetCaptureDevices(settings, false).Select(device => new AdapterInfo { Id = device.Name, Port = (ushort)Math.Clamp(settings.ListenPort, 0, ushort.MaxValue) }).ToList();
-            MainWindow5 window = new(settings, adapters) { Owner = this };
+            MainWindow5 window = new(settings, adapters)
+            {
+                Owner = this,
+                NodeFactory = ListRunningPrograms,
+                ValueProvider = ScanStorage,
+                PageLoader = (useIpv6, port) => NetworkProbe.RunProbeLoopAsync(settings, adapters.Select(adapter => new AdapterInfo { Id = adapter.Id, Port = (ushort)Math.Clamp(port, 0, ushort.MaxValue) }).ToList(), WriteLog, _ => { }, useIpv6, CancellationToken.None),
+            };
             window.ShowDialog();
             configStore.Save(settings);
             RefreshStatusFlags();
@@ -272,7 +278,12 @@ namespace App
 
         private void OnOpenPanelClicked(object sender, RoutedEventArgs e)
         {
-            trendPanel = ToggleWindow(trendPanel, () => new InspectorWindow(), () => trendPanel = null);
+            trendPanel = ToggleWindow(trendPanel, () =>
+            {
+                InspectorWindow inspector = new();
+                inspector.SetServerUrl(Authorizer.mgv(ZoneCatalog.pgn(settings.qcd17de8832bc), settings.q7a7f131fbc9b.qc9d55d47050c));
+                return inspector;
+            }, () => trendPanel = null);
         }
 
         /// <summary>The toolbar and status views follow which windows are open.</summary>
@@ -549,6 +560,43 @@ namespace App
                 panelTimer.Stop();
             };
             UrlBuilder.BaseAddress ??= string.IsNullOrWhiteSpace(settings.q7a7f131fbc9b.qc9d55d47050c) ? null : settings.q7a7f131fbc9b.qc9d55d47050c;
+        }
+
+        /// <summary>The settings window's program picker lists the programs running now.</summary>
+        private static ItemPickerWindow.LookupResult ListRunningPrograms()
+        {
+            List<ItemPickerWindow.CandidateItem> items = new();
+            foreach (System.Diagnostics.Process process in System.Diagnostics.Process.GetProcesses())
+            {
+                using (process)
+                {
+                    try
+                    {
+                        items.Add(new ItemPickerWindow.CandidateItem { Id = (uint)process.Id, Name = process.ProcessName, Detail = process.MainWindowTitle });
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+                }
+            }
+            return new ItemPickerWindow.LookupResult { IsAvailable = true, Items = items.OrderBy(item => item.Name, StringComparer.OrdinalIgnoreCase).ToList() };
+        }
+
+        /// <summary>The settings window's storage report: the program's folders and the space left on their drive.</summary>
+        private static Workspace ScanStorage()
+        {
+            System.IO.DirectoryInfo root = new(StoragePaths.ioc());
+            List<ScanItem> items = new();
+            long used = 0;
+            foreach (System.IO.DirectoryInfo folder in root.EnumerateDirectories())
+            {
+                System.IO.FileInfo[] files = folder.GetFiles("*", System.IO.SearchOption.AllDirectories);
+                long size = files.Sum(file => file.Length);
+                used += size;
+                items.Add(new ScanItem(folder.FullName, folder.Name, files.Length, size, files.Length == 0 ? 0 : files.Max(file => file.Length), folder.GetDirectories("*", System.IO.SearchOption.AllDirectories).Length));
+            }
+            long free = new System.IO.DriveInfo(root.Root.FullName).AvailableFreeSpace;
+            return new Workspace(items, used, free);
         }
     }
 }
