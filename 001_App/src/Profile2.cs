@@ -34,5 +34,8 @@ internal readonly partial struct Profile2
     /// <summary>A copy with another length.</summary>
     public Profile2 qhk(double length) => new(currentPlayers, roomsOpen, queuedPlayers, activeMatchShare, length, totalPlayers, totalRooms, dataStatus, connectedType, snapshotTimeUtc, hasSnapshot);
 
+    /// <summary>A copy standing elsewhere: another row, caret, start and length.</summary>
+    public Profile2 WithNote(int row, int caret, double start, double length) => new(currentPlayers, row, caret, start, length, totalPlayers, totalRooms, dataStatus, connectedType, snapshotTimeUtc, hasSnapshot);
+
     private bool PrintMembers(System.Text.StringBuilder builder) => RecordText.PrintMembers(this, builder);
 }

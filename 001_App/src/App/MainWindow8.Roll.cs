@@ -910,5 +910,172 @@ namespace App
                 return false;
             }
         }
+
+        /// <summary>
+        /// Rewrites a note in its caption (the music macro language Projections reads): its pitch
+        /// and length in place, its start through the rest before it. A later start inserts a rest;
+        /// an earlier one shortens the rest before the note, which must be long enough.
+        /// </summary>
+        private static class ValueRules
+        {
+            private static readonly string[] Letters = { "c", "c+", "d", "d+", "e", "f", "f+", "g", "g+", "a", "a+", "b" };
+
+            /// <summary>Resize: a new start and length.</summary>
+            public static bool qee(string text, int line, int track, Profile2 note, double scale, double start, double length, bool allowOverlap, int minNote, int maxNote, out PlacementRecord edit, out string error)
+            {
+                if (!Rewrite(text, track, note, start, (long)Math.Round(length), note.__need817a507cbbbccf8f9454f(), minNote, maxNote, out string written, out Profile2 updated, out int count, out error))
+                {
+                    edit = default;
+                    return false;
+                }
+                edit = new PlacementRecord(ye.q78b037666357, default, new CursorInfo(written, !string.Equals(written, text, StringComparison.Ordinal), updated, updated.GetCaretIndex() + count), default);
+                return true;
+            }
+
+            /// <summary>Move: a new start and row, the length kept.</summary>
+            public static bool qee(string text, int line, int track, Profile2 note, double scale, double start, int row, bool allowOverlap, int minNote, int maxNote, out PlacementRecord edit, out string error)
+            {
+                if (!Rewrite(text, track, note, start, (long)Math.Round(note.NoteLength()), row, minNote, maxNote, out string written, out Profile2 updated, out int count, out error))
+                {
+                    edit = default;
+                    return false;
+                }
+                edit = new PlacementRecord(default, default, default, new EdgeKey(new GroupedItems(Array.Empty<Point2>(), default, written), note, updated, count));
+                return true;
+            }
+
+            private static bool Rewrite(string text, int track, Profile2 note, double start, long length, int row, int minNote, int maxNote, out string written, out Profile2 updated, out int count, out string error)
+            {
+                written = text ?? string.Empty;
+                updated = note;
+                count = 0;
+                if (row < minNote || row > maxNote)
+                {
+                    error = "note out of range";
+                    return false;
+                }
+                if (!Projections.TryParse(written, 0, track, 0, 5, false, 0, 127, out Batch batch, out _, out error))
+                {
+                    return false;
+                }
+                int caret = note.GetCaretIndex();
+                int index = batch.Notes.FindIndex(n => n.Caret == caret);
+                if (index < 0)
+                {
+                    error = "note not found";
+                    return false;
+                }
+                Batch.Note old = batch.Notes[index];
+                int tokenLength = Parser.NoteTextLength(written, caret);
+                if (tokenLength <= 0 || char.ToLowerInvariant(written[caret]) == 'n')
+                {
+                    error = "note number expected";
+                    return false;
+                }
+                if (!TryLength(length, out string lengthText))
+                {
+                    error = "invalid length";
+                    return false;
+                }
+                // The octave in force at the note: its pitch less the pitch class its token names.
+                string oldToken = written.Substring(caret, tokenLength).ToLowerInvariant();
+                int accidental = oldToken.Length > 1 && (oldToken[1] == '+' || oldToken[1] == '#') ? 1 : oldToken.Length > 1 && oldToken[1] == '-' ? -1 : 0;
+                int octave = (int)Math.Floor((old.Pitch - PitchClassOf(oldToken[0]) - accidental) / 12d);
+                int shift = (int)Math.Floor(row / 12d) - octave;
+                string token = new string('>', Math.Max(0, shift)) + new string('<', Math.Max(0, -shift)) + Letters[((row % 12) + 12) % 12] + lengthText + new string('<', Math.Max(0, shift)) + new string('>', Math.Max(0, -shift));
+                string result = written.Remove(caret, tokenLength).Insert(caret, token);
+                long delta = (long)Math.Round(start) - old.Start;
+                int newCaret = caret;
+                if (delta > 0)
+                {
+                    if (!TryLength(delta, out string restText))
+                    {
+                        error = "invalid length";
+                        return false;
+                    }
+                    string rest = "r" + restText + " ";
+                    result = result.Insert(caret, rest);
+                    newCaret += rest.Length;
+                }
+                else if (delta < 0)
+                {
+                    // The token before the note must be a rest at least as long as the move.
+                    int restStart = caret - 1;
+                    while (restStart >= 0 && char.IsWhiteSpace(result[restStart]))
+                    {
+                        restStart--;
+                    }
+                    int restEnd = restStart + 1;
+                    while (restStart >= 0 && (char.IsDigit(result[restStart]) || result[restStart] == '.'))
+                    {
+                        restStart--;
+                    }
+                    if (restStart < 0 || char.ToLowerInvariant(result[restStart]) != 'r' || !Projections.TryParse(result.Substring(restStart, restEnd - restStart), 0, track, 0, 5, false, 0, 127, out Batch restBatch, out _, out _) || restBatch.Tokens.Count != 1)
+                    {
+                        error = "no rest before the note";
+                        return false;
+                    }
+                    if (!TryTicks(result.Substring(restStart, restEnd - restStart), out long restTicks) || restTicks < -delta)
+                    {
+                        error = "no rest before the note";
+                        return false;
+                    }
+                    string replacement = string.Empty;
+                    if (restTicks + delta > 0)
+                    {
+                        if (!TryLength(restTicks + delta, out string shorter))
+                        {
+                            error = "invalid length";
+                            return false;
+                        }
+                        replacement = "r" + shorter;
+                    }
+                    result = result.Remove(restStart, restEnd - restStart).Insert(restStart, replacement);
+                    newCaret += replacement.Length - (restEnd - restStart);
+                }
+                written = result;
+                count = token.Length;
+                updated = note.WithNote(row, newCaret + Math.Max(0, shift) + Math.Max(0, -shift), Math.Max(0d, start), length);
+                error = string.Empty;
+                return true;
+            }
+
+            private static int PitchClassOf(char letter) => letter switch
+            {
+                'c' => 0, 'd' => 2, 'e' => 4, 'f' => 5, 'g' => 7, 'a' => 9, _ => 11,
+            };
+
+            /// <summary>The length text (value and dots) of a span of ticks, when one exists.</summary>
+            private static bool TryLength(long ticks, out string text)
+            {
+                foreach (int value in new[] { 1, 2, 4, 8, 16, 32, 64 })
+                {
+                    for (int dots = 0; dots <= 2; dots++)
+                    {
+                        if (Numbers.Get(value, dots) == ticks)
+                        {
+                            text = value + new string('.', dots);
+                            return true;
+                        }
+                    }
+                }
+                text = string.Empty;
+                return false;
+            }
+
+            /// <summary>The ticks of a rest token with an explicit length.</summary>
+            private static bool TryTicks(string rest, out long ticks)
+            {
+                ticks = 0;
+                string body = rest.Substring(1);
+                int dots = body.Length - body.TrimEnd('.').Length;
+                if (!int.TryParse(body.TrimEnd('.'), out int value))
+                {
+                    return false;
+                }
+                ticks = Numbers.Get(value, dots);
+                return true;
+            }
+        }
     }
 }

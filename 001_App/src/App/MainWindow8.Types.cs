@@ -132,7 +132,37 @@ namespace App
         internal readonly record struct ScaleParams(int Rows, double RowHeight, double Scale, double Height, double FontSize, double Left, double Right);
         /// <summary>What the measure overlays are drawn from: the scale, the first bar, the range, the height, the extent and the pending and edge labels.</summary>
         internal readonly record struct FilterSettings(double Scale, int FirstBar, double Start, double End, double Height, double Extent, double? Pending, string PendingText, double? Edge, string EdgeText);
-        internal readonly partial struct PlacementRecord { }
+        /// <summary>How a caption edit is applied: as a readout, as a label, or (default) as a rewritten range.</summary>
+        internal enum ye
+        {
+            qfd04d5c81486 = 1,
+            q78b037666357 = 2,
+        }
+
+        /// <summary>A caption edit: its kind and the form that kind is applied in.</summary>
+        internal readonly partial struct PlacementRecord
+        {
+            private readonly ye kind;
+            private readonly Binding3 readout;
+            private readonly CursorInfo label;
+            private readonly EdgeKey range;
+
+            public PlacementRecord(ye kind, Binding3 readout, CursorInfo label, EdgeKey range)
+            {
+                this.kind = kind;
+                this.readout = readout;
+                this.label = label;
+                this.range = range;
+            }
+
+            public ye jnh() => kind;
+
+            public Binding3 ally() => readout;
+
+            public CursorInfo allz() => label;
+
+            public EdgeKey almb() => range;
+        }
         internal readonly partial struct DeviceId { }
         internal sealed partial class NoteFormatter { }
         internal sealed partial class ItemSet2 { }
