@@ -1077,5 +1077,59 @@ namespace App
                 return true;
             }
         }
+
+        /// <summary>The index of the notes a frame is built from.</summary>
+        private static class avp
+        {
+            public static Config qex<T>(IReadOnlyList<Profile2> notes, ulong frame) => new(notes.Count, frame);
+        }
+
+        /// <summary>The hit areas of the notes in view.</summary>
+        private static class PanelSorting
+        {
+            /// <summary>
+            /// Each note inside the range gets its drawn bounds as its hit area, and its track the
+            /// indices, starts and first start of those notes. With a focus track only that track's
+            /// notes get hit areas, since only its caption can be edited.
+            /// </summary>
+            public static void mup<T>(IReadOnlyList<Profile2> notes, Config index, int focus, double start, double end, Func<Profile2, Rect> boundsOf,
+                Dictionary<CellKey, Rect> areas, Dictionary<int, List<int>> indices, Dictionary<int, double[]> starts, Dictionary<int, double> firstStarts)
+            {
+                areas.Clear();
+                indices.Clear();
+                starts.Clear();
+                firstStarts.Clear();
+                for (int i = 0; i < notes.Count; i++)
+                {
+                    Profile2 note = notes[i];
+                    double noteStart = note.__nada6703ca9ab2d272d1badbb();
+                    if (noteStart > end || noteStart + note.NoteLength() < start)
+                    {
+                        continue;
+                    }
+                    int track = note.NoteTrack();
+                    if (!indices.TryGetValue(track, out List<int>? list))
+                    {
+                        indices[track] = list = new List<int>();
+                        firstStarts[track] = noteStart;
+                    }
+                    list.Add(i);
+                    if (focus < 0 || track == focus)
+                    {
+                        areas[CellKeys.pue(note)] = boundsOf(note);
+                    }
+                }
+                foreach (KeyValuePair<int, List<int>> pair in indices)
+                {
+                    starts[pair.Key] = pair.Value.Select(i => notes[i].__nada6703ca9ab2d272d1badbb()).ToArray();
+                }
+            }
+        }
+
+        private static class StatisticsHelpers
+        {
+            /// <summary>A value put into a format, rounded to a whole number when asked.</summary>
+            public static string jjy(string format, double value, bool whole) => string.Format(System.Globalization.CultureInfo.InvariantCulture, format ?? "{0}", whole ? Math.Round(value) : value);
+        }
     }
 }

@@ -165,7 +165,22 @@ namespace App
         }
         internal readonly partial struct DeviceId { }
         internal sealed partial class NoteFormatter { }
-        internal sealed partial class ItemSet2 { }
+        /// <summary>What the pointer would pick: the markers under it and how they are chosen.</summary>
+        internal sealed partial class ItemSet2
+        {
+            private readonly Sample3[] samples;
+            private readonly ColumnOptions options;
+
+            public ItemSet2(Sample3[] samples, ColumnOptions options)
+            {
+                this.samples = samples;
+                this.options = options;
+            }
+
+            public Sample3[] idh() => samples ?? Array.Empty<Sample3>();
+
+            public ColumnOptions alde() => options;
+        }
     }
 
 }
