@@ -1131,5 +1131,70 @@ namespace App
             /// <summary>A value put into a format, rounded to a whole number when asked.</summary>
             public static string jjy(string format, double value, bool whole) => string.Format(System.Globalization.CultureInfo.InvariantCulture, format ?? "{0}", whole ? Math.Round(value) : value);
         }
+
+        /// <summary>Writes overlay bars into the overlay's buffer.</summary>
+        private static void WriteBar(ref TintedRect[] buffer, ref int index, double x, double y, double width, double height, Vortice.Mathematics.Color4 color)
+        {
+            atv.pum(ref buffer, index + 1);
+            buffer[index++] = new TintedRect((float)x, (float)y, (float)Math.Max(1d, width), (float)Math.Max(1d, height), color);
+        }
+
+        /// <summary>The sweep selection's marks.</summary>
+        private static class baw
+        {
+            private static readonly Vortice.Mathematics.Color4 Fill = new(0.35f, 0.55f, 0.95f, 0.18f);
+            private static readonly Vortice.Mathematics.Color4 Edge = new(0.45f, 0.65f, 1f, 0.9f);
+
+            /// <summary>Whether a sweep rectangle is big enough to draw.</summary>
+            public static bool rif(Rect area) => !area.IsEmpty && area.Width >= 1d && area.Height >= 1d;
+
+            /// <summary>The clip of the sweep's marks.</summary>
+            public static bv rif(double height) => new(Math.Max(0d, height));
+
+            /// <summary>Outlines the selected notes that have hit areas, within the clip.</summary>
+            public static void rig<T>(ref TintedRect[] buffer, ref int index, List<TextLabel> labels, Dictionary<CellKey, Rect> areas, ISet<CellKey> selected, Func<Profile2, CellKey> keyOf, bv clip)
+            {
+                foreach (CellKey key in selected)
+                {
+                    if (areas.TryGetValue(key, out Rect r) && r.Bottom >= 0d && r.Top <= clip.Height)
+                    {
+                        WriteBar(ref buffer, ref index, r.X, r.Y, r.Width, r.Height, Fill);
+                    }
+                }
+            }
+
+            /// <summary>The sweep rectangle itself, clipped to the roll's height.</summary>
+            public static void rif(ref TintedRect[] buffer, ref int index, List<TextLabel> labels, Rect area, bv clip)
+            {
+                if (!rif(area))
+                {
+                    return;
+                }
+                double top = Math.Max(0d, area.Top);
+                double bottom = Math.Min(clip.Height, area.Bottom);
+                if (bottom <= top)
+                {
+                    return;
+                }
+                WriteBar(ref buffer, ref index, area.Left, top, area.Width, bottom - top, Fill);
+                WriteBar(ref buffer, ref index, area.Left, top, area.Width, 1d, Edge);
+                WriteBar(ref buffer, ref index, area.Left, bottom - 1d, area.Width, 1d, Edge);
+                WriteBar(ref buffer, ref index, area.Left, top, 1d, bottom - top, Edge);
+                WriteBar(ref buffer, ref index, area.Right - 1d, top, 1d, bottom - top, Edge);
+            }
+        }
+
+        /// <summary>The ruler's hover line.</summary>
+        private static class aij
+        {
+            private static readonly Vortice.Mathematics.Color4 Line = new(0.46f, 0.56f, 1f, 0.82f);
+
+            /// <summary>A one-pixel line at the hovered time, from the top down the roll's height.</summary>
+            public static void mun(ref TintedRect[] buffer, ref int index, List<TextLabel> labels, aji line)
+            {
+                double x = line.Time * line.Scale - line.Offset;
+                WriteBar(ref buffer, ref index, x, line.Top, 1d, line.Height, Line);
+            }
+        }
     }
 }

@@ -124,7 +124,8 @@ namespace App
 
         /// <summary>What the ruler is drawn from: the scale, the offsets, the visible range, the extent, the marker positions and the pending position.</summary>
         internal readonly record struct oy(double Scale, double PixelScale, double Left, double Top, double Width, double Height, double Start, double End, double Extent, List<double> Markers, double? Pending);
-        internal readonly partial struct bv { }
+        /// <summary>The clip the sweep's marks are drawn within: the roll's visible height.</summary>
+        internal readonly record struct bv(double Height);
         /// <summary>The ruler's hover line: its time, the scale, the top, the scroll offset and the height.</summary>
         internal readonly record struct aji(double Time, double Scale, double Top, double Offset, double Height);
         internal readonly partial struct aa { }
