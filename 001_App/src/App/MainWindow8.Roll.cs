@@ -403,14 +403,14 @@ namespace App
             }
         }
 
-        /// <summary>The time window a pixel window covers, widened by a margin in pixels.</summary>
+        /// <summary>The ticks a pixel window covers, widened on both sides by a margin in ticks (the same margin RenderTimeline pads by).</summary>
         private static class wx
         {
-            public static ot jpa(double startPixels, double endPixels, double scale, double minTime, double marginPixels)
+            public static ot jpa(double startPixels, double endPixels, double scale, double minTime, double margin)
             {
-                double pixelsPerSecond = Math.Max(1e-07, scale);
-                double first = Math.Max(minTime, (startPixels - Math.Max(0d, marginPixels)) / pixelsPerSecond);
-                double last = Math.Max(first, (endPixels + Math.Max(0d, marginPixels)) / pixelsPerSecond);
+                double pixelsPerTick = Math.Max(1e-07, scale);
+                double first = Math.Max(minTime, startPixels / pixelsPerTick - Math.Max(0d, margin));
+                double last = Math.Max(first, endPixels / pixelsPerTick + Math.Max(0d, margin));
                 return new ot(first, last);
             }
         }
