@@ -4,6 +4,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace App
 {
@@ -1195,6 +1196,68 @@ namespace App
                 double x = line.Time * line.Scale - line.Offset;
                 WriteBar(ref buffer, ref index, x, line.Top, 1d, line.Height, Line);
             }
+        }
+
+        /// <summary>
+        /// Starts the roll's gestures that its move and release handlers carry on: the right button
+        /// presses a click or sweep (afmo, ended by OnTrackMouseUp2); the left button on a note
+        /// starts a move or an end resize (isPanning, ended by OnMouseUpCommit), or with the erase
+        /// tool cuts the note.
+        /// </summary>
+        private void OnRollButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (sender is not FrameworkElement element || afll is not { } selection || isPlaying)
+            {
+                return;
+            }
+            HitInfo hit = CreateHitContext(element, selection, e.GetPosition(element));
+            Profile2? note = apyw(selection, hit.hak());
+            if (e.ChangedButton == MouseButton.Right)
+            {
+                afmo = true;
+                afmp = false;
+                crosshairPoint = hit.hak();
+                dragCurrentPoint = hit.hak();
+                pendingCell = note;
+                isAdditive = (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) != 0;
+                element.CaptureMouse();
+                e.Handled = true;
+                return;
+            }
+            if (e.ChangedButton != MouseButton.Left || note is not { } target)
+            {
+                return;
+            }
+            if (activeMode == CursorTool.Erase)
+            {
+                watchedSymbols.Clear();
+                watchedSymbols.Add(CellKeys.pue(target));
+                apvz();
+                e.Handled = true;
+                return;
+            }
+            bool precise = (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control;
+            double start = target.__nada6703ca9ab2d272d1badbb();
+            anchorKeyframe = target;
+            isPanning = true;
+            aflo = true;
+            aflp = DragMath.eyv(target, hit.haj().X, selection.ajwh(), 0, precise).nbz();
+            aflr = hit.hak();
+            afls = start;
+            aflt = start + target.NoteLength();
+            afly = target.NoteLength();
+            isDragging = false;
+            anchorIndex = target.__need817a507cbbbccf8f9454f();
+            currentStart = start;
+            currentRow = anchorIndex;
+            if (!watchedSymbols.Contains(CellKeys.pue(target)))
+            {
+                watchedSymbols.Clear();
+                watchedSymbols.Add(CellKeys.pue(target));
+            }
+            MoveCaretTo(target);
+            element.CaptureMouse();
+            e.Handled = true;
         }
     }
 }
