@@ -487,6 +487,33 @@ namespace App
                 }
                 return count;
             }
+
+            /// <summary>The bars of the highlighted notes (a tied run is drawn brighter), within the visible bounds.</summary>
+            public static void qnb<TNote>(ref TintedRect[] buffer, ref int index, List<TextLabel> labels, IReadOnlyList<TNote> notes, Band band) where TNote : struct, ICountable
+            {
+                foreach (TNote item in notes)
+                {
+                    if (item is Profile2 note)
+                    {
+                        qnc<Profile2>(ref buffer, ref index, labels, note, band);
+                    }
+                }
+            }
+
+            /// <summary>The bar of one highlighted note, when it lies within the visible bounds.</summary>
+            public static void qnc<T>(ref TintedRect[] buffer, ref int index, List<TextLabel> labels, Profile2 note, Band band)
+            {
+                double start = note.__nada6703ca9ab2d272d1badbb();
+                if (start + note.NoteLength() < band.Left || start > band.Right)
+                {
+                    return;
+                }
+                Rect area = NoteArea(note, band.RowHeight, band.Scale, band.Left);
+                WriteBar(ref buffer, ref index, area.X, area.Y, area.Width, area.Height, band.Tied ? Highlight : Single);
+            }
+
+            private static readonly Vortice.Mathematics.Color4 Single = new(1f, 0.85f, 0.35f, 0.85f);
+            private static readonly Vortice.Mathematics.Color4 Highlight = new(1f, 0.95f, 0.6f, 0.7f);
         }
 
         /// <summary>The overlay's entry buffer.</summary>

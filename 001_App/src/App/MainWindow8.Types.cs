@@ -115,7 +115,19 @@ namespace App
         
         internal sealed class Guide { }
         internal sealed class Gap { }
-        internal sealed class Note { }
+        /// <summary>A measure overlay: its line and its label.</summary>
+        internal sealed class Note
+        {
+            public Note(TintedRect line, string? text)
+            {
+                Line = line;
+                Text = text ?? string.Empty;
+            }
+
+            public TintedRect Line { get; }
+
+            public string Text { get; }
+        }
         internal sealed class Debouncer { }
         internal sealed class ChunkList<T> { }
         internal sealed class Preset { public static readonly Preset Default = new(); }
