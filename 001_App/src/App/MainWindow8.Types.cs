@@ -132,7 +132,7 @@ namespace App
         internal sealed class ChunkList<T> { }
         internal sealed class Preset { public static readonly Preset Default = new(); }
         internal sealed class Filter { }
-        internal static class Repository { public static Recorder CreateDefault() => new(); }
+        private static partial class Repository { public static Recorder CreateDefault() => new(); }
 
         /// <summary>What the ruler is drawn from: the scale, the offsets, the visible range, the extent, the marker positions and the pending position.</summary>
         internal readonly record struct oy(double Scale, double PixelScale, double Left, double Top, double Width, double Height, double Start, double End, double Extent, List<double> Markers, double? Pending);
