@@ -490,20 +490,14 @@ namespace App
             return changed;
         }
 
-        private MainWindow8? noteEditor;
-
         /// <summary>Opens a document given on the command line in the note editor.</summary>
         public void aezl(string path)
         {
-            if (noteEditor == null || !noteEditor.IsLoaded)
-            {
-                noteEditor = new MainWindow8();
-                TrackChildWindow(noteEditor, () => noteEditor = null);
-                noteEditor.Show();
-            }
-            noteEditor.Activate();
-            noteEditor.TryLoadFile(path, true);
+            OpenInNoteEditor(path);
         }
+
+        /// <summary>The note editor's part (MainWindow2.NoteEditor.cs) joins the build with the editor.</summary>
+        partial void OpenInNoteEditor(string path);
 
         /// <summary>An enabled handler keeps the status poll running.</summary>
         private static bool IsActiveDescriptor(StateSnapshot handler)
