@@ -553,7 +553,6 @@ namespace App
                 refreshTimer.Stop();
                 panelTimer.Stop();
             };
-            UrlBuilder.BaseAddress ??= string.IsNullOrWhiteSpace(settings.q7a7f131fbc9b.qc9d55d47050c) ? null : settings.q7a7f131fbc9b.qc9d55d47050c;
         }
 
         /// <summary>The settings window's program picker lists the programs running now.</summary>

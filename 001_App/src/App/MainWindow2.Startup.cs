@@ -302,6 +302,11 @@ namespace App
         private void LoadProfile(AppSettings? profile)
         {
             settings = profile ?? configStore.ancs();
+            // The saved server address is the one the program's relative addresses resolve against.
+            if (!string.IsNullOrWhiteSpace(settings.q7a7f131fbc9b.qc9d55d47050c))
+            {
+                UrlBuilder.BaseAddress = settings.q7a7f131fbc9b.qc9d55d47050c;
+            }
             currentItems = anoq(settings);
             ApplySavedLayout();
         }
