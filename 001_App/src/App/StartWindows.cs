@@ -13,6 +13,7 @@ namespace App
     {
         private static readonly Dictionary<string, Func<string[], Window>> factories = new(StringComparer.OrdinalIgnoreCase)
         {
+            [nameof(MainWindow8)] = _ => new MainWindow8(),
             [nameof(MainWindow11)] = _ => new MainWindow11(),
             [nameof(ExportWindow)] = _ => new ExportWindow(),
             [nameof(EditorWindow)] = _ => new EditorWindow(new ProfileSettings(default, 0, 0, 0, 0, 0, false, false)),
