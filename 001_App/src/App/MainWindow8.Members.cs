@@ -190,8 +190,31 @@ namespace App
             {
                 RenderVisibleWindow(selection);
                 RenderCurrentFrame(selection);
+                RenderRoll(selection);
             }
             RefreshStatus(index >= 0 ? string.Empty : lastMessage);
+        }
+
+        /// <summary>Builds the roll's bar lists for the visible ticks and hands them to the overlay, beneath its own items.</summary>
+        private void RenderRoll(Selection selection)
+        {
+            double width = Math.Max(1, GetViewportWidth());
+            double height = chartGrid?.ActualHeight ?? 0d;
+            double scale = selection.ajwh();
+            double left = horizontalOffset / Math.Max(1e-07, scale);
+            double right = left + width / Math.Max(1e-07, scale);
+            RenderOverlay(selection.dkx(), anchorKeyframe, selection.ajwe(), selection.dky(), selection.ajwf(), scale, left, right, height, 0d);
+            RenderBlocks(selection.dkx(), left, right, width, scale);
+            RenderMarkers(selection.dkx(), selection.dky(), selection.ajwf(), scale, width, left, horizontalOffset);
+            RenderRuler(scale, left, right, width, height);
+            RenderMeasureOverlays(scale, left, right, height);
+            overlayBars.Clear();
+            overlayBars.AddRange(aftl);
+            overlayBars.AddRange(notes.Select(note => note.Line));
+            overlayBars.AddRange(pendingBars);
+            overlayBars.AddRange(cachedBars);
+            overlayBars.AddRange(afto);
+            overlay?.SetRoll(overlayBars.ToArray());
         }
 
         private void UpdateViewport(double? horizontal, double? vertical, double? time, bool force)

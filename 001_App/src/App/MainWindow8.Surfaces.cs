@@ -116,6 +116,7 @@ namespace App
         {
             private readonly Stopwatch clock = Stopwatch.StartNew();
             private TintedRect[] items = Array.Empty<TintedRect>();
+            private TintedRect[] roll = Array.Empty<TintedRect>();
             private int count;
             private int frames;
             private int updates;
@@ -148,9 +149,17 @@ namespace App
                 InvalidateVisual();
             }
 
+            /// <summary>The roll's note, block, marker and ruler bars, drawn beneath the items.</summary>
+            public void SetRoll(TintedRect[] bars)
+            {
+                roll = bars;
+                InvalidateVisual();
+            }
+
             protected override void OnRender(DrawingContext drawingContext)
             {
                 double start = clock.Elapsed.TotalMilliseconds;
+                DrawBars(drawingContext, roll, roll.Length);
                 DrawBars(drawingContext, items, count);
                 if (playheadX >= 0d && playheadX <= ActualWidth)
                 {
