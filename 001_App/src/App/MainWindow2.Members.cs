@@ -546,6 +546,11 @@ namespace App
             panelTimer.Tick += (_, _) => RefreshPanels();
             pollTimer.Tick += (_, _) => RefreshStatus();
             Loaded += (_, _) => RunStartupFlow();
+            SizeChanged += (_, _) =>
+            {
+                ClampToMinimumSize();
+                UpdateRoundedClip();
+            };
             Closing += (_, _) =>
             {
                 isClosing2 = true;
@@ -590,6 +595,22 @@ namespace App
             }
             long free = new System.IO.DriveInfo(root.Root.FullName).AvailableFreeSpace;
             return new Workspace(items, used, free);
+        }
+
+        // The game-folder patch's buttons.
+        private void OnInstallPatchClicked(object sender, RoutedEventArgs e)
+        {
+            InstallPatch();
+        }
+
+        private void OnUninstallPatchClicked(object sender, RoutedEventArgs e)
+        {
+            UninstallPatch();
+        }
+
+        private void OnDeleteLocalCopyClicked(object sender, RoutedEventArgs e)
+        {
+            DeleteLocalCopy();
         }
     }
 }
