@@ -1229,7 +1229,7 @@ namespace App
         /// Starts the roll's gestures that its move and release handlers carry on: the right button
         /// presses a click or sweep (afmo, ended by OnTrackMouseUp2); the left button on a note
         /// starts a move or an end resize (isPanning, ended by OnMouseUpCommit), or with the erase
-        /// tool cuts the note.
+        /// tool cuts the note; off a note, the draw tool starts a pen stroke (afma).
         /// </summary>
         private void OnRollButtonDown(object sender, MouseButtonEventArgs e)
         {
@@ -1247,6 +1247,21 @@ namespace App
                 dragCurrentPoint = hit.hak();
                 pendingCell = note;
                 isAdditive = (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) != 0;
+                element.CaptureMouse();
+                e.Handled = true;
+                return;
+            }
+            if (e.ChangedButton == MouseButton.Left && note is null && activeMode == CursorTool.Draw)
+            {
+                // The pen: OnMouseMove stretches the note from here on the pen's row, OnMouseUpCommit ends it through agel.
+                anchorBar = ClampSelectedIndex(-1);
+                frameIndex = fromIndex >= 0 ? fromIndex : 0;
+                afls = ComputeSnappedEnd(selection.dkx(), selection.ajwh(), hit.akwn(), anchorBar, frameIndex);
+                afme = Math.Max(selection.ajwg(), (horizontalOffset + GetViewportWidth()) / Math.Max(1e-07, selection.ajwh()));
+                dragStartY = afls;
+                penRow = hit.akwo();
+                afma = anchorBar >= 0;
+                defaultPeriod = agbb(anchorBar, frameIndex, afls);
                 element.CaptureMouse();
                 e.Handled = true;
                 return;
