@@ -42,9 +42,16 @@ namespace App
             return steps;
         }
 
-        /// <summary>Ends a pen stroke: the pen's overlay item goes, the pen state resets and the roll redraws.</summary>
+        /// <summary>Ends a pen stroke: the pen's note is written into its track's caption (one undo step), the pen's overlay item goes, the pen state resets and the roll redraws.</summary>
         private void agel()
         {
+            if (afma && afou.mhe() is { } pen && TryReadTrack(anchorBar, out Batch batch))
+            {
+                CommitCurrentState();
+                var notes = batch.Notes.Append(new Batch.Note((long)Math.Round(pen.Start), Math.Max(1L, (long)Math.Round(pen.Length)), pen.Row, 100, anchorBar, 0)).OrderBy(note => note.Start).ToList();
+                helperFactory.Steps[anchorBar].Caption = Projections.Write(notes, batch.Tempos.Count > 0 ? batch.Tempos[0].IdleSeconds : Interpolation.DefaultTempo);
+                LoadSelectedEntry();
+            }
             afma = false;
             anchorBar = -1;
             defaultPeriod = 15;
