@@ -36,10 +36,10 @@ public static class ChartMetrics
         return GetTextScale(scale);
     }
 
-    /// <summary>The saved opacity, or 1 without a saved look.</summary>
+    /// <summary>The saved opacity as the tool windows take it, or 1 without a saved look.</summary>
     public static double eqm(CaptureOptions2? look)
     {
-        return look == null ? 1.0 : look.q6eeac8cdd84e;
+        return look == null ? 1.0 : WindowPlacement.eqm(look);
     }
 
     private static SolidColorBrush Frozen(byte red, byte green, byte blue)

@@ -25,7 +25,6 @@ public static class uj
         {
             return ErrorChoice.Unknown;
         }
-        string game = StringTable.obq(-943343338) + StringTable.obq(-943343329) + StringTable.obq(-943343324) + StringTable.obq(-943343315) + StringTable.obq(-943343302) + StringTable.obq(-943343329) + StringTable.obq(-943343293);
-        return runningPrograms.Contains(game, StringComparer.OrdinalIgnoreCase) ? ErrorChoice.ValSwitchApp : ErrorChoice.None;
+        return runningPrograms.Contains(TextFormatter.GameName, StringComparer.OrdinalIgnoreCase) ? ErrorChoice.ValSwitchApp : ErrorChoice.None;
     }
 }

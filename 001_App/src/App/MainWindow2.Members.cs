@@ -35,9 +35,8 @@ namespace App
             string text = string.IsNullOrEmpty(detail) ? message : message + Environment.NewLine + detail;
             Dispatcher.BeginInvoke(new Action(() =>
             {
-                ViewModelContext context = new() { Owner = this, Model = toastWindow ?? new ToastWindow() };
-                toastWindow = context.Model;
-                context.Model.Show(title, text, options.Duration, options.Scale, options.BackgroundOpacity, options.Opacity, iconData ?? string.Empty, fallbackLabel);
+                toastWindow ??= new ToastWindow();
+                toastWindow.Show(title, text, options.Duration, options.Scale, options.BackgroundOpacity, options.Opacity, iconData ?? string.Empty, fallbackLabel);
             }));
         }
 
