@@ -36,6 +36,13 @@ namespace App
             {
                 overlay = new Overlay { IsHitTestVisible = false };
                 chartGrid.Children.Add(overlay);
+                if (px.hrx() && mainGrid != null && verticalScroller != null)
+                {
+                    overlay.Scene = new SceneHost();
+                    Grid.SetRow(overlay.Scene, Grid.GetRow(verticalScroller));
+                    Grid.SetColumn(overlay.Scene, 1);
+                    mainGrid.Children.Add(overlay.Scene);
+                }
             }
             if (headerCanvas != null && backdrop == null)
             {
@@ -214,7 +221,8 @@ namespace App
             overlayBars.AddRange(pendingBars);
             overlayBars.AddRange(cachedBars);
             overlayBars.AddRange(afto);
-            overlay?.SetRoll(overlayBars.ToArray());
+            overlay?.ajbb(verticalOffset);
+            overlay?.SetRoll(overlayBars.ToArray(), selection.ajwf());
         }
 
         private void UpdateViewport(double? horizontal, double? vertical, double? time, bool force)

@@ -30,15 +30,15 @@ namespace App
         /// <summary>Shows a planned overlay state; true when it changed.</summary>
         private bool agbb(LoadoutSet state) => TrySetState(state);
 
-        /// <summary>The pen's note so far: from where the pen went down to end on the pen's row, shown as the hovered item; returns its length in whole grid steps (at least 1).</summary>
+        /// <summary>The pen's note so far: from where the pen went down to end on the pen's row, shown as the hovered item unless the edit planner refuses it; returns its length in whole grid steps (at least 1).</summary>
         private int agbb(int track, int line, double end)
         {
             double step = Math.Max(1e-07, ComputeFittedWidth(afll?.ajwh() ?? 1d, afls));
             double start = Math.Max(0d, afls);
             int steps = Math.Max(1, (int)Math.Round((end - start) / step));
-            LoadoutSet state = afou;
-            state.mhe(new ow(start, steps * step, penRow));
-            TrySetState(state);
+            var pen = new Sample3(start, steps * step, penRow);
+            (Sample3[] markers, ColumnOptions options) = ComputeEditResult(pen);
+            ApplySelectionPlan(null, afws, pen, null, markers, options);
             return steps;
         }
 

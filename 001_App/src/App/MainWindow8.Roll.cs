@@ -751,6 +751,7 @@ namespace App
             isPanning = false;
             isResizing = false;
             afma = false;
+            ClearSelection();
             if (element != null)
             {
                 element.Cursor = null;
@@ -850,13 +851,11 @@ namespace App
             return removed > 0;
         }
 
-        /// <summary>Shows the note the pointer would draw or pick as the overlay's hovered item; true when that changed.</summary>
+        /// <summary>Shows the note the pointer would draw as the overlay's hovered item, and the note the select or move tool would pick; true when that changed.</summary>
         private bool UpdateHoverTrack(Selection selection, Point position)
         {
-            Sample3? hit = HitTestTrack(selection, position);
-            LoadoutSet state = afou;
-            state.mhe(hit is { } sample ? new ow(sample.ajzi(), sample.dwp(), sample.dwo()) : (ow?)null);
-            return TrySetState(state);
+            (Sample3[] markers, ColumnOptions options) = GetHoverInfo(selection, position);
+            return ApplySelectionPlan(null, selection.dkx(), HitTestTrack(selection, position), null, markers, options);
         }
 
         /// <summary>Whether a pointer over a note moves it or resizes it.</summary>

@@ -1,7 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
+using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows;
+using System.Windows.Interop;
 using System.Windows.Media;
 
 namespace App
@@ -109,11 +112,59 @@ namespace App
         }
 
         /// <summary>
+        /// The child window SceneRenderer draws the piano roll into with Direct3D 11, laid over the
+        /// roll's visible part. It is a plain static control, so the mouse passes through to the
+        /// roll beneath; where Direct3D does not start it hides itself and the overlay draws with WPF.
+        /// </summary>
+        private sealed class SceneHost : HwndHost
+        {
+            public readonly SceneRenderer Renderer = new SceneRenderer();
+
+            [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+            private static extern IntPtr CreateWindowEx(int exStyle, string className, string windowName, int style, int x, int y, int width, int height, IntPtr parent, IntPtr menu, IntPtr instance, IntPtr param);
+
+            [DllImport("user32.dll")]
+            private static extern bool DestroyWindow(IntPtr hwnd);
+
+            public SceneHost()
+            {
+                IsHitTestVisible = false;
+            }
+
+            protected override HandleRef BuildWindowCore(HandleRef hwndParent)
+            {
+                // WS_CHILD | WS_VISIBLE.
+                IntPtr hwnd = CreateWindowEx(0, "static", string.Empty, 0x50000000, 0, 0, 1, 1, hwndParent.Handle, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+                if (!Renderer.Initialize(hwnd, (int)Math.Max(1d, ActualWidth), (int)Math.Max(1d, ActualHeight)))
+                {
+                    Dispatcher.BeginInvoke(new Action(() => Visibility = Visibility.Collapsed));
+                }
+                return new HandleRef(this, hwnd);
+            }
+
+            protected override void DestroyWindowCore(HandleRef hwnd)
+            {
+                Renderer.Dispose();
+                DestroyWindow(hwnd.Handle);
+            }
+
+            /// <summary>The swap chain stretches to the window, so it is sized in the same units the roll's bars use.</summary>
+            protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
+            {
+                base.OnRenderSizeChanged(sizeInfo);
+                Renderer.Resize((int)Math.Ceiling(sizeInfo.NewSize.Width), (int)Math.Ceiling(sizeInfo.NewSize.Height));
+            }
+        }
+
+        /// <summary>
         /// The piano roll's overlay (selection, playhead and captions). It draws the rectangles it
-        /// is handed and keeps the frame counters the status tooltip shows.
+        /// is handed, scrolled by the roll's vertical offset, through SceneRenderer when its scene
+        /// is ready and with WPF otherwise, and keeps the frame counters the status tooltip shows.
         /// </summary>
         private sealed class Overlay : FrameworkElement
         {
+            public SceneHost? Scene;
+            private double rowHeight = 1d;
             private readonly Stopwatch clock = Stopwatch.StartNew();
             private TintedRect[] items = Array.Empty<TintedRect>();
             private TintedRect[] roll = Array.Empty<TintedRect>();
@@ -150,20 +201,36 @@ namespace App
             }
 
             /// <summary>The roll's note, block, marker and ruler bars, drawn beneath the items.</summary>
-            public void SetRoll(TintedRect[] bars)
+            public void SetRoll(TintedRect[] bars, double height)
             {
                 roll = bars;
+                rowHeight = height;
                 InvalidateVisual();
             }
 
             protected override void OnRender(DrawingContext drawingContext)
             {
                 double start = clock.Elapsed.TotalMilliseconds;
-                DrawBars(drawingContext, roll, roll.Length);
-                DrawBars(drawingContext, items, count);
-                if (playheadX >= 0d && playheadX <= ActualWidth)
+                if (Scene?.Renderer.IsReady() == true)
                 {
-                    drawingContext.DrawRectangle(Brushes.OrangeRed, null, new Rect(playheadX, 0d, 1.5d, ActualHeight));
+                    TintedRect[] regions = roll.Concat(items.Take(count)).ToArray();
+                    float width = (float)Scene.ActualWidth;
+                    float height = (float)Scene.ActualHeight;
+                    // The bars carry their own ruler and grid, and are already placed horizontally.
+                    Scene.Renderer.RenderFrame(new FrameState(new Vortice.Mathematics.Color4(0.07f, 0.1f, 0.16f, 1f), 0f, 0f, 0f, height, height,
+                        0f, (float)scrollY, (float)playheadX, 0f, 0f, (float)rowHeight, null, 0, null, 0, regions, regions.Length, null, 0, null, 0,
+                        true, null, null, PanelKind.Roll, 0, 127, 0, 127, -1, 0f, 0f, null, 0, 0ul, 0ul, 0ul));
+                }
+                else
+                {
+                    drawingContext.PushTransform(new TranslateTransform(0d, -scrollY));
+                    DrawBars(drawingContext, roll, roll.Length);
+                    DrawBars(drawingContext, items, count);
+                    drawingContext.Pop();
+                    if (playheadX >= 0d && playheadX <= ActualWidth)
+                    {
+                        drawingContext.DrawRectangle(Brushes.OrangeRed, null, new Rect(playheadX, 0d, 1.5d, ActualHeight));
+                    }
                 }
                 renderMs = clock.Elapsed.TotalMilliseconds - start;
                 double frame = start - lastFrameMs;
