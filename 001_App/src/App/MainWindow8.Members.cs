@@ -277,6 +277,7 @@ namespace App
             CurrentScore = new IndexedBatch(steps.Count, mask, ordered);
             afob = ordered.Length == 0 ? 0d : ordered.Max(view => view.GetTime() + view.GetDuration());
             afll = new Selection(rollNotes.ToImmutable(), 128, GeometryHelper.pik(GetFontSize()), afob, afll?.ajwh() ?? afok, 0);
+            SyncPlaybackState(CurrentScore.Value);
         }
 
         // Transport.
@@ -301,6 +302,7 @@ namespace App
             EnableLowLatencyGc();
             PrimeMetronomeCounters();
             PlayFrom(baseTime, true);
+            StartWorker();
             playbackTimer.Start();
             SubscribeRendering();
             AppendLog(Localize("Playing."));
