@@ -241,11 +241,12 @@ namespace App
                 }
             }
 
+            /// <summary>Shows the chords, their length and the play style in the pattern box as a template string.</summary>
             public void RefreshPattern()
             {
                 if (FirstBox != null)
                 {
-                    FirstBox.Text = string.Join(" ", Entries);
+                    FirstBox.Text = BuildSettingsString(Entries, Ratio, Template);
                 }
             }
 
@@ -254,13 +255,27 @@ namespace App
                 RefreshPattern();
             }
 
-            /// <summary>Replaces the chord list with the chords typed in the pattern box.</summary>
+            /// <summary>
+            /// Replaces the chord list with the pattern box's: a template string also sets the chord
+            /// length and the play style (their combos follow); plain text is a list of chords.
+            /// </summary>
             public void ApplyPattern(object sender, RoutedEventArgs e)
             {
                 Entries.Clear();
-                foreach (string chord in (FirstBox.Text ?? string.Empty).Split(new[] { ' ', ',', ';', '|' }, System.StringSplitOptions.RemoveEmptyEntries))
+                if (ParseSettingsString(FirstBox.Text, out List<string> chords, out double ratio, out ChordPlayStyle style))
                 {
-                    Entries.Add(chord);
+                    Entries.AddRange(chords.Where(chord => chord.Length > 0));
+                    Ratio = ratio;
+                    Template = style;
+                    FirstCombo.SelectedItem = FirstCombo.Items.OfType<ComboBoxItem>().FirstOrDefault(item => item.Tag is double ticks && ticks == ratio) ?? FirstCombo.SelectedItem;
+                    SecondCombo.SelectedItem = SecondCombo.Items.OfType<ComboBoxItem>().FirstOrDefault(item => Equals(item.Tag, style)) ?? SecondCombo.SelectedItem;
+                }
+                else
+                {
+                    foreach (string chord in (FirstBox.Text ?? string.Empty).Split(new[] { ' ', ',', ';', '|' }, System.StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        Entries.Add(chord);
+                    }
                 }
                 RefreshList();
             }

@@ -300,7 +300,7 @@ namespace App
             frameWatch.Restart();
             lastResizeTime = DateTime.UtcNow;
             EnableLowLatencyGc();
-            PrimeMetronomeCounters();
+            RestartMetronome();
             PlayFrom(baseTime, true);
             StartWorker();
             playbackTimer.Start();
@@ -340,6 +340,49 @@ namespace App
             SetDisplayPosition(0d, true);
             SnapHorizontalOffset();
             RequestRender(false, -1);
+        }
+
+        // Time signatures and text markers from the Edit menu: the current time signature, and the
+        // last marker at or before the playhead.
+
+        private void OnPromptTimeSignatureClick(object sender, RoutedEventArgs e) => PromptAddTimeSignature(GetClampedPosition());
+
+        private void OnEditTimeSignatureClick(object sender, RoutedEventArgs e) => EditTimeSignatureAt(dragOffset);
+
+        private void OnAddMarkerClick(object sender, RoutedEventArgs e) => AddEntry(GetClampedPosition());
+
+        private void OnEditMarkerClick(object sender, RoutedEventArgs e) => EditEntry(GetMarkers().FindLastIndex(marker => marker.Id <= baseTime));
+
+        private void OnDeleteMarkerClick(object sender, RoutedEventArgs e) => DeleteEntry(GetMarkers().FindLastIndex(marker => marker.Id <= baseTime));
+
+        // Caption clean-up from the Edit menu, each one undo step: every track's caption converted
+        // or rewritten in its parsed form, or the selected track's caption compacted.
+
+        private void OnConvertCaptionsClick(object sender, RoutedEventArgs e)
+        {
+            CommitCurrentState();
+            ReconvertTrackNames();
+            LoadSelectedEntry();
+        }
+
+        private void OnCorrectCaptionsClick(object sender, RoutedEventArgs e)
+        {
+            CommitCurrentState();
+            ApplyNameCorrections();
+            LoadSelectedEntry();
+        }
+
+        private void OnCompactCaptionClick(object sender, RoutedEventArgs e)
+        {
+            int index = ClampSelectedIndex(-1);
+            if (index < 0)
+            {
+                return;
+            }
+            CommitCurrentState();
+            helperFactory.Steps[index].Caption = CompactPhrase(helperFactory.Steps[index].Caption);
+            LoadSelectedEntry();
+            RequestRender(true, -1);
         }
 
         /// <summary>Steps one beat back.</summary>
