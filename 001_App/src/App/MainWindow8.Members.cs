@@ -39,6 +39,8 @@ namespace App
                 if (px.hrx() && mainGrid != null && verticalScroller != null)
                 {
                     overlay.Scene = new SceneHost();
+                    Vector3Data background = GetRenderer().Settings;
+                    overlay.Background = new Vortice.Mathematics.Color4(background.Red, background.Green, background.Blue, 1f);
                     Grid.SetRow(overlay.Scene, Grid.GetRow(verticalScroller));
                     Grid.SetColumn(overlay.Scene, 1);
                     mainGrid.Children.Add(overlay.Scene);

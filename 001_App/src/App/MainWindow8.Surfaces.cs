@@ -164,6 +164,7 @@ namespace App
         private sealed class Overlay : FrameworkElement
         {
             public SceneHost? Scene;
+            public Vortice.Mathematics.Color4 Background;
             private double rowHeight = 1d;
             private readonly Stopwatch clock = Stopwatch.StartNew();
             private TintedRect[] items = Array.Empty<TintedRect>();
@@ -217,7 +218,7 @@ namespace App
                     float width = (float)Scene.ActualWidth;
                     float height = (float)Scene.ActualHeight;
                     // The bars carry their own ruler and grid, and are already placed horizontally.
-                    Scene.Renderer.RenderFrame(new FrameState(new Vortice.Mathematics.Color4(0.07f, 0.1f, 0.16f, 1f), 0f, 0f, 0f, height, height,
+                    Scene.Renderer.RenderFrame(new FrameState(Background, 0f, 0f, 0f, height, height,
                         0f, (float)scrollY, (float)playheadX, 0f, 0f, (float)rowHeight, null, 0, null, 0, regions, regions.Length, null, 0, null, 0,
                         true, null, null, PanelKind.Roll, 0, 127, 0, 127, -1, 0f, 0f, null, 0, 0ul, 0ul, 0ul));
                 }
