@@ -351,6 +351,11 @@ namespace App
 
         private void OnEditTimeSignatureClick(object sender, RoutedEventArgs e) => EditTimeSignatureAt(dragOffset);
 
+        /// <summary>Inserts or deletes one beat of time at the playhead, in every caption, time signature and marker.</summary>
+        private void OnInsertBeatClick(object sender, RoutedEventArgs e) => ApplyTimeShift(baseTime, Interpolation.TicksPerBeat, true, Localize("beat"));
+
+        private void OnDeleteBeatClick(object sender, RoutedEventArgs e) => ApplyTimeShift(baseTime, Interpolation.TicksPerBeat, false, Localize("beat"));
+
         private void OnAddMarkerClick(object sender, RoutedEventArgs e) => AddEntry(GetClampedPosition());
 
         private void OnEditMarkerClick(object sender, RoutedEventArgs e) => EditEntry(GetMarkers().FindLastIndex(marker => marker.Id <= baseTime));
