@@ -204,7 +204,7 @@ namespace App
             RefreshStatus(index >= 0 ? string.Empty : lastMessage);
         }
 
-        /// <summary>Builds the roll's bar lists for the visible ticks and hands them to the overlay, beneath its own items.</summary>
+        /// <summary>Builds the roll's bar lists for the visible ticks and hands them to the overlay, beneath its own items: the ruler and measure lines span the view, the notes' bars scroll with it.</summary>
         private void RenderRoll(Selection selection)
         {
             double width = Math.Max(1, GetViewportWidth());
@@ -218,13 +218,11 @@ namespace App
             RenderRuler(scale, left, right, width, height);
             RenderMeasureOverlays(scale, left, right, height);
             overlayBars.Clear();
-            overlayBars.AddRange(aftl);
-            overlayBars.AddRange(notes.Select(note => note.Line));
             overlayBars.AddRange(pendingBars);
             overlayBars.AddRange(cachedBars);
             overlayBars.AddRange(afto);
             overlay?.ajbb(verticalOffset);
-            overlay?.SetRoll(overlayBars.ToArray(), selection.ajwf());
+            overlay?.SetRoll(aftl.Concat(notes.Select(note => note.Line)).ToArray(), overlayBars.ToArray(), selection.ajwf());
         }
 
         private void UpdateViewport(double? horizontal, double? vertical, double? time, bool force)

@@ -168,6 +168,7 @@ namespace App
             private double rowHeight = 1d;
             private readonly Stopwatch clock = Stopwatch.StartNew();
             private TintedRect[] items = Array.Empty<TintedRect>();
+            private TintedRect[] ruler = Array.Empty<TintedRect>();
             private TintedRect[] roll = Array.Empty<TintedRect>();
             private int count;
             private int frames;
@@ -201,9 +202,10 @@ namespace App
                 InvalidateVisual();
             }
 
-            /// <summary>The roll's note, block, marker and ruler bars, drawn beneath the items.</summary>
-            public void SetRoll(TintedRect[] bars, double height)
+            /// <summary>The roll's ruler and measure lines (placed in the view) and its note, block and marker bars (placed in the roll, scrolled), drawn beneath the items.</summary>
+            public void SetRoll(TintedRect[] lines, TintedRect[] bars, double height)
             {
+                ruler = lines;
                 roll = bars;
                 rowHeight = height;
                 InvalidateVisual();
@@ -214,7 +216,9 @@ namespace App
                 double start = clock.Elapsed.TotalMilliseconds;
                 if (Scene?.Renderer.IsReady() == true)
                 {
-                    TintedRect[] regions = roll.Concat(items.Take(count)).ToArray();
+                    // SceneRenderer scrolls every region, so the view's lines are handed to it a scroll lower.
+                    TintedRect[] regions = ruler.Select(line => new TintedRect(line.X(), line.Y() + (float)scrollY, line.Width(), line.Height(), line.Color()))
+                        .Concat(roll).Concat(items.Take(count)).ToArray();
                     float width = (float)Scene.ActualWidth;
                     float height = (float)Scene.ActualHeight;
                     // The bars carry their own ruler and grid, and are already placed horizontally.
@@ -224,6 +228,7 @@ namespace App
                 }
                 else
                 {
+                    DrawBars(drawingContext, ruler, ruler.Length);
                     drawingContext.PushTransform(new TranslateTransform(0d, -scrollY));
                     DrawBars(drawingContext, roll, roll.Length);
                     DrawBars(drawingContext, items, count);
