@@ -46,7 +46,7 @@ namespace App
             public int ajwe() => firstRow;
         }
 
-        /// <summary>Where the pointer is in the roll: its point, its content point, the time and the row under it.</summary>
+        /// <summary>Where the pointer is in the roll: its point (x in the view, y in the roll), its content point, the time and the row under it.</summary>
         private readonly struct HitInfo
         {
             private readonly Point point;
@@ -80,11 +80,14 @@ namespace App
             public static HitInfo eau(LayoutMetrics metrics)
             {
                 Point point = metrics.GetCenter();
-                var content = new Point(point.X + metrics.GetNameX(), point.Y + metrics.GetNameY() - metrics.GetPrice1X());
+                // The roll's content point: the point plus the scroll offsets (the viewport's extent,
+                // GetPrice1X, bounds the view and moves nothing).
+                var content = new Point(point.X + metrics.GetNameX(), point.Y + metrics.GetNameY());
                 double scale = Math.Max(1e-07, metrics.GetPrice1Y());
                 double rowHeight = Math.Max(1e-07, metrics.GetPrice2Y());
                 int row = Math.Clamp(127 - (int)Math.Floor(content.Y / rowHeight) - metrics.GetWidth(), 0, 127);
-                return new HitInfo(point, content, Math.Max(0d, content.X / scale), row);
+                // The roll point is placed as the overlay's bars are: x in the view, y in the roll.
+                return new HitInfo(new Point(point.X, content.Y), content, Math.Max(0d, content.X / scale), row);
             }
         }
 
@@ -1178,31 +1181,27 @@ namespace App
             /// <summary>The clip of the sweep's marks.</summary>
             public static bv rif(double height) => new(Math.Max(0d, height));
 
-            /// <summary>Outlines the selected notes that have hit areas, within the clip.</summary>
+            /// <summary>Outlines the selected notes that have hit areas (the overlay clips them to the roll).</summary>
             public static void rig<T>(ref TintedRect[] buffer, ref int index, List<TextLabel> labels, Dictionary<CellKey, Rect> areas, ISet<CellKey> selected, Func<Profile2, CellKey> keyOf, bv clip)
             {
                 foreach (CellKey key in selected)
                 {
-                    if (areas.TryGetValue(key, out Rect r) && r.Bottom >= 0d && r.Top <= clip.Height)
+                    if (areas.TryGetValue(key, out Rect r))
                     {
                         WriteBar(ref buffer, ref index, r.X, r.Y, r.Width, r.Height, Fill);
                     }
                 }
             }
 
-            /// <summary>The sweep rectangle itself, clipped to the roll's height.</summary>
+            /// <summary>The sweep rectangle itself (the overlay clips it to the roll).</summary>
             public static void rif(ref TintedRect[] buffer, ref int index, List<TextLabel> labels, Rect area, bv clip)
             {
                 if (!rif(area))
                 {
                     return;
                 }
-                double top = Math.Max(0d, area.Top);
-                double bottom = Math.Min(clip.Height, area.Bottom);
-                if (bottom <= top)
-                {
-                    return;
-                }
+                double top = area.Top;
+                double bottom = area.Bottom;
                 WriteBar(ref buffer, ref index, area.Left, top, area.Width, bottom - top, Fill);
                 WriteBar(ref buffer, ref index, area.Left, top, area.Width, 1d, Edge);
                 WriteBar(ref buffer, ref index, area.Left, bottom - 1d, area.Width, 1d, Edge);

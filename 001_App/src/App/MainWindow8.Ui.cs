@@ -248,13 +248,13 @@ namespace App
             menu.Items.Add(item);
         }
 
-        /// <summary>Where a note is drawn in the piano roll.</summary>
+        /// <summary>Where a note is drawn in the piano roll: x in the view, y in the roll (the overlay scrolls it).</summary>
         private Rect GetNoteBounds(Profile2 note)
         {
             double scale = afll?.ajwh() ?? afok;
             double rowHeight = GeometryHelper.pik(GetFontSize());
             double x = note.__nada6703ca9ab2d272d1badbb() * scale - horizontalOffset;
-            double y = (127 - note.__need817a507cbbbccf8f9454f()) * rowHeight - verticalOffset;
+            double y = (127 - note.__need817a507cbbbccf8f9454f()) * rowHeight;
             return new Rect(x, y, Math.Max(1d, note.NoteLength() * scale), rowHeight);
         }
 
