@@ -242,7 +242,7 @@ namespace App
 
             public static void pem(List<TintedRect> bars, List<double> grid, List<TickPoint> beats, List<Sample2> measures, oy ruler)
             {
-                double X(double seconds) => (seconds - ruler.Start) * ruler.Scale;
+                double X(double seconds) => (seconds - ruler.Start) * Interpolation.TicksPerSecond * ruler.Scale;
                 foreach (double seconds in grid)
                 {
                     bars.Add(Bar(new Rect(X(seconds), 0d, 1d, ruler.Height / 4d), Grid));
@@ -282,7 +282,7 @@ namespace App
                     {
                         return;
                     }
-                    notes.Add(new Note(Bar(new Rect((seconds - view.Start) * view.Scale, 0d, 1d, view.Height), color), text));
+                    notes.Add(new Note(Bar(new Rect((seconds - view.Start) * Interpolation.TicksPerSecond * view.Scale, 0d, 1d, view.Height), color), text));
                 }
                 foreach (Sample2 measure in measures)
                 {

@@ -215,8 +215,9 @@ namespace App
             RenderOverlay(selection.dkx(), anchorKeyframe, selection.ajwe(), selection.dky(), selection.ajwf(), scale, left, right, height, 0d);
             RenderBlocks(selection.dkx(), left, right, width, scale);
             RenderMarkers(selection.dkx(), selection.dky(), selection.ajwf(), scale, width, left, horizontalOffset);
-            RenderRuler(scale, left, right, width, height);
-            RenderMeasureOverlays(scale, left, right, height);
+            // The ruler and the measure overlays take the visible range in seconds.
+            RenderRuler(scale, Interpolation.pxs(left), Interpolation.pxs(right), width, height);
+            RenderMeasureOverlays(scale, Interpolation.pxs(left), Interpolation.pxs(right), height);
             overlayBars.Clear();
             overlayBars.AddRange(pendingBars);
             overlayBars.AddRange(cachedBars);
@@ -276,7 +277,27 @@ namespace App
             }
             CurrentScore = new IndexedBatch(steps.Count, mask, ordered);
             afob = ordered.Length == 0 ? 0d : ordered.Max(view => view.GetTime() + view.GetDuration());
-            afll = new Selection(rollNotes.ToImmutable(), 128, GeometryHelper.pik(GetFontSize()), afob, afll?.ajwh() ?? afok, 0);
+            // The zoom slider sets the scale, in pixels a tick.
+            afok = GeometryHelper.pij(zoomSlider?.Value ?? 1d);
+            afll = new Selection(rollNotes.ToImmutable(), 128, GeometryHelper.pik(GetFontSize()), afob, afok, 0);
+            // The roll's extents in pixels (the song, its 128 rows) bound the scroll offsets and bars.
+            afoo = GetScrollLimit() * afok;
+            afop = 128 * afll.Value.ajwf();
+            if (horizontalScrollBar != null && verticalScrollBar != null)
+            {
+                isSyncingHorizontal = afse = true;
+                horizontalScrollBar.ViewportSize = GetViewportWidth();
+                horizontalScrollBar.Maximum = Math.Max(0d, afoo - GetViewportWidth());
+                verticalScrollBar.ViewportSize = GetViewportHeight();
+                verticalScrollBar.Maximum = Math.Max(0d, afop - GetViewportHeight());
+                isSyncingHorizontal = afse = false;
+            }
+            if (hasScaleBaseline)
+            {
+                // A zoom keeps the time that was at the view's centre there.
+                hasScaleBaseline = false;
+                SetHorizontalOffset(Interpolation.pxt(afsh) * afok - overlayScale, false);
+            }
             SyncPlaybackState(CurrentScore.Value);
         }
 

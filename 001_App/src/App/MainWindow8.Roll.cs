@@ -311,14 +311,14 @@ namespace App
         /// <summary>Pixel geometry of the roll.</summary>
         private static class GeometryHelper
         {
-            /// <summary>Pixels a second at zoom 1.</summary>
-            private const double PixelsPerSecond = 100d;
+            /// <summary>Pixels a tick at zoom 1: a 960-tick beat is 48 pixels.</summary>
+            private const double PixelsPerTick = 0.05d;
 
-            /// <summary>The pixels a second of a zoom factor.</summary>
-            public static double pij(double zoom) => Math.Max(1e-07, zoom) * PixelsPerSecond;
+            /// <summary>The scale, in pixels a tick, of a zoom factor.</summary>
+            public static double pij(double zoom) => Math.Max(1e-07, zoom) * PixelsPerTick;
 
-            /// <summary>The x of a time at a scale, plus an offset.</summary>
-            public static double pij(double seconds, double scale, double offset) => seconds * scale + offset;
+            /// <summary>The x of a time in seconds at a scale in pixels a tick, plus an offset.</summary>
+            public static double pij(double seconds, double scale, double offset) => Interpolation.pxt(seconds) * scale + offset;
 
             /// <summary>The roll's drawing area from the heights around it.</summary>
             public static Gesture pij(double rulerHeight, double headerHeight, double topSpacing, double bottomSpacing, double viewportHeight,
