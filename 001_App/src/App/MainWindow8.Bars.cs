@@ -23,7 +23,7 @@ namespace App
         private static Rect NoteArea(Profile2 note, double rowHeight, double scale, double left)
         {
             double x = (note.__nada6703ca9ab2d272d1badbb() - left) * scale;
-            double y = (127 - note.__need817a507cbbbccf8f9454f()) * rowHeight;
+            double y = (GeometryHelper.TopRow - note.__need817a507cbbbccf8f9454f()) * rowHeight;
             return new Rect(x, y, Math.Max(1d, note.NoteLength() * scale), Math.Max(1d, rowHeight));
         }
 
@@ -203,7 +203,7 @@ namespace App
             private static readonly Color4 Fill = new(1f, 0.8f, 0.3f, 0.5f);
 
             private static Rect ItemArea(ow item, ScaleParams metrics) =>
-                new((item.Start - metrics.Left) * metrics.Scale, (127 - item.Row) * metrics.RowHeight, Math.Max(1d, item.Length * metrics.Scale), Math.Max(1d, metrics.RowHeight));
+                new((item.Start - metrics.Left) * metrics.Scale, (GeometryHelper.TopRow - item.Row) * metrics.RowHeight, Math.Max(1d, item.Length * metrics.Scale), Math.Max(1d, metrics.RowHeight));
 
             public static void itg(List<TintedRect> bars, ow[] items, ScaleParams metrics, int mode)
             {

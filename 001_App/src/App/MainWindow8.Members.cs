@@ -46,9 +46,11 @@ namespace App
                     mainGrid.Children.Add(overlay.Scene);
                 }
             }
-            if (headerCanvas != null && backdrop == null)
+            if (MainGrid != null && backdrop == null)
             {
+                // The keyboard lies beneath the keyboard column's input canvas.
                 backdrop = new Theme();
+                MainGrid.Children.Insert(0, backdrop);
             }
         }
 
@@ -279,10 +281,11 @@ namespace App
             afob = ordered.Length == 0 ? 0d : ordered.Max(view => view.GetTime() + view.GetDuration());
             // The zoom slider sets the scale, in pixels a tick.
             afok = GeometryHelper.pij(zoomSlider?.Value ?? 1d);
-            afll = new Selection(rollNotes.ToImmutable(), 128, GeometryHelper.pik(GetFontSize()), afob, afok, 0);
-            // The roll's extents in pixels (the song, its 128 rows) bound the scroll offsets and bars.
+            afll = new Selection(rollNotes.ToImmutable(), GeometryHelper.TopRow + 1, GeometryHelper.pik(GetFontSize()), afob, afok, 0);
+            afol = afll.Value.ajwf();
+            // The roll's extents in pixels (the song, its rows) bound the scroll offsets and bars.
             afoo = GetScrollLimit() * afok;
-            afop = 128 * afll.Value.ajwf();
+            afop = afll.Value.dky() * afll.Value.ajwf();
             if (horizontalScrollBar != null && verticalScrollBar != null)
             {
                 isSyncingHorizontal = afse = true;
@@ -298,6 +301,7 @@ namespace App
                 hasScaleBaseline = false;
                 SetHorizontalOffset(Interpolation.pxt(afsh) * afok - overlayScale, false);
             }
+            NotifyViewChanged(afoi, maxCandles, afol, afon);
             SyncPlaybackState(CurrentScore.Value);
         }
 

@@ -85,7 +85,7 @@ namespace App
                 var content = new Point(point.X + metrics.GetNameX(), point.Y + metrics.GetNameY());
                 double scale = Math.Max(1e-07, metrics.GetPrice1Y());
                 double rowHeight = Math.Max(1e-07, metrics.GetPrice2Y());
-                int row = Math.Clamp(127 - (int)Math.Floor(content.Y / rowHeight) - metrics.GetWidth(), 0, 127);
+                int row = Math.Clamp(GeometryHelper.TopRow - (int)Math.Floor(content.Y / rowHeight) - metrics.GetWidth(), 0, GeometryHelper.TopRow);
                 // The roll point is placed as the overlay's bars are: x in the view, y in the roll.
                 return new HitInfo(new Point(point.X, content.Y), content, Math.Max(0d, content.X / scale), row);
             }
@@ -311,6 +311,9 @@ namespace App
         /// <summary>Pixel geometry of the roll.</summary>
         private static class GeometryHelper
         {
+            /// <summary>The pitch of the roll's top row, as the keyboard's highest row (maxCandles): the roll shows 0 to 119.</summary>
+            public const int TopRow = 119;
+
             /// <summary>Pixels a tick at zoom 1: a 960-tick beat is 48 pixels.</summary>
             private const double PixelsPerTick = 0.05d;
 

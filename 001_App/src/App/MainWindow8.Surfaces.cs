@@ -224,7 +224,7 @@ namespace App
                     // The bars carry their own ruler and grid, and are already placed horizontally.
                     Scene.Renderer.RenderFrame(new FrameState(Background, 0f, 0f, 0f, height, height,
                         0f, (float)scrollY, (float)playheadX, 0f, 0f, (float)rowHeight, null, 0, null, 0, regions, regions.Length, null, 0, null, 0,
-                        true, null, null, PanelKind.Roll, 0, 127, 0, 127, -1, 0f, 0f, null, 0, 0ul, 0ul, 0ul));
+                        true, null, null, PanelKind.Roll, 0, GeometryHelper.TopRow, 0, GeometryHelper.TopRow, -1, 0f, 0f, null, 0, 0ul, 0ul, 0ul));
                 }
                 else
                 {
@@ -276,22 +276,30 @@ namespace App
         }
 
         /// <summary>
-        /// The keyboard lanes behind the piano roll: it keeps the first row, row span and offsets
-        /// the window sends (NotifyViewChanged).
+        /// The keyboard beside the piano roll: a key a row from the highest row down, scrolled by
+        /// the roll's offset, the black keys dark. NotifyViewChanged sends the lowest and highest
+        /// rows, the row height and the offset.
         /// </summary>
         private sealed class Theme : FrameworkElement
         {
-            private int firstRow;
-            private double rowSpan = 1d;
+            private static readonly Pen Edge = new(Brushes.Gray, 0.5);
+            private int lowestRow;
+            private int highestRow = GeometryHelper.TopRow;
+            private double rowHeight = 8d;
             private double offset;
             private int barOffset;
             private int updates;
+
+            public Theme()
+            {
+                IsHitTestVisible = false;
+            }
 
             public int aisr() => updates;
 
             public void aisr(int row)
             {
-                firstRow = row;
+                lowestRow = row;
                 updates++;
                 InvalidateVisual();
             }
@@ -302,9 +310,15 @@ namespace App
                 InvalidateVisual();
             }
 
-            public void aiss(double span)
+            public void aiss(int row)
             {
-                rowSpan = Math.Max(1d, span);
+                highestRow = row;
+                InvalidateVisual();
+            }
+
+            public void aiss(double height)
+            {
+                rowHeight = height > 0d ? height : rowHeight;
                 InvalidateVisual();
             }
 
@@ -316,14 +330,17 @@ namespace App
 
             protected override void OnRender(DrawingContext drawingContext)
             {
-                double rowHeight = Math.Max(1d, ActualHeight / rowSpan);
-                var dark = new SolidColorBrush(Color.FromArgb(24, 0, 0, 0));
-                for (int row = 0; row * rowHeight - offset < ActualHeight; row++)
+                for (int pitch = highestRow; pitch >= lowestRow; pitch--)
                 {
-                    int note = 127 - (firstRow + row);
-                    if (note % 12 is 1 or 3 or 6 or 8 or 10)
+                    double y = (highestRow - pitch) * rowHeight - offset;
+                    if (y > ActualHeight)
                     {
-                        drawingContext.DrawRectangle(dark, null, new Rect(0, row * rowHeight - offset, ActualWidth, rowHeight));
+                        break;
+                    }
+                    if (y + rowHeight >= 0d)
+                    {
+                        bool black = pitch % 12 is 1 or 3 or 6 or 8 or 10;
+                        drawingContext.DrawRectangle(black ? Brushes.Black : Brushes.White, Edge, new Rect(0d, y, ActualWidth, rowHeight));
                     }
                 }
             }
