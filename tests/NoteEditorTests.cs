@@ -36,7 +36,8 @@ public class NoteEditorTests
     {
         var markers = Projections.BuildSegments(new List<string> { "t100 c1 t140 c", "bad x", "t90" });
 
-        Assert.Equal(new long[] { 0, 3840 }, markers.Select(m => m.LifetimeTicks));
+        // The whole note at 90 a minute lasts 8/3 s: the second marker stands at 5120 fixed-rate ticks.
+        Assert.Equal(new long[] { 0, 5120 }, markers.Select(m => m.LifetimeTicks));
         Assert.Equal(new[] { 90, 140 }, markers.Select(m => m.IdleSeconds));
     }
 
@@ -50,7 +51,9 @@ public class NoteEditorTests
         Assert.Equal(2880d, scale.qjn(2d), 6);
         Assert.Equal(2d, scale.qjo(2880d), 6);
         Assert.Equal(0.5d, scale.qjo(960d), 6);
-        Assert.Equal(1d, scale.qjo(1d, 960d), 6);
+        Assert.Equal(960d, scale.qjo(1d, 1d), 6);
+        // The roll's snap: 1.3 s is tick 2208, nearest to 2400 on a 480-tick grid, which is 1.5 s.
+        Assert.Equal(1.5d, scale.qjn(1.3d, 480d, 0d), 6);
     }
 
     [Fact]
@@ -88,14 +91,17 @@ public class NoteEditorTests
             AppDocument document = SaveDataCodec.Create();
             document.Items[0].IdleSeconds = 150;
             document.Entries[0].MaxRetries = 3;
+            // Markers stand at the fixed-rate ticks of their times; the file counts beats.
+            document.Items.Add(new TimeoutOptions { LifetimeTicks = 1920, IdleSeconds = 60 });
+            document.Entries.Add(new RetryOptions { Timestamp = 3840, MaxRetries = 2 });
             document.Steps[0].Title = "lead";
             document.Steps[0].Columns = 24;
             document.Steps[0].Caption = "o4 l8 c e g4 r c2";
             LineSplitter.Save(path, document);
 
             AppDocument loaded = LineSplitter.Load(path);
-            Assert.Equal(150, Assert.Single(loaded.Items).IdleSeconds);
-            Assert.Equal(3, Assert.Single(loaded.Entries).MaxRetries);
+            Assert.Equal(new[] { (0L, 150), (1920L, 60) }, loaded.Items.Select(m => (m.LifetimeTicks, m.IdleSeconds)));
+            Assert.Equal(new[] { (0L, 3), (3840L, 2) }, loaded.Entries.Select(m => (m.Timestamp, m.MaxRetries)));
             LayoutSettings3 track = Assert.Single(loaded.Steps);
             Assert.Equal("lead", track.Title);
             Assert.Equal(24, track.Columns);

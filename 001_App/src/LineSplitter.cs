@@ -9,6 +9,7 @@ using App;
 /// Standard MIDI files (format 1, 960 ticks a beat) for the editor: Save writes the tempo
 /// markers and time signatures to the first track and each editor track, its caption read as
 /// notes, to a track of its own; Load reads them back, writing each track's notes as a caption.
+/// The file places the markers on beat ticks, the editor at the fixed-rate ticks of their times.
 /// </summary>
 internal static class LineSplitter
 {
@@ -16,17 +17,18 @@ internal static class LineSplitter
     {
         var tracks = new List<byte[]>();
         var conductor = new List<(long Tick, byte[] Data)>();
+        var map = new TimeScale(document.Items ?? new List<TimeoutOptions>());
         foreach (TimeoutOptions tempo in document.Items ?? new List<TimeoutOptions>())
         {
             int micros = 60000000 / Math.Clamp(tempo.IdleSeconds, 1, 999);
-            conductor.Add((Math.Max(0L, tempo.LifetimeTicks), new byte[] { 0xFF, 0x51, 3, (byte)(micros >> 16), (byte)(micros >> 8), (byte)micros }));
+            conductor.Add(((long)Math.Round(map.qjp(tempo.LifetimeTicks)), new byte[] { 0xFF, 0x51, 3, (byte)(micros >> 16), (byte)(micros >> 8), (byte)micros }));
         }
 
         foreach (RetryOptions signature in document.Entries ?? new List<RetryOptions>())
         {
             int denominator = Math.Max(1, signature.DelaySeconds);
             byte power = (byte)Math.Round(Math.Log2(denominator));
-            conductor.Add((Math.Max(0L, signature.Timestamp), new byte[] { 0xFF, 0x58, 4, (byte)Math.Clamp(signature.MaxRetries, 1, 255), power, 24, 8 }));
+            conductor.Add(((long)Math.Round(map.qjp(signature.Timestamp)), new byte[] { 0xFF, 0x58, 4, (byte)Math.Clamp(signature.MaxRetries, 1, 255), power, 24, 8 }));
         }
 
         tracks.Add(EncodeTrack(conductor));
@@ -103,6 +105,13 @@ internal static class LineSplitter
         if (document.Items.Count == 0)
         {
             document.Items.Add(new TimeoutOptions { LifetimeTicks = 0, IdleSeconds = 120 });
+        }
+
+        document.Items = TimeScale.AtTimes(document.Items);
+        var map = new TimeScale(document.Items);
+        foreach (RetryOptions signature in document.Entries)
+        {
+            signature.Timestamp = Interpolation.ToTicks(map.qjo(signature.Timestamp));
         }
 
         if (document.Entries.Count == 0)

@@ -168,8 +168,9 @@ internal static class Projections
     }
 
     /// <summary>
-    /// The tempo markers set by the captions' t commands, sorted by tick; where two captions set
-    /// a tempo on the same tick the later caption wins. Captions that do not parse add nothing.
+    /// The tempo markers set by the captions' t commands, sorted, at the fixed-rate ticks of their
+    /// times; where two captions set a tempo on the same tick the later caption wins. Captions
+    /// that do not parse add nothing.
     /// </summary>
     public static List<TimeoutOptions> BuildSegments(List<string> captions)
     {
@@ -193,7 +194,7 @@ internal static class Projections
             result.Add(new TimeoutOptions { LifetimeTicks = pair.Key, IdleSeconds = pair.Value });
         }
 
-        return result;
+        return TimeScale.AtTimes(result);
     }
 
     /// <summary>The lowest and highest note of a caption, and its length in ticks.</summary>

@@ -5,11 +5,13 @@ using App;
 
 /// <summary>
 /// A tempo map: converts between seconds and ticks (960 a beat) through a list of tempo markers.
-/// Before the first marker, and with no markers, the tempo is 120 beats a minute.
+/// The editor places its markers (tempo, time signature, text) at the fixed-rate ticks of their
+/// times (Interpolation, 1920 a second); a tempo marker counts from there. Before the first
+/// marker, and with no markers, the tempo is 120 beats a minute.
 /// </summary>
 internal sealed class TimeScale
 {
-    private readonly long[] ticks;
+    private readonly double[] ticks;
     private readonly double[] seconds;
     private readonly double[] tempos;
 
@@ -24,15 +26,33 @@ internal sealed class TimeScale
             sorted.Insert(0, new TimeoutOptions { LifetimeTicks = 0, IdleSeconds = Interpolation.DefaultTempo });
         }
 
-        ticks = new long[sorted.Count];
+        ticks = new double[sorted.Count];
         seconds = new double[sorted.Count];
         tempos = new double[sorted.Count];
         for (int i = 0; i < sorted.Count; i++)
         {
-            ticks[i] = Math.Max(0L, sorted[i].LifetimeTicks);
+            seconds[i] = Interpolation.pxs(sorted[i].LifetimeTicks);
             tempos[i] = Math.Clamp(sorted[i].IdleSeconds, 1, 999);
-            seconds[i] = i == 0 ? 0d : seconds[i - 1] + (ticks[i] - ticks[i - 1]) * 60d / (tempos[i - 1] * Interpolation.TicksPerBeat);
+            ticks[i] = i == 0 ? 0d : ticks[i - 1] + (seconds[i] - seconds[i - 1]) * tempos[i - 1] * Interpolation.TicksPerBeat / 60d;
         }
+    }
+
+    /// <summary>Tempo markers placed on beat ticks (as captions and MIDI files place them), moved to the fixed-rate ticks of their times.</summary>
+    public static List<TimeoutOptions> AtTimes(IEnumerable<TimeoutOptions> markers)
+    {
+        var result = new List<TimeoutOptions>();
+        double time = 0d;
+        long tick = 0L;
+        int tempo = Interpolation.DefaultTempo;
+        foreach (TimeoutOptions marker in markers.OrderBy(marker => marker.LifetimeTicks))
+        {
+            time += (Math.Max(0L, marker.LifetimeTicks) - tick) * 60d / (tempo * Interpolation.TicksPerBeat);
+            tick = Math.Max(0L, marker.LifetimeTicks);
+            tempo = Math.Clamp(marker.IdleSeconds, 1, 999);
+            result.Add(new TimeoutOptions { LifetimeTicks = Interpolation.ToTicks(time), IdleSeconds = marker.IdleSeconds });
+        }
+
+        return result;
     }
 
     /// <summary>A tempo map from caption text; its t commands give the markers.</summary>
@@ -59,7 +79,7 @@ internal sealed class TimeScale
     public double qjo(double tick)
     {
         double t = Math.Max(0d, tick);
-        int i = Array.BinarySearch(ticks, (long)Math.Floor(t));
+        int i = Array.BinarySearch(ticks, t);
         if (i < 0)
         {
             i = ~i - 1;
@@ -69,25 +89,31 @@ internal sealed class TimeScale
         return seconds[i] + (t - ticks[i]) * 60d / (tempos[i] * Interpolation.TicksPerBeat);
     }
 
-    /// <summary>Seconds that a span of ticks lasts when it starts at the given time.</summary>
-    public double qjo(double startSeconds, double lengthTicks)
+    /// <summary>Ticks that a span of seconds covers from a start time.</summary>
+    public double qjo(double startSeconds, double lengthSeconds)
     {
-        return qjo(qjn(startSeconds) + Math.Max(0d, lengthTicks)) - Math.Max(0d, startSeconds);
+        double start = Math.Max(0d, startSeconds);
+        return qjn(start + Math.Max(0d, lengthSeconds)) - qjn(start);
     }
 
-    /// <summary>Ticks that a span of seconds covers from position + offset.</summary>
+    /// <summary>A time snapped to the nearest multiple of a step in ticks (counted from offset ticks); a step of 0 or less leaves it.</summary>
     public double qjn(double position, double width, double offset)
     {
-        double start = Math.Max(0d, position + offset);
-        return qjn(start + Math.Max(0d, width)) - qjn(start);
+        if (!(width > 0d))
+        {
+            return Math.Max(0d, position);
+        }
+
+        double steps = Math.Round((qjn(position) - offset) / width);
+        return qjo(Math.Max(0d, steps * width + offset));
     }
 
-    /// <summary>Ticks that a span of seconds covers from a start time.</summary>
-    public double qjn(double start, double width) => qjn(start, width, 0d);
+    /// <summary>Seconds that a span of ticks lasts from a start time.</summary>
+    public double qjn(double start, double width) => qjo(qjn(start) + Math.Max(0d, width)) - Math.Max(0d, start);
 
-    /// <summary>A tick position as this map counts it: never before tick 0.</summary>
+    /// <summary>The ticks of this map at a marker's fixed-rate tick (its time).</summary>
     public double qjp(double tick)
     {
-        return Math.Max(0d, tick);
+        return qjn(Interpolation.pxs(tick));
     }
 }

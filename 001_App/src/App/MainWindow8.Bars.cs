@@ -19,13 +19,16 @@ namespace App
             public TintedRect[] owb() => Bars;
         }
 
-        /// <summary>A note's place on the roll: x from the time at the view's left edge, y from the row counted down from the top.</summary>
+        /// <summary>A note's place on the roll: x from the tick at the view's left edge (the note's seconds in ticks), y from the row counted down from the top.</summary>
         private static Rect NoteArea(Profile2 note, double rowHeight, double scale, double left)
         {
-            double x = (note.__nada6703ca9ab2d272d1badbb() - left) * scale;
+            double x = (Interpolation.pxp(note.__nada6703ca9ab2d272d1badbb()) - left) * scale;
             double y = (GeometryHelper.TopRow - note.__need817a507cbbbccf8f9454f()) * rowHeight;
-            return new Rect(x, y, Math.Max(1d, note.NoteLength() * scale), Math.Max(1d, rowHeight));
+            return new Rect(x, y, Math.Max(1d, Interpolation.pxp(note.NoteLength()) * scale), Math.Max(1d, rowHeight));
         }
+
+        /// <summary>Whether a span in seconds reaches into a range of ticks.</summary>
+        private static bool InTicks(double start, double length, double left, double right) => Interpolation.pxp(start + length) >= left && Interpolation.pxp(start) <= right;
 
         private static Color4 TrackColor(int track, float alpha)
         {
@@ -60,7 +63,7 @@ namespace App
                 foreach (Profile2 note in notes)
                 {
                     if ((track < 0 || note.NoteTrack() == track) && rules.Shows(note.NoteTrack())
-                        && note.__nada6703ca9ab2d272d1badbb() + note.NoteLength() >= left && note.__nada6703ca9ab2d272d1badbb() <= right)
+                        && InTicks(note.__nada6703ca9ab2d272d1badbb(), note.NoteLength(), left, right))
                     {
                         keys.Add(CellKeys.pue(note));
                     }
@@ -97,8 +100,7 @@ namespace App
                 var masks = new List<TintedRect>();
                 foreach (Profile2 note in notes)
                 {
-                    double start = note.__nada6703ca9ab2d272d1badbb();
-                    if (!args.Rules.Shows(note.NoteTrack()) || start + note.NoteLength() < args.Left || start > args.Right)
+                    if (!args.Rules.Shows(note.NoteTrack()) || !InTicks(note.__nada6703ca9ab2d272d1badbb(), note.NoteLength(), args.Left, args.Right))
                     {
                         continue;
                     }
@@ -138,7 +140,7 @@ namespace App
                 foreach (T item in notes)
                 {
                     if (item is Profile2 note && note.NoteTrack() == args.Track
-                        && note.__nada6703ca9ab2d272d1badbb() + note.NoteLength() >= args.Start && note.__nada6703ca9ab2d272d1badbb() <= args.End)
+                        && InTicks(note.__nada6703ca9ab2d272d1badbb(), note.NoteLength(), args.Start, args.End))
                     {
                         Rect area = NoteArea(note, args.RowHeight, args.Scale, args.Start);
                         bars.Add(Bar(new Rect(area.X, area.Y, area.Width, Math.Max(1d, area.Height - style.RowGap)), TrackColor(note.NoteTrack(), (float)args.Opacity * style.Alpha)));
@@ -163,8 +165,8 @@ namespace App
                     {
                         continue;
                     }
-                    Profile2 moved = note.qhj(Math.Max(0d, note.__nada6703ca9ab2d272d1badbb() + plan.Shift / Math.Max(1e-07, plan.Scale)));
-                    if (plan.VisibleOnly && (moved.__nada6703ca9ab2d272d1badbb() + moved.NoteLength() < plan.Start || moved.__nada6703ca9ab2d272d1badbb() > plan.End))
+                    Profile2 moved = note.qhj(Math.Max(0d, note.__nada6703ca9ab2d272d1badbb() + plan.Shift));
+                    if (plan.VisibleOnly && !InTicks(moved.__nada6703ca9ab2d272d1badbb(), moved.NoteLength(), plan.Start, plan.End))
                     {
                         continue;
                     }
@@ -203,7 +205,7 @@ namespace App
             private static readonly Color4 Fill = new(1f, 0.8f, 0.3f, 0.5f);
 
             private static Rect ItemArea(ow item, ScaleParams metrics) =>
-                new((item.Start - metrics.Left) * metrics.Scale, (GeometryHelper.TopRow - item.Row) * metrics.RowHeight, Math.Max(1d, item.Length * metrics.Scale), Math.Max(1d, metrics.RowHeight));
+                new((Interpolation.pxp(item.Start) - metrics.Left) * metrics.Scale, (GeometryHelper.TopRow - item.Row) * metrics.RowHeight, Math.Max(1d, Interpolation.pxp(item.Length) * metrics.Scale), Math.Max(1d, metrics.RowHeight));
 
             public static void itg(List<TintedRect> bars, ow[] items, ScaleParams metrics, int mode)
             {

@@ -248,13 +248,14 @@ namespace App
 
         /// <summary>
         /// Turns the tracks' captions into the score the player and the renderers read: one note-on
-        /// view per note of every track, positioned in seconds through the tempo map.
+        /// view per note of every track, positioned through the tempo map (in fixed-rate ticks).
         /// </summary>
         private void BuildScore()
         {
             List<LayoutSettings3> steps = helperFactory?.Steps ?? new List<LayoutSettings3>();
             var views = ImmutableArray.CreateBuilder<ViewOptions2>();
             var rollNotes = ImmutableArray.CreateBuilder<Profile2>();
+            TimeScale frames = GetFrameIndexTable();
             for (int i = 0; i < steps.Count; i++)
             {
                 LayoutSettings3 step = steps[i];
@@ -264,11 +265,13 @@ namespace App
                 }
                 foreach (Batch.Note note in batch.Notes)
                 {
-                    // The score counts in ticks; the render layout converts to seconds.
-                    views.Add(new ViewOptions2(MidiMessageKind.NoteOn, note.Start, note.Length, i % 16, note.Pitch, note.Velocity, i, 0, step.Columns, null, 1, 1d, step.MinValue, step.MaxValue, note.Caret, step.Rows / 127d));
-                    // The roll's note, in ticks: only the selected track's caption stands in an input
-                    // box (line 0), so only its notes can be edited; the others get line -1.
-                    rollNotes.Add(new Profile2(i == selectedIndex ? 0 : -1, note.Pitch, note.Caret, note.Start, note.Length, i, note.Velocity, string.Empty, 0, string.Empty, false));
+                    // The note's seconds through the tempo map. The score counts them in fixed-rate ticks,
+                    // as the playhead does; the roll's note in seconds: only the selected track's caption
+                    // stands in an input box (line 0), so only its notes can be edited; the others get line -1.
+                    double start = frames.qjo(note.Start);
+                    double length = frames.qjo(note.Start + note.Length) - start;
+                    views.Add(new ViewOptions2(MidiMessageKind.NoteOn, Interpolation.pxt(start), Interpolation.pxp(length), i % 16, note.Pitch, note.Velocity, i, 0, step.Columns, null, 1, 1d, step.MinValue, step.MaxValue, note.Caret, step.Rows / 127d));
+                    rollNotes.Add(new Profile2(i == selectedIndex ? 0 : -1, note.Pitch, note.Caret, start, length, i, note.Velocity, string.Empty, 0, string.Empty, false));
                 }
             }
             var ordered = views.OrderBy(view => view.GetTime()).ToImmutableArray();

@@ -35,8 +35,9 @@ namespace App
         {
             double step = Math.Max(1e-07, ComputeFittedWidth(afll?.ajwh() ?? 1d, afls));
             double start = Math.Max(0d, afls);
-            int steps = Math.Max(1, (int)Math.Round((end - start) / step));
-            var pen = new Sample3(start, steps * step, penRow);
+            TimeScale frames = GetFrameIndexTable();
+            int steps = Math.Max(1, (int)Math.Round((frames.qjn(end) - frames.qjn(start)) / step));
+            var pen = new Sample3(start, frames.qjn(start, steps * step), penRow);
             (Sample3[] markers, ColumnOptions options) = ComputeEditResult(pen);
             ApplySelectionPlan(null, afws, pen, null, markers, options);
             return steps;
@@ -48,7 +49,8 @@ namespace App
             if (afma && afou.mhe() is { } pen && TryReadTrack(anchorBar, out Batch batch))
             {
                 CommitCurrentState();
-                var notes = batch.Notes.Append(new Batch.Note((long)Math.Round(pen.Start), Math.Max(1L, (long)Math.Round(pen.Length)), pen.Row, 100, anchorBar, 0)).OrderBy(note => note.Start).ToList();
+                TimeScale frames = GetFrameIndexTable();
+                var notes = batch.Notes.Append(new Batch.Note((long)Math.Round(frames.qjn(pen.Start)), Math.Max(1L, (long)Math.Round(frames.qjo(pen.Start, pen.Length))), pen.Row, 100, anchorBar, 0)).OrderBy(note => note.Start).ToList();
                 helperFactory.Steps[anchorBar].Caption = Projections.Write(notes, batch.Tempos.Count > 0 ? batch.Tempos[0].IdleSeconds : Interpolation.DefaultTempo);
                 LoadSelectedEntry();
             }

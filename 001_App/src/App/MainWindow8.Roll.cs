@@ -11,8 +11,8 @@ namespace App
     public sealed partial class MainWindow8
     {
         /// <summary>
-        /// The piano roll's view: the notes in view, the row count and height, the view's end, the
-        /// horizontal scale (pixels a second) and the first row.
+        /// The piano roll's view: the notes in view (times in seconds), the row count and height, the
+        /// view's end (ticks), the horizontal scale (pixels a tick) and the first row.
         /// </summary>
         private readonly struct Selection
         {
@@ -87,7 +87,7 @@ namespace App
                 double rowHeight = Math.Max(1e-07, metrics.GetPrice2Y());
                 int row = Math.Clamp(GeometryHelper.TopRow - (int)Math.Floor(content.Y / rowHeight) - metrics.GetWidth(), 0, GeometryHelper.TopRow);
                 // The roll point is placed as the overlay's bars are: x in the view, y in the roll.
-                return new HitInfo(new Point(point.X, content.Y), content, Math.Max(0d, content.X / scale), row);
+                return new HitInfo(new Point(point.X, content.Y), content, Interpolation.pxs(content.X / scale), row);
             }
         }
 
@@ -372,7 +372,7 @@ namespace App
                     return chosen.Value;
                 }
                 double step = Math.Max(1d, width);
-                double pixels = duration / Interpolation.TicksPerSecond * scale;
+                double pixels = duration * scale;
                 while (step / 2d >= ticksPerBeat / 16d && pixels / 2d >= 12d)
                 {
                     step /= 2d;
@@ -384,11 +384,11 @@ namespace App
             /// <summary>The step to use: the chosen one, else the coarser of the fitted and the grid's.</summary>
             public static double iop(double ticksPerBeat, double fitted, double grid, double? chosen) => chosen ?? Math.Max(fitted, grid);
 
-            /// <summary>Snaps a time to the nearest note edge of a track within tolerance pixels.</summary>
+            /// <summary>Snaps a time (seconds) to the nearest note edge of a track within tolerance pixels.</summary>
             public static bool iop<T>(IReadOnlyList<Profile2> notes, int track, int from, double time, double scale, double tolerance, out double snapped)
             {
                 snapped = time;
-                double best = Math.Max(0d, tolerance) / Math.Max(1e-07, scale);
+                double best = Math.Max(0d, tolerance) / Math.Max(1e-07, scale) / Interpolation.TicksPerSecond;
                 bool found = false;
                 foreach (Profile2 note in notes)
                 {
@@ -410,14 +410,14 @@ namespace App
             }
         }
 
-        /// <summary>The ticks a pixel window covers, widened on both sides by a margin in ticks (the same margin RenderTimeline pads by).</summary>
+        /// <summary>The ticks a pixel window covers, from its left edge (the origin the overlay items are placed from), at least minSpan ticks wide.</summary>
         private static class wx
         {
-            public static ot jpa(double startPixels, double endPixels, double scale, double minTime, double margin)
+            public static ot jpa(double startPixels, double endPixels, double scale, double minTime, double minSpan)
             {
                 double pixelsPerTick = Math.Max(1e-07, scale);
-                double first = Math.Max(minTime, startPixels / pixelsPerTick - Math.Max(0d, margin));
-                double last = Math.Max(first, endPixels / pixelsPerTick + Math.Max(0d, margin));
+                double first = Math.Max(minTime, startPixels / pixelsPerTick);
+                double last = Math.Max(first + Math.Max(0d, minSpan), endPixels / pixelsPerTick);
                 return new ot(first, last);
             }
         }
@@ -509,8 +509,7 @@ namespace App
             /// <summary>The bar of one highlighted note, when it lies within the visible bounds.</summary>
             public static void qnc<T>(ref TintedRect[] buffer, ref int index, List<TextLabel> labels, Profile2 note, Band band)
             {
-                double start = note.__nada6703ca9ab2d272d1badbb();
-                if (start + note.NoteLength() < band.Left || start > band.Right)
+                if (!InTicks(note.__nada6703ca9ab2d272d1badbb(), note.NoteLength(), band.Left, band.Right))
                 {
                     return;
                 }
@@ -875,7 +874,7 @@ namespace App
             /// <summary>Within 6 pixels of a note's end (3 when precise) the note is resized; elsewhere it is moved.</summary>
             public static DragKind eyv(Profile2 note, double x, double scale, double offset, bool precise)
             {
-                double end = (note.__nada6703ca9ab2d272d1badbb() + note.NoteLength()) * Math.Max(1e-07, scale) + offset;
+                double end = Interpolation.pxp(note.__nada6703ca9ab2d272d1badbb() + note.NoteLength()) * Math.Max(1e-07, scale) + offset;
                 double grip = precise ? 3d : 6d;
                 return new DragKind(end - x > grip);
             }
@@ -956,7 +955,7 @@ namespace App
             /// <summary>Resize: a new start and length.</summary>
             public static bool qee(string text, int line, int track, Profile2 note, double scale, double start, double length, bool allowOverlap, int minNote, int maxNote, out PlacementRecord edit, out string error)
             {
-                if (!Rewrite(text, track, note, start, (long)Math.Round(length), note.__need817a507cbbbccf8f9454f(), minNote, maxNote, out string written, out Profile2 updated, out int count, out error))
+                if (!Rewrite(text, track, note, start, length, note.__need817a507cbbbccf8f9454f(), minNote, maxNote, out string written, out Profile2 updated, out int count, out error))
                 {
                     edit = default;
                     return false;
@@ -968,7 +967,7 @@ namespace App
             /// <summary>Move: a new start and row, the length kept.</summary>
             public static bool qee(string text, int line, int track, Profile2 note, double scale, double start, int row, bool allowOverlap, int minNote, int maxNote, out PlacementRecord edit, out string error)
             {
-                if (!Rewrite(text, track, note, start, (long)Math.Round(note.NoteLength()), row, minNote, maxNote, out string written, out Profile2 updated, out int count, out error))
+                if (!Rewrite(text, track, note, start, null, row, minNote, maxNote, out string written, out Profile2 updated, out int count, out error))
                 {
                     edit = default;
                     return false;
@@ -977,7 +976,8 @@ namespace App
                 return true;
             }
 
-            private static bool Rewrite(string text, int track, Profile2 note, double start, long length, int row, int minNote, int maxNote, out string written, out Profile2 updated, out int count, out string error)
+            /// <summary>start and seconds are times as the caption's own tempo counts them; no seconds keeps the note's length.</summary>
+            private static bool Rewrite(string text, int track, Profile2 note, double start, double? seconds, int row, int minNote, int maxNote, out string written, out Profile2 updated, out int count, out string error)
             {
                 written = text ?? string.Empty;
                 updated = note;
@@ -999,6 +999,8 @@ namespace App
                     return false;
                 }
                 Batch.Note old = batch.Notes[index];
+                TimeScale tempo = TimeScale.qjn(written);
+                long length = seconds.HasValue ? (long)Math.Round(tempo.qjo(start, seconds.Value)) : old.Length;
                 int tokenLength = Parser.NoteTextLength(written, caret);
                 if (tokenLength <= 0 || char.ToLowerInvariant(written[caret]) == 'n')
                 {
@@ -1017,7 +1019,7 @@ namespace App
                 int shift = (int)Math.Floor(row / 12d) - octave;
                 string token = new string('>', Math.Max(0, shift)) + new string('<', Math.Max(0, -shift)) + Letters[((row % 12) + 12) % 12] + lengthText + new string('<', Math.Max(0, shift)) + new string('>', Math.Max(0, -shift));
                 string result = written.Remove(caret, tokenLength).Insert(caret, token);
-                long delta = (long)Math.Round(start) - old.Start;
+                long delta = (long)Math.Round(tempo.qjn(start)) - old.Start;
                 int newCaret = caret;
                 if (delta > 0)
                 {
@@ -1068,7 +1070,7 @@ namespace App
                 }
                 written = result;
                 count = token.Length;
-                updated = note.WithNote(row, newCaret + Math.Max(0, shift) + Math.Max(0, -shift), Math.Max(0d, start), length);
+                updated = note.WithNote(row, newCaret + Math.Max(0, shift) + Math.Max(0, -shift), Math.Max(0d, start), seconds ?? note.NoteLength());
                 error = string.Empty;
                 return true;
             }
@@ -1136,7 +1138,7 @@ namespace App
                 {
                     Profile2 note = notes[i];
                     double noteStart = note.__nada6703ca9ab2d272d1badbb();
-                    if (noteStart > end || noteStart + note.NoteLength() < start)
+                    if (!InTicks(noteStart, note.NoteLength(), start, end))
                     {
                         continue;
                     }
@@ -1258,7 +1260,7 @@ namespace App
                 anchorBar = ClampSelectedIndex(-1);
                 frameIndex = fromIndex >= 0 ? fromIndex : 0;
                 afls = ComputeSnappedEnd(selection.dkx(), selection.ajwh(), hit.akwn(), anchorBar, frameIndex);
-                afme = Math.Max(selection.ajwg(), (horizontalOffset + GetViewportWidth()) / Math.Max(1e-07, selection.ajwh()));
+                afme = Interpolation.pxs(Math.Max(selection.ajwg(), (horizontalOffset + GetViewportWidth()) / Math.Max(1e-07, selection.ajwh())));
                 dragStartY = afls;
                 penRow = hit.akwo();
                 afma = anchorBar >= 0;

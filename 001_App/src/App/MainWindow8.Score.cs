@@ -173,49 +173,43 @@ namespace App
 
         private static Measurement3 ToMeasurement(TimeoutOptions frame) => new(frame.LifetimeTicks, frame.IdleSeconds);
 
-        /// <summary>Converts score ticks to seconds for the playback worker.</summary>
+        /// <summary>The playback worker's layout settings: its render mode. The score's times are fixed-rate ticks, already through the tempo map.</summary>
         private sealed class ChartLayoutEngine
         {
             private readonly RenderMode2 mode;
-            private TimeScale scale;
 
             public ChartLayoutEngine(RenderMode2 mode, int tempo, Checkpoint[] checkpoints, double epsilon)
             {
                 this.mode = mode;
-                scale = new TimeScale(new[] { new TimeoutOptions { LifetimeTicks = 0, IdleSeconds = Math.Clamp(tempo, 1, 999) } });
             }
 
             public RenderMode2 Mode => mode;
 
+            /// <summary>The tempo markers; the score's times already follow them.</summary>
             public void SetMeasurements(Measurement3[] measurements)
             {
-                if (measurements.Length > 0)
-                {
-                    scale = new TimeScale(measurements.Select(m => new TimeoutOptions { LifetimeTicks = (long)m.Value, IdleSeconds = m.Count }));
-                }
             }
-
-            public double ToSeconds(double tick) => scale.qjo(tick);
         }
 
         private static class ChartFactory
         {
             /// <summary>
-            /// The worker's items for the score from startTick on: each note of a shown track as a
-            /// note-on and a note-off, in seconds from startTick; notes already sounding are left out.
+            /// The worker's items for the score from startTick on (both in fixed-rate ticks): each note
+            /// of a shown track as a note-on and a note-off, in seconds from startTick; notes already
+            /// sounding are left out.
             /// </summary>
             public static SeriesGroup Render(IReadOnlyList<ViewOptions2> markers, double startTick, double songEnd, double cursor, ChartLayoutEngine engine, IReadOnlySet<int>? hidden, bool compact)
             {
-                double origin = engine.ToSeconds(Math.Max(0d, startTick));
+                double origin = Interpolation.pxs(startTick);
                 var items = new List<RenderItem>();
                 foreach (ViewOptions2 marker in markers)
                 {
-                    if (marker.Source != MidiMessageKind.NoteOn || marker.GetTime() < startTick || (hidden != null && hidden.Contains(marker.GetVoice())))
+                    double on = Interpolation.pxs(marker.GetTime()) - origin;
+                    if (marker.Source != MidiMessageKind.NoteOn || on < 0d || (hidden != null && hidden.Contains(marker.GetVoice())))
                     {
                         continue;
                     }
-                    double on = engine.ToSeconds(marker.GetTime()) - origin;
-                    double off = engine.ToSeconds(marker.GetTime() + marker.GetDuration()) - origin;
+                    double off = Interpolation.pxs(marker.GetTime() + marker.GetDuration()) - origin;
                     items.Add(new RenderItem(on, true, off, marker.GetVoice(), marker.GetProgram(), marker.GetNote(), marker.GetVelocity(), marker.GetChannel()));
                     items.Add(new RenderItem(off, false, off, marker.GetVoice(), marker.GetProgram(), marker.GetNote(), 0, marker.GetChannel()));
                 }

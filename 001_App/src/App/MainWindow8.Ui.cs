@@ -253,9 +253,9 @@ namespace App
         {
             double scale = afll?.ajwh() ?? afok;
             double rowHeight = GeometryHelper.pik(GetFontSize());
-            double x = note.__nada6703ca9ab2d272d1badbb() * scale - horizontalOffset;
+            double x = Interpolation.pxp(note.__nada6703ca9ab2d272d1badbb()) * scale - horizontalOffset;
             double y = (GeometryHelper.TopRow - note.__need817a507cbbbccf8f9454f()) * rowHeight;
-            return new Rect(x, y, Math.Max(1d, note.NoteLength() * scale), rowHeight);
+            return new Rect(x, y, Math.Max(1d, Interpolation.pxp(note.NoteLength()) * scale), rowHeight);
         }
 
         // The instrument list.
