@@ -13,8 +13,8 @@ namespace App
         /// <summary>The notes the status line looks up: those of the roll's current view.</summary>
         private IReadOnlyList<Profile2> afws => afll is { } selection ? selection.dkx() : ImmutableArray<Profile2>.Empty;
 
-        /// <summary>The shortest length, in ticks, the edit planner gives a note (a 64th of a 960-tick beat).</summary>
-        private readonly double afpl = 960d / 64d;
+        /// <summary>The shortest length, in seconds, the edit planner gives a note (a 64th of a 960-tick beat at the fixed rate).</summary>
+        private readonly double afpl = Interpolation.pxs(960d / 64d);
 
         /// <summary>Sets the message of the last edit; a null message and a negative index clear the pending edit.</summary>
         private void apwi(string? message, int index)
