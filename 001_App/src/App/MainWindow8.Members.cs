@@ -378,9 +378,18 @@ namespace App
         private void OnEditTimeSignatureClick(object sender, RoutedEventArgs e) => EditTimeSignatureAt(dragOffset);
 
         /// <summary>Inserts or deletes one beat of time at the playhead, in every caption, time signature and marker.</summary>
-        private void OnInsertBeatClick(object sender, RoutedEventArgs e) => ApplyTimeShift(baseTime, Interpolation.TicksPerBeat, true, Localize("beat"));
+        private void OnInsertBeatClick(object sender, RoutedEventArgs e) => ShiftBeat(true);
 
-        private void OnDeleteBeatClick(object sender, RoutedEventArgs e) => ApplyTimeShift(baseTime, Interpolation.TicksPerBeat, false, Localize("beat"));
+        private void OnDeleteBeatClick(object sender, RoutedEventArgs e) => ShiftBeat(false);
+
+        /// <summary>The beat at the playhead in fixed-rate ticks (the timeline lists' unit); the captions' shift converts through the tempo map.</summary>
+        private void ShiftBeat(bool insert)
+        {
+            TimeScale frames = GetFrameIndexTable();
+            ProjectionCaches.Tempo = frames;
+            double start = Interpolation.pxs(baseTime);
+            ApplyTimeShift(baseTime, Interpolation.pxp(frames.qjn(start, Interpolation.TicksPerBeat)), insert, Localize("beat"));
+        }
 
         private void OnAddMarkerClick(object sender, RoutedEventArgs e) => AddEntry(GetClampedPosition());
 

@@ -10,9 +10,13 @@ namespace App
         /// <summary>Inserts or deletes a stretch of time in the captions and the timeline lists.</summary>
         private static class ProjectionCaches
         {
+            /// <summary>The tempo map the captions' shift converts the timeline's fixed-rate ticks to beat ticks through.</summary>
+            public static TimeScale Tempo = new(null);
+
             /// <summary>
             /// A caption with time inserted at start (later notes move later) or deleted (notes in
-            /// the stretch go, later ones move earlier). Notes outside minNote..maxNote make it fail.
+            /// the stretch go, later ones move earlier); start and length in fixed-rate ticks. Notes
+            /// outside minNote..maxNote make it fail.
             /// </summary>
             public static bool red(string caption, long startTick, int track, double offset, double start, double length, bool insert, int minNote, int maxNote, out LayoutGroup group, out int errorIndex, out string error)
             {
@@ -28,9 +32,11 @@ namespace App
                     return false;
                 }
                 var notes = new List<Batch.Note>();
+                double beat = Tempo.qjp(start);
+                double beats = Tempo.qjp(start + length) - beat;
                 foreach (Batch.Note note in batch.Notes)
                 {
-                    long shifted = Shift(note.Start, start, length, insert, out bool removed);
+                    long shifted = Shift(note.Start, beat, beats, insert, out bool removed);
                     if (!removed)
                     {
                         notes.Add(note with { Start = shifted });
