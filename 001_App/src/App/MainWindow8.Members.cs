@@ -428,10 +428,17 @@ namespace App
         }
 
         /// <summary>Steps one beat back.</summary>
-        private void OnStepBackClick(object sender, RoutedEventArgs e) => SeekToTime(Interpolation.pxs(Math.Max(0d, baseTime - Interpolation.TicksPerBeat)), true, true);
+        private void OnStepBackClick(object sender, RoutedEventArgs e) => StepBeats(-1);
 
         /// <summary>Steps one beat forward.</summary>
-        private void OnStepForwardClick(object sender, RoutedEventArgs e) => SeekToTime(Interpolation.pxs(baseTime + Interpolation.TicksPerBeat), true, true);
+        private void OnStepForwardClick(object sender, RoutedEventArgs e) => StepBeats(1);
+
+        /// <summary>Seeks by whole beats of the tempo map from the playhead.</summary>
+        private void StepBeats(int beats)
+        {
+            TimeScale frames = GetFrameIndexTable();
+            SeekToTime(frames.qjo(Math.Max(0d, frames.qjp(baseTime) + beats * Interpolation.TicksPerBeat)), true, true);
+        }
 
         private void SubscribeRendering()
         {
