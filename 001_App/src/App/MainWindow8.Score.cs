@@ -173,17 +173,12 @@ namespace App
 
         private static Measurement3 ToMeasurement(TimeoutOptions frame) => new(frame.LifetimeTicks, frame.IdleSeconds);
 
-        /// <summary>The playback worker's layout settings: its render mode. The score's times are fixed-rate ticks, already through the tempo map.</summary>
+        /// <summary>The playback worker's layout settings. The score's times are fixed-rate ticks, already through the tempo map, so ChartFactory reads none of them.</summary>
         private sealed class ChartLayoutEngine
         {
-            private readonly RenderMode2 mode;
-
             public ChartLayoutEngine(RenderMode2 mode, int tempo, Checkpoint[] checkpoints, double epsilon)
             {
-                this.mode = mode;
             }
-
-            public RenderMode2 Mode => mode;
 
             /// <summary>The tempo markers; the score's times already follow them.</summary>
             public void SetMeasurements(Measurement3[] measurements)
