@@ -498,7 +498,7 @@ namespace App
             }
             if (!FindTargetWindow(out Int32Rect windowRect, out nint handle, out Int32Rect clientRect))
             {
-                LogCapture(Localize("Target window not found"), clientRect);
+                LogCapture(Localize(StringTable.Get(-942771468)), clientRect);
                 return TimeSpan.FromMilliseconds(Math.Max(250, scanInterval));
             }
             ScaleForDpi(handle, ref windowRect, ref clientRect);
@@ -517,7 +517,7 @@ namespace App
                 System.Drawing.Bitmap bitmap = GetCaptureBitmap(captureRect.Width, captureRect.Height);
                 if (!frameSource.Capture(detectionMode, handle, windowRect, captureRect, bitmap, captureGraphics))
                 {
-                    LogCapture(Localize("Capture failed"), captureRect);
+                    LogCapture(Localize(StringTable.Get(-942771468)), captureRect);
                     return interval;
                 }
                 token.ThrowIfCancellationRequested();
@@ -559,6 +559,25 @@ namespace App
             {
                 lastDetectionAt = now;
             }
+            // Calibration: the first frame with matched markers sets the baseline, their count its
+            // score; it is stable once that count has held for a second, and a lost or changed
+            // count starts it over. A stable baseline ends the countdown; the scan goes on.
+            if (result.MatchedPoints.Count == 0 || baselineScore != result.MatchedPoints.Count)
+            {
+                baselineReady = result.MatchedPoints.Count > 0;
+                baselineStable = false;
+                baselineScore = baselineReady ? result.MatchedPoints.Count : null;
+                baselineTime = now;
+            }
+            else if (now - baselineTime >= TimeSpan.FromSeconds(1))
+            {
+                baselineStable = true;
+            }
+            if (baselineStable && countdownActive)
+            {
+                countdownActive = false;
+                Dispatcher.BeginInvoke(new Action(RefreshLabel));
+            }
             lock (resultLock)
             {
                 lastResult = result;
@@ -599,7 +618,7 @@ namespace App
             if (countdownActive)
             {
                 int left = (int)Math.Max(0, Math.Round((countdownDeadline - DateTime.UtcNow).TotalSeconds));
-                hintText.Text = Localize("{0} s", left);
+                hintText.Text = Localize(StringTable.Get(-942769128), left);
             }
             SaveCapture(captureRect);
         }
