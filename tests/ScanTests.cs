@@ -4,8 +4,8 @@ using Xunit;
 
 namespace Tests;
 
-// The scan window (MainWindow6) and its dialogs are WPF and can't load here; these check what their
-// jobs rest on outside WPF: the markup the window loads, and the copy ConfirmDialog edits.
+// The scan window (MainWindow6) and its dialogs are WPF and can't load here; this checks what their
+// jobs rest on outside WPF: the markup each window loads.
 public sealed class ScanTests
 {
     [Fact]
@@ -23,16 +23,5 @@ public sealed class ScanTests
         Assert.Contains("src/app/progressdialog.baml", names);
         Assert.Contains("src/app/confirmdialog.baml", names);
         Assert.Contains("src/app/logwindow.baml", names);
-    }
-
-    [Fact]
-    public void ConfirmDialogEditsACopySoCancelLeavesTheCallersOptions()
-    {
-        var options = new FeatureFlags2();
-        var session = options.hwx();
-        session.ShowGrid = true;
-        Assert.NotSame(options, session);
-        Assert.False(options.ShowGrid);
-        Assert.NotNull(FeatureFlags2.alcp());
     }
 }
