@@ -1,5 +1,6 @@
 global using Profile = AppSettings;
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// The program's saved settings. The code reads the one settings object both as AppSettings and
@@ -65,15 +66,17 @@ public sealed class AppSettings
     }
 
     /// <summary>Saved whole numbers, by section and key.</summary>
-    private readonly Dictionary<string, Dictionary<string, int>> sections = new Dictionary<string, Dictionary<string, int>>();
+    [JsonInclude]
+    private Dictionary<string, Dictionary<string, int>> sections = new Dictionary<string, Dictionary<string, int>>();
 
     /// <summary>Saved entry names, one channel each.</summary>
-    private readonly List<string> entries = new List<string>();
+    [JsonInclude]
+    private List<string> entries = new List<string>();
 
     public PlacementSettings Placement { get; set; } = new PlacementSettings();
 
     /// <summary>The chosen profile and driver, and the defaults that stand when nothing is chosen.</summary>
-    public ProcessSettings process = new ProcessSettings();
+    public ProcessSettings process { get; set; } = new ProcessSettings();
 
     public ProcessingOptions? Options { get; set; }
 
@@ -144,13 +147,15 @@ public sealed class AppSettings
 
         public string DriverKey { get; set; } = string.Empty;
 
-        public DefaultKeys Defaults { get; } = new DefaultKeys();
+        /// <summary>The capture device the settings window picked is kept here under StringTable.Get(-943420428).</summary>
+        public DefaultKeys Defaults { get; set; } = new DefaultKeys();
     }
 
     /// <summary>Default values by key; a key with no saved default stands for itself.</summary>
     public sealed class DefaultKeys
     {
-        private readonly Dictionary<string, string> values = new Dictionary<string, string>();
+        [JsonInclude]
+        private Dictionary<string, string> values = new Dictionary<string, string>();
 
         public string Resolve(string key)
         {

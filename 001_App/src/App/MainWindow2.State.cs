@@ -30,7 +30,8 @@ namespace App
 
         private readonly object syncLock = new();
         private readonly ConfigStore configStore = new();
-        private AppSettings settings = new();
+        // Null until the start-up flow loads the saved profile (SaveSettingAsync, LoadProfile).
+        private AppSettings settings = null!;
 
         private readonly DispatcherTimer refreshTimer = new() { Interval = TimeSpan.FromSeconds(1) };
         private readonly DispatcherTimer countdownTimer = new() { Interval = TimeSpan.FromMilliseconds(200) };
