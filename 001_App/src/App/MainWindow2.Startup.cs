@@ -113,43 +113,6 @@ namespace App
         }
 
         // The update check's answer: a JSON object with "version", "url", "notes" and "force".
-        private static bool TryParseVersionParts(string version, out int[] parts)
-        {
-            parts = Array.Empty<int>();
-            string[] pieces = (version ?? string.Empty).Trim().TrimStart('v', 'V').Split('.');
-            List<int> values = new();
-            foreach (string piece in pieces)
-            {
-                if (!int.TryParse(piece, NumberStyles.None, CultureInfo.InvariantCulture, out int value))
-                {
-                    return false;
-                }
-                values.Add(value);
-            }
-            parts = values.ToArray();
-            return parts.Length > 0;
-        }
-
-        /// <summary>Compares dotted versions part by part; a missing part counts as 0, and text that is no version sorts first.</summary>
-        private static int CompareVersionStrings(string left, string right)
-        {
-            bool leftValid = TryParseVersionParts(left, out int[] a);
-            bool rightValid = TryParseVersionParts(right, out int[] b);
-            if (!leftValid || !rightValid)
-            {
-                return leftValid.CompareTo(rightValid);
-            }
-            for (int i = 0; i < Math.Max(a.Length, b.Length); i++)
-            {
-                int difference = (i < a.Length ? a[i] : 0).CompareTo(i < b.Length ? b[i] : 0);
-                if (difference != 0)
-                {
-                    return difference;
-                }
-            }
-            return 0;
-        }
-
         private static bool TryReadBooleanFlag(JsonElement root, out bool value)
         {
             value = root.ValueKind == JsonValueKind.Object && root.TryGetProperty("force", out JsonElement element) && element.ValueKind == JsonValueKind.True;
@@ -351,7 +314,11 @@ namespace App
             return true;
         }
 
-        /// <summary>Starts or stops the capture of combat events.</summary>
+        /// <summary>
+        /// Starts or stops the capture of combat events on the device the settings window picked
+        /// (kept in settings.process.Defaults under StringTable.Get(-943420428), as it reads it). A
+        /// device that is missing or fails is logged, and the start goes on without capture.
+        /// </summary>
         private Task ToggleAsync(bool on)
         {
             captureMonitor?.Stop();
@@ -360,8 +327,16 @@ namespace App
             Interlocked.Increment(ref busyCounter);
             if (on && settings != null)
             {
-                captureMonitor = CreateViewModel(settings);
-                captureMonitor.Start(settings.process.Defaults.Resolve(StringTable.Get(-943420428)));
+                NetworkCaptureMonitor monitor = CreateViewModel(settings);
+                try
+                {
+                    monitor.Start(settings.process.Defaults.Resolve(StringTable.Get(-943420428)));
+                    captureMonitor = monitor;
+                }
+                catch (Exception ex)
+                {
+                    WriteLog(ex.Message);
+                }
             }
             return Task.CompletedTask;
         }
