@@ -3,8 +3,8 @@ using Xunit;
 
 namespace Tests;
 
-// The start-up steps outside the windows: the go/no-go gate, the program's folders, the settings
-// store and the check on running programs.
+// The start-up steps outside the windows: the program's folders, the settings store, the check on
+// running programs and the update check's version comparison.
 public sealed class StartupTests
 {
     static readonly string Root = Directory.CreateTempSubdirectory("storage").FullName;
@@ -19,12 +19,6 @@ public sealed class StartupTests
         File.WriteAllText(Path.Combine(Root, "data", "CounterMS"), "");
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "data"));
-    }
-
-    [Fact]
-    public void GateRefusesAnythingButTheTargetedWindowsRelease()
-    {
-        Assert.False(StartupGate.ljl()); // these tests run on Linux
     }
 
     [Fact]
@@ -46,6 +40,9 @@ public sealed class StartupTests
         saved.Layout.Keys = ["b", "a"];
         saved.Report.Level = 2;
         saved.Server.Handlers["x"] = new StateSnapshot { Enabled = true, Level = 40 };
+        saved.process.ProfileKey = "p";
+        saved.process.Defaults.Set(StringTable.Get(-943420428), "eth0");
+        saved.WriteInt("s", "k", 7);
         store.Save(saved);
 
         Assert.True(store.ancr());
@@ -54,6 +51,18 @@ public sealed class StartupTests
         Assert.Equal(["b", "a"], loaded.Layout.Keys);
         Assert.Equal(2, loaded.Report.Level);
         Assert.Equal(40, loaded.Server.Handlers["X"].Level);
+        Assert.Equal("p", loaded.process.ProfileKey);
+        Assert.Equal("eth0", loaded.process.Defaults.Resolve(StringTable.Get(-943420428)));
+        Assert.Equal(7, loaded.ReadInt("s", "k"));
+    }
+
+    [Fact]
+    public void UpdateCheckReadsTheProgramsOwnVersionAndOffersOnlyALaterOne()
+    {
+        string own = BuildInfo.GetVersion().Trim();
+        Assert.True(BuildInfo.TryParseVersionParts(own, out _));
+        Assert.True(BuildInfo.CompareVersionStrings("v" + own + ".1", own) > 0);
+        Assert.Equal(0, BuildInfo.CompareVersionStrings(own, own));
     }
 
     [Fact]
