@@ -235,10 +235,12 @@ namespace App
             uint revision = lastSelectedId;
             long version;
             uint group;
+            List<PlayerProfile> samples;
             lock (syncLock)
             {
                 version = dataVersion;
                 durations2.TryGetValue(bookId, out group);
+                samples = FilterSamples(bookId, revision, null);
             }
             List<StatisticsModel> records = BuildRows(now, revision);
             ApplySnapshot(new RebuildResult
@@ -253,6 +255,7 @@ namespace App
                 RangeStart = firstSeen2 == default ? null : firstSeen2,
                 RangeEnd = lastActivityTime == default ? null : lastActivityTime,
                 Records = records,
+                Samples = samples,
                 Downloads = GetCallTree(bookId),
                 Groups = BuildSummaryRows(bookId, revision),
                 Mappings = GetRankedEntries(bookId, revision, now),
@@ -1069,6 +1072,7 @@ namespace App
         public DateTime? RangeStart { get; init; }
         public DateTime? RangeEnd { get; init; }
         public List<StatisticsModel> Records { get; init; } = new();
+        public List<PlayerProfile> Samples { get; init; } = new();
         public List<DownloadProgress> Downloads { get; init; } = new();
         public List<LatencyStats> Groups { get; init; } = new();
         public List<MetricSample2> Mappings { get; init; } = new();

@@ -356,7 +356,7 @@ namespace App
 
         private bool IsPriorityRow(Measurement2 row) => IsSpecialId(row.MaxValue);
 
-        /// <summary>A hit record: the hitting unit, the unit hit, the amount, the skill and owner of the matched call, and why it matched.</summary>
+        /// <summary>A hit record: the hitting unit, the unit hit, the amount, the skill and owner of the matched call, why it matched, and the level (page) chosen when it was taken.</summary>
         private PlayerProfile BuildStatRecord(CombatEventParser.CombatEvent e, ArchiveHeader? call, bool active, string reason)
         {
             return new PlayerProfile
@@ -371,6 +371,7 @@ namespace App
                 Nickname = e.SourceId != 0u ? ResolveDisplayLabel(e.SourceId) : string.Empty,
                 Motto = reason ?? string.Empty,
                 IsActive = active,
+                Page = activeLevel2,
             };
         }
 

@@ -263,13 +263,15 @@ namespace App
                 ResetAll2,
                 level =>
                 {
+                    hasLevel = level > 0;
+                    activeLevel2 = level;
                     settings.Report.Level = level;
                     configStore.andb(settings);
                     RequestPanelRefresh(true);
                 },
                 id => SelectedPageId = id,
                 id => SelectedViewId = id,
-                SelectItem,
+                FocusRow,
                 (start, end, peak) => RequestPanelRefresh(true),
                 () => _ = ToggleAsync(false),
                 visible => RefreshStatusFlags()), () => activeSink = null);
@@ -314,6 +316,21 @@ namespace App
         {
             selectedId = id;
             RequestPanelRefresh(true);
+        }
+
+        /// <summary>
+        /// A picked grid row selects its unit and is kept as the unit's pick. In the all-units view
+        /// the row's display id is hashed from unit and process; the unit's own view shows the
+        /// process id.
+        /// </summary>
+        private void FocusRow(uint id)
+        {
+            uint unit = GetOwnerId(id);
+            lock (syncLock)
+            {
+                durations2[unit] = unit == selectedId.GetValueOrDefault() ? id : GetRemappedId(id);
+            }
+            SelectedPageId = unit;
         }
 
         private void SetHistoryWindow(uint id)

@@ -321,10 +321,12 @@ public sealed partial class MainWindow9
 		}
 	}
 
-	/// <summary>Shows the text at the bottom, then fades it out and hides the footer.</summary>
+	/// <summary>Shows the text at the bottom, then fades it out and hides the footer; a new text ends the last one's fade.</summary>
 	private void PlayToastAnimation(string text)
 	{
 		footerText.Text = text;
+		footerBorder.BeginAnimation(OpacityProperty, null);
+		footerBorder.Opacity = 1.0;
 		footerBorder.Visibility = Visibility.Visible;
 		DoubleAnimation fade = new DoubleAnimation(1.0, 0.0, TimeSpan.FromMilliseconds(600)) { BeginTime = TimeSpan.FromSeconds(2) };
 		fade.Completed += HideOverlay;
