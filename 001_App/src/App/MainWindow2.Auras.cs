@@ -132,13 +132,39 @@ namespace App
         // ---- Countdown and readiness ----
 
         /// <summary>
-        /// The countdown overlay's requests: a chosen duration starts the countdown, and its edit
-        /// switch sets the active state (whose change the overlay shows through SetEditing).
+        /// The countdown overlay's requests: a chosen duration starts the countdown, its edit
+        /// switch sets the active state (whose change the overlay shows through SetEditing), clear
+        /// resets the countdown, open shows the stats window that gets the countdown's result (a
+        /// locked overlay brings up the main window instead), hide hides the overlay, and a
+        /// splitter's drag end saves the row weights that ApplyReportSettings gives it back.
         /// </summary>
         private CountdownOverlayWindow WireCountdownOverlay(CountdownOverlayWindow window)
         {
             window.DurationRequested += StartCountdown;
             window.LockChanged += SetActive2;
+            window.ClearRequested += ResetAll2;
+            window.OpenRequested += () =>
+            {
+                if (activeSink != null && activeSink.IsLoaded)
+                {
+                    activeSink.Activate();
+                    return;
+                }
+                ToggleTimeline(window, new RoutedEventArgs());
+            };
+            window.AlternateRequested += () =>
+            {
+                WindowState = WindowState.Normal;
+                Activate();
+            };
+            window.HideRequested += window.Hide;
+            window.DragFinished += () =>
+            {
+                CountdownOverlayWindow.ProgressSample sample = window.CreateSample();
+                ReportSettings report = settings.Report ??= new ReportSettings();
+                (report.MarginLeft, report.MarginTop, report.MarginRight, report.MarginBottom) = (sample.FirstValue, sample.SecondValue, sample.ThirdValue, sample.FourthValue);
+                configStore.Save(settings);
+            };
             window.SetEditing(autoStartEnabled);
             return window;
         }
@@ -290,15 +316,43 @@ namespace App
 
         // ---- Overlay refresh ----
 
-        /// <summary>The overlay's requests: a row's primary command selects its unit, dismiss closes it.</summary>
+        /// <summary>
+        /// The overlay's requests, joined as the per-id overlays' are: its primary button pins it
+        /// and, pinned, that button or the alternate one unpins it. A row's commands select its
+        /// unit (primary), make it the second selection (detail), pin or unpin the unit as the
+        /// per-id overlay's secondary button locks it (secondary), or leave it out until it
+        /// attacks again (tertiary). Dismiss closes the overlay.
+        /// </summary>
         private OverlayWindow WireChartView(OverlayWindow window)
         {
+            window.ActionRequested += () => window.ApplyPinned(true);
+            window.AltActionRequested += () => window.ApplyPinned(false);
             window.ItemCommandRequested += (id, command) =>
             {
-                if (command == 0)
+                if (command <= 1)
                 {
-                    SelectedPageId = id;
+                    if (command == 0)
+                    {
+                        SelectedPageId = id;
+                    }
+                    else
+                    {
+                        SelectedViewId = id;
+                    }
+                    return;
                 }
+                lock (syncLock)
+                {
+                    if (command == 3)
+                    {
+                        excludedIds.Add(id);
+                    }
+                    else if (!groupMemberIds.Remove(id))
+                    {
+                        groupMemberIds.Add(id);
+                    }
+                }
+                RequestPanelRefresh(true);
             };
             window.DismissRequested += window.Close;
             return window;

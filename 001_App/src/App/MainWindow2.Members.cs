@@ -239,6 +239,12 @@ namespace App
         // The bottom panels' buttons.
         private void OnTimerClick(object sender, RoutedEventArgs e)
         {
+            // An overlay hidden by its own hide button shows again rather than closing.
+            if (audioWindow != null && audioWindow.IsLoaded && !audioWindow.IsVisible)
+            {
+                audioWindow.Show();
+                return;
+            }
             audioWindow = ToggleWindow(audioWindow, () => WireCountdownOverlay(new CountdownOverlayWindow()), () => audioWindow = null);
             if (audioWindow != null)
             {
@@ -574,6 +580,8 @@ namespace App
                 refreshTimer.Stop();
                 panelTimer.Stop();
             };
+            // The toast is only hidden between messages; left open it would keep the program running.
+            Closed += (_, _) => toastWindow?.Close();
         }
 
         /// <summary>The settings window's program picker lists the programs running now.</summary>
