@@ -60,8 +60,8 @@ namespace App
 
         private static bool ApplyTrimmedList(ItemRecord2 entry, DateTime now) => MainWindow2.RefreshTruncatedList(entry, now);
 
-        /// <summary>The one-choice weekly entry: cleared each week, its count held in 0..1.</summary>
-        private static bool ApplyTextSelection(ItemRecord2 entry, DateTime now) => ResetWeekly(entry, now, 1);
+        /// <summary>The one-choice weekly entry follows the host's rule, which also keeps only the known choices.</summary>
+        private static bool ApplyTextSelection(ItemRecord2 entry, DateTime now) => Application.Current?.MainWindow is MainWindow2 host && host.RefreshListLimit(entry, now);
 
         /// <summary>The limited weekly entry: cleared each week, its count held to the days the week has opened.</summary>
         private static bool ApplyLimitedCycle(ItemRecord2 entry, DateTime now, bool isActive) => ResetWeekly(entry, now, GetDayIndex(now));
