@@ -114,45 +114,44 @@ public sealed partial class InspectorWindow
         /// <summary>
         /// One row per id the slot carries: item, label, parts, sockets, tick, enchants and runes.
         /// Ids of 0 are left out unless includeAll is set. An id the config cannot name can be
-        /// submitted; every nonzero id can be copied.
+        /// submitted; every nonzero id can be copied. The code names no kind for a row, so none is
+        /// shown or sent.
         /// </summary>
         public IReadOnlyList<ActionRow> BuildRows(RuntimeMetrics entry)
         {
             List<ActionRow> rows = new List<ActionRow>();
             string caption = slotNames.GetValueOrDefault(entry.ThreadCount) ?? string.Empty;
-            void Add(string kind, uint id, Func<uint, string> lookup)
+            void Add(uint id, Func<uint, string> lookup)
             {
                 if (id == 0u && !includeAll)
                 {
                     return;
                 }
-                (string name, uint missing, string tag) = ResolveNameTuple(id, lookup, kind);
+                (string name, uint missing, _) = ResolveNameTuple(id, lookup, string.Empty);
                 rows.Add(new ActionRow
                 {
-                    Title = Localize(tag),
                     Value = name,
                     IsActionable = missing != 0u,
                     CanSubmit = missing != 0u,
                     CanCopy = id != 0u,
                     SlotKey = entry.ThreadCount,
                     IdText = id.ToString(CultureInfo.InvariantCulture),
-                    Kind = tag,
                     Caption = caption
                 });
             }
-            Add("item", entry.HandleCount, RemoteConfig.LookupItemName);
-            Add("label", entry.Uptime, RemoteConfig.LookupLabel);
+            Add(entry.HandleCount, RemoteConfig.LookupItemName);
+            Add(entry.Uptime, RemoteConfig.LookupLabel);
             foreach (RuntimeMetrics.Sample sample in Lookups.Shared.SamplesOf(entry))
             {
-                Add("part", sample.Id, RemoteConfig.LookupPartName);
+                Add(sample.Id, RemoteConfig.LookupPartName);
             }
-            Add("socket", entry.BytesSent, RemoteConfig.LookupSocketName);
-            Add("socket", entry.BytesReceived, RemoteConfig.LookupSocketName);
-            Add("tick", entry.MinTicks, RemoteConfig.LookupTickName);
-            Add("enchant", entry.MaxTicks, RemoteConfig.LookupEnchantName);
-            Add("enchant", entry.LowBucketCount, RemoteConfig.LookupEnchantName);
-            Add("rune", entry.MidBucketCount, RemoteConfig.LookupRuneName);
-            Add("rune", entry.HighBucketCount, RemoteConfig.LookupRuneName);
+            Add(entry.BytesSent, RemoteConfig.LookupSocketName);
+            Add(entry.BytesReceived, RemoteConfig.LookupSocketName);
+            Add(entry.MinTicks, RemoteConfig.LookupTickName);
+            Add(entry.MaxTicks, RemoteConfig.LookupEnchantName);
+            Add(entry.LowBucketCount, RemoteConfig.LookupEnchantName);
+            Add(entry.MidBucketCount, RemoteConfig.LookupRuneName);
+            Add(entry.HighBucketCount, RemoteConfig.LookupRuneName);
             return rows;
         }
     }
@@ -232,7 +231,6 @@ public sealed partial class InspectorWindow
         public bool CanSubmit { get => canSubmit; init => canSubmit = value; }
         public int SlotKey { init => slotKey = value; }
         public string IdText { init => idText = value; }
-        public string Kind { init => kind = value; }
         public string Caption { init => caption = value; }
 
         public string GetIdText() => idText;
