@@ -41,6 +41,17 @@ namespace App
             return true;
         }
 
+        /// <summary>Shows a start window; the dialogs, which close by setting DialogResult, as dialogs.</summary>
+        public static void Show(Window window)
+        {
+            if (window is InputDialog or ConfirmDialog)
+            {
+                window.ShowDialog();
+                return;
+            }
+            window.Show();
+        }
+
         private static string Argument(string[] args, int index)
         {
             return index < args.Length ? args[index] : string.Empty;
