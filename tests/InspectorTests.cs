@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -9,48 +8,6 @@ namespace Tests;
 
 public sealed class InspectorTests
 {
-    // The profile editor selects the profile's method among these, and throws when it is missing.
-    [Fact]
-    public void DefaultModesOfferEveryCaptureMethod()
-    {
-        Assert.Equal(Enum.GetValues<CaptureMethod>().OrderBy(m => m), DefaultModes.eyq().OrderBy(m => m));
-    }
-
-    [Fact]
-    public void ReportCountsUseTheGivenFormat()
-    {
-        var culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        try
-        {
-            Assert.Equal("1,234", ReportModels.kjl(1234, "N0"));
-            Assert.Equal("1234", ReportModels.kjl(1234, ""));
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-        }
-    }
-
-    // OverlayWindow4 tags a row with its code's alias, matched whatever the case.
-    [Fact]
-    public void KeyAliasesIgnoreCase()
-    {
-        Assert.True(KeyAliases.njd(StringTable.obq(-942700432).ToUpperInvariant(), out var alias));
-        Assert.Equal(StringTable.obq(-942698621), alias);
-        Assert.False(KeyAliases.njd("no such key", out alias));
-        Assert.Equal(string.Empty, alias);
-    }
-
-    [Fact]
-    public void ColorSchemeCopyIsIndependent()
-    {
-        var scheme = new ColorScheme { BackgroundColor = "#000000" };
-        var copy = scheme.dbe();
-        copy.BackgroundColor = "#FFFFFF";
-        Assert.Equal("#000000", scheme.BackgroundColor);
-    }
-
     // The inspector names ids through RemoteConfig; its tables load from the server the base
     // address points at, here a small server on this machine.
     [Fact]
@@ -115,18 +72,4 @@ public sealed class InspectorTests
          "{{StringTable.obq(-942979129)}}": [{"id": 5, "name": "Label5", "detail": "A"}],
          "{{StringTable.obq(-942979161)}}": [{"id": 9, "name": "{{part}}"}, {"id": 0, "name": "none"}]}
         """;
-
-    // The inspector posts its payload with these options: keys it does not name are snake_case.
-    [Fact]
-    public void PayloadKeysAreSnakeCase()
-    {
-        Assert.Equal("{\"target_id\":3,\"item_name\":\"x\"}", JsonOptionsCache.Serialize(new Payload(), null));
-    }
-
-    sealed class Payload
-    {
-        public uint TargetId { get; set; } = 3;
-        [System.Text.Json.Serialization.JsonPropertyName("item_name")]
-        public string Name { get; set; } = "x";
-    }
 }

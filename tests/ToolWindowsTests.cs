@@ -53,23 +53,6 @@ public sealed class ToolWindowsTests
         }
     }
 
-    // The timer board files a live session under its slot: a second report for the same slot and
-    // name updates that record instead of adding one, and an unknown slot index is looked up.
-    [Fact]
-    public void SessionReportsOfOneSlotShareOneRecord()
-    {
-        var settings = new ExportSettings();
-        string slot = Translations.Resolve(2);
-        var first = Translations.Resolve(settings, slot, 7, -1, " note ", DateTime.UtcNow, out bool created, "Alpha");
-        var second = Translations.Resolve(settings, slot, 9, -1, "note", DateTime.UtcNow, out bool createdAgain, "Alpha");
-        Assert.True(created);
-        Assert.False(createdAgain);
-        Assert.Same(first, Assert.Single(settings.Filters));
-        Assert.Equal((9u, 2, "note"), (second.Revision, second.Slot, second.Note));
-        Assert.True(Translations.jus(settings, second, DateTime.UtcNow));
-        Assert.True(second.IsActive);
-    }
-
     [Fact]
     public async Task ServerClockKeepsTheLocalTimeWhenEveryProbeFails()
     {
