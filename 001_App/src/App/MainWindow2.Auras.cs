@@ -236,17 +236,21 @@ namespace App
         }
 
         /// <summary>
-        /// Writes the completed countdown (its length, the alert flags and the alert text) to the log
-        /// and refreshes the grid with the final state.
+        /// Writes the completed countdown (its length, the alert flags and the alert text) to the log,
+        /// refreshes the grid with the final state and sends the request through ApiClient; a failed
+        /// send is logged.
         /// </summary>
-        private Task LoadPageAsync(string model, ApiClient.CompletionRequest request)
+        private async Task LoadPageAsync(string model, ApiClient.CompletionRequest request)
         {
             AppendLog($"{model} {request.Temperature?.ToString(CultureInfo.InvariantCulture) ?? "-"} {request.IncludeUsage} {request.UseCache} {request.Retry} {request.Verbose} {request.SystemPrompt}");
             if (activeSink != null && activeSink.IsLoaded)
             {
                 RefreshGrid(activeSink, true);
             }
-            return Task.CompletedTask;
+            if (await ApiClient.SendAsync(request) is string error)
+            {
+                AppendLog(error);
+            }
         }
 
         /// <summary>Shows the grid's rows for the selected sample and target from the session's data.</summary>
