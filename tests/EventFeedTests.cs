@@ -12,6 +12,7 @@ namespace Tests;
 // The event feed: JSON messages captured from the server's TCP traffic (live, on the loopback
 // device: the tests need libpcap and the right to capture), the search for the port that carries
 // them, and the combat events and server messages parsed from them.
+[Collection(nameof(UrlBuilder.BaseAddress))]
 public sealed class EventFeedTests
 {
     private static readonly string CodeSection = StringTable.Get(-943352443);
@@ -102,14 +103,14 @@ public sealed class EventFeedTests
     }
 
     [Fact]
-    public void AnEventWithoutATimeIsStampedNowOnBothPaths()
+    public void AnEventWithoutATimeGetsTheEpochOnTheJsonPathAndNowOnTheLegacyPath()
     {
         AppSettings profile = ProfileWithCodes(-943346259);
         using JsonDocument document = JsonDocument.Parse(Message(1, Bytes(19, (0, 7u), (8, 3), (12, Encoding.UTF8.GetBytes("Bob"))), seconds: null));
         DateTime before = DateTime.Now;
         Assert.True(TryParseJsonElement(document.RootElement, profile, out CombatEvent json, out _));
         Assert.True(TryParseLegacyEvent(document.RootElement, 1, out CombatEvent legacy, out _, RegionBuild.LegacyPreJuly16, false));
-        Assert.InRange(json.Timestamp, before, DateTime.Now);
+        Assert.Equal(DateTimeOffset.UnixEpoch.LocalDateTime, json.Timestamp);
         Assert.InRange(legacy.Timestamp, before, DateTime.Now);
     }
 
@@ -176,32 +177,77 @@ public sealed class EventFeedTests
 
     private static string CodeMessage(int code, int number) => $"{{\"{StringTable.Get(-943392716)}\": {code}, \"n\": {number}}}";
 
+    // The start-up flow fills the profile's code table from the zone's catalog (here served on
+    // 127.0.0.1); the capture then hands each message of the port, in order, to the parser: one
+    // split over two writes, one sent after unreadable bytes, and one on the FIN segment.
     [Fact]
-    public async Task CapturedMessagesReachTheHandlerInOrder()
+    public async Task TheCatalogsCodesLetCapturedEventsParseInOrder()
     {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int httpPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using var catalogServer = new HttpListener();
+        catalogServer.Prefixes.Add($"http://127.0.0.1:{httpPort}/");
+        catalogServer.Start();
+        _ = Task.Run(async () =>
+        {
+            HttpListenerContext context = await catalogServer.GetContextAsync();
+            await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes($"[{{\"itemName\": \"{StringTable.Get(-943346289)}\", \"count\": 11}}, {{\"itemName\": \"{StringTable.Get(-943346259)}\", \"count\": 12}}]"));
+            context.Response.Close();
+        });
+        UrlBuilder.BaseAddress = $"http://127.0.0.1:{httpPort}/";
+        NameIndex? catalog;
+        try
+        {
+            catalog = await CatalogReader.ParseCatalogAsync(null, null);
+        }
+        finally
+        {
+            UrlBuilder.BaseAddress = null;
+        }
         using var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
-        var received = new List<string>();
+        var profile = new AppSettings { ListenPort = ((IPEndPoint)listener.LocalEndpoint).Port };
+        catalog!.WriteTo(profile, CodeSection);
+
+        var received = new List<CombatEvent>();
         var done = new TaskCompletionSource();
-        var monitor = new NetworkCaptureMonitor(new AppSettings { ListenPort = ((IPEndPoint)listener.LocalEndpoint).Port }, async message =>
+        var monitor = new NetworkCaptureMonitor(profile, async message =>
         {
             await Task.Delay(20); // a slow handler still gets the messages one at a time, in order
             lock (received)
-                received.Add(message);
-            if (received.Count == 2)
-                done.TrySetResult();
+            {
+                if (TryParseJsonEvent(message, profile, out CombatEvent e, out _))
+                    received.Add(e);
+                if (received.Count == 3)
+                    done.TrySetResult();
+            }
         }, _ => { }, null);
         monitor.Start("lo");
         try
         {
-            await ServeAsync(listener, i => CodeMessage(7, i), 2, 200, CancellationToken.None);
+            byte[] attack = Encoding.UTF8.GetBytes(Message(11, Bytes(31, (0, 7u), (8, 9u), (20, 100u)), sequence: 1) + "\n");
+            using TcpClient client = new TcpClient();
+            Task connecting = client.ConnectAsync(IPAddress.Loopback, profile.ListenPort);
+            using Socket server = await listener.AcceptSocketAsync();
+            await connecting;
+            server.NoDelay = true;
+            foreach (byte[] part in new[] { attack[..(attack.Length / 2)], attack[(attack.Length / 2)..], Encoding.UTF8.GetBytes("{\"x\": oops} " + Message(12, Bytes(19, (0, 7u), (8, 3), (12, Encoding.UTF8.GetBytes("Bob"))), sequence: 2)) })
+            {
+                await server.SendAsync(part);
+                await Task.Delay(100);
+            }
+            server.SetRawSocketOption(6, 3, BitConverter.GetBytes(1)); // TCP_CORK: the last bytes leave with the FIN
+            await server.SendAsync(Encoding.UTF8.GetBytes(Message(11, Bytes(31, (0, 8u), (8, 9u), (20, 5u)), sequence: 3)));
+            server.Shutdown(SocketShutdown.Send);
             await done.Task.WaitAsync(TimeSpan.FromSeconds(10));
         }
         finally
         {
             monitor.Stop();
         }
-        Assert.Equal(new[] { CodeMessage(7, 0), CodeMessage(7, 1) }, received);
+        Assert.Equal(new[] { (EventKind.Attack, 1L, 100u), (EventKind.Action, 2L, 0u), (EventKind.Attack, 3L, 5u) }, received.Select(e => (e.Kind, e.Sequence, e.Damage)));
     }
 
     [Fact]

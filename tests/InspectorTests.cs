@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Tests;
 
+[Collection(nameof(UrlBuilder.BaseAddress))]
 public sealed class InspectorTests
 {
     // The inspector names ids through RemoteConfig; its tables load from the server the base

@@ -107,38 +107,42 @@ public sealed class NetworkCaptureMonitor
         {
             if (device == null)
                 return;
-            if (tcp.Synchronize || tcp.Reset || tcp.Finished)
+            if (tcp.Synchronize)
             {
-                // A new connection starts after its SYN; a closed one is forgotten.
-                if (tcp.Synchronize)
-                    streams[key] = (tcp.SequenceNumber + 1, Array.Empty<byte>());
-                else
-                    streams.Remove(key);
+                // A new connection starts after its SYN.
+                streams[key] = (tcp.SequenceNumber + 1, Array.Empty<byte>());
                 return;
             }
             byte[] data = tcp.PayloadData ?? Array.Empty<byte>();
-            if (data.Length == 0)
-                return;
-            uint end = tcp.SequenceNumber + (uint)data.Length;
-            // A stream first seen mid-way is read from this segment on.
-            (uint next, byte[] pending) = streams.TryGetValue(key, out var stream) ? stream : (tcp.SequenceNumber, Array.Empty<byte>());
-            int ahead = (int)(tcp.SequenceNumber - next);
-            if (ahead > 0)
-            {
-                // Bytes were missed, so what is pending can't be completed.
-                log("Capture missed " + ahead + " bytes of " + key + ".");
-                pending = Array.Empty<byte>();
-            }
-            else if (-ahead >= data.Length)
-            {
-                return; // a retransmission of bytes already read
-            }
-            else
-            {
-                data = data[-ahead..];
-            }
-            streams[key] = (end, TakeMessages([.. pending, .. data], key));
+            if (data.Length > 0)
+                Read(key, tcp.SequenceNumber, data);
+            // A closed connection is forgotten once the bytes its last segment carries are read.
+            if (tcp.Reset || tcp.Finished)
+                streams.Remove(key);
         }
+    }
+
+    private void Read(string key, uint sequence, byte[] data)
+    {
+        uint end = sequence + (uint)data.Length;
+        // A stream first seen mid-way is read from this segment on.
+        (uint next, byte[] pending) = streams.TryGetValue(key, out var stream) ? stream : (sequence, Array.Empty<byte>());
+        int ahead = (int)(sequence - next);
+        if (ahead > 0)
+        {
+            // Bytes were missed, so what is pending can't be completed.
+            log("Capture missed " + ahead + " bytes of " + key + ".");
+            pending = Array.Empty<byte>();
+        }
+        else if (-ahead >= data.Length)
+        {
+            return; // a retransmission of bytes already read
+        }
+        else
+        {
+            data = data[-ahead..];
+        }
+        streams[key] = (end, TakeMessages([.. pending, .. data], key));
     }
 
     /// <summary>
@@ -162,8 +166,11 @@ public sealed class NetworkCaptureMonitor
         }
         catch (JsonException ex)
         {
+            // Only the unreadable message is dropped: reading goes on at the next opening brace
+            // after the bytes read so far.
+            int next = Array.IndexOf(pending, (byte)'{', (int)reader.BytesConsumed + 1);
             log("Capture dropped unreadable data of " + key + ": " + ex.Message);
-            return Array.Empty<byte>();
+            return next < 0 ? Array.Empty<byte>() : TakeMessages(pending[next..], key);
         }
         return pending[consumed..];
     }

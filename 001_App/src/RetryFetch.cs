@@ -21,7 +21,8 @@ public static class RetryFetch
             {
                 try
                 {
-                    using (var response = await client.GetAsync(url).ConfigureAwait(false))
+                    // A relative address resolves against the program's base address, as RemoteConfig's does.
+                    using (var response = await client.GetAsync(UrlBuilder.jrw(url)).ConfigureAwait(false))
                     {
                         if (response.IsSuccessStatusCode)
                         {

@@ -320,6 +320,12 @@ namespace App
                 record = new CacheRecord { VehicleId = unit, DisplayPid = e.BuffId, Rules = new CacheRecord.Rule() };
                 recordsByKey[label] = record;
             }
+            // A record that ran out without a buff end is closed at its end time, so the gap
+            // before this start is not counted as uptime.
+            if (record.IsChecked && record.Expires is DateTime expires && expires <= now)
+            {
+                CloseRecord(record, now);
+            }
             if (!record.IsChecked)
             {
                 record.IsChecked = true;
@@ -408,20 +414,26 @@ namespace App
                 string label = FormatIdLabel(e.SourceId, e.Fingerprint);
                 if (label.Length > 0 && recordsByKey.TryGetValue(label, out CacheRecord? buff) && buff.IsChecked)
                 {
-                    (uint, uint) key = (buff.VehicleId, buff.DisplayPid);
-                    aggregatesByKey.TryGetValue(key, out MeterReading reading);
-                    reading.Max = Math.Max(reading.Max, buff.MaxCount);
-                    reading.Weight += GetAccumulatedSeconds(buff, time);
-                    reading.Level += buff.Count;
-                    aggregatesByKey[key] = reading;
-                    buff.IsChecked = false;
-                    buff.Count = 0;
-                    buff.MaxCount = 0u;
-                    buff.Length = 0u;
-                    buff.Expires = time;
-                    buff.Next = null;
+                    CloseRecord(buff, time);
                 }
             }
+        }
+
+        /// <summary>Ends a running record and keeps its uptime, to its end time at most, in the unit's aggregate.</summary>
+        private void CloseRecord(CacheRecord buff, DateTime time)
+        {
+            (uint, uint) key = (buff.VehicleId, buff.DisplayPid);
+            aggregatesByKey.TryGetValue(key, out MeterReading reading);
+            reading.Max = Math.Max(reading.Max, buff.MaxCount);
+            reading.Weight += GetAccumulatedSeconds(buff, time);
+            reading.Level += buff.Count;
+            aggregatesByKey[key] = reading;
+            buff.IsChecked = false;
+            buff.Count = 0;
+            buff.MaxCount = 0u;
+            buff.Length = 0u;
+            buff.Expires = time;
+            buff.Next = null;
         }
 
         private static void AddSkillHit(Dictionary<uint, BucketStats> buckets, CombatEventParser.CombatEvent e, uint skillId, bool[] flags, List<CacheRecord> running, DateTime time)

@@ -294,23 +294,36 @@ namespace App
             return CheckAccessAsync();
         }
 
-        /// <summary>Takes the server's time; an unreachable server leaves the local clock in use.</summary>
+        /// <summary>
+        /// Takes the server's time, at the address the timeline window asks, into the clock that
+        /// window reads; an unreachable server leaves the local clock in use.
+        /// </summary>
         private async Task<bool> RunSyncAsync()
         {
-            ServerClock clock = new(ZoneCatalog.pgn(settings?.qcd17de8832bc).BuildUrl(StringTable.obq(-943400953)));
-            await clock.SyncAsync(System.Threading.CancellationToken.None);
+            ZoneRecord zone = ZoneCatalog.pgn(settings?.qcd17de8832bc);
+            serverClock = new ServerClock(Authorizer.mgv(zone, settings?.q7a7f131fbc9b?.qc9d55d47050c).TrimEnd('/') + StringTable.obq(-943400953));
+            await serverClock.SyncAsync(System.Threading.CancellationToken.None);
             return true;
         }
+
+        private ServerClock? serverClock;
 
         private Task<bool> InitializeAsync2()
         {
             return RefreshCacheAsync();
         }
 
-        /// <summary>Loads the names catalog of the zone; a missing one leaves the names empty.</summary>
+        /// <summary>
+        /// Loads the zone's catalog, which names each event kind's code: it fills the profile's
+        /// event-code table, which the next step saves. A missing catalog leaves the saved table.
+        /// </summary>
         private async Task<bool> RefreshDataAsync()
         {
-            await CatalogReader.ParseCatalogAsync(ZoneCatalog.pgn(settings?.qcd17de8832bc), WriteLog);
+            NameIndex? index = await CatalogReader.ParseCatalogAsync(ZoneCatalog.pgn(settings?.qcd17de8832bc), WriteLog);
+            if (settings != null)
+            {
+                index?.WriteTo(settings, StringTable.Get(-943352443));
+            }
             return true;
         }
 

@@ -307,7 +307,16 @@ public sealed partial class MainWindow9
 
 	public void ShowToast(string text)
 	{
-		PlayToastAnimation(text);
+		if (Dispatcher.CheckAccess())
+		{
+			PlayToastAnimation(text);
+			return;
+		}
+		// The toast is marshalled because it touches the footer and its animation.
+		_ = Dispatcher.BeginInvoke((Action)delegate
+		{
+			PlayToastAnimation(text);
+		});
 	}
 
 	// The helpers the window's own code calls.
