@@ -12,8 +12,9 @@ public sealed class RenderItem
     private readonly int pitch;
     private readonly int velocity;
     private readonly int channel;
+    private readonly int bank;
 
-    public RenderItem(double time, bool noteOn, double end, int track, int program, int pitch, int velocity, int channel)
+    public RenderItem(double time, bool noteOn, double end, int track, int program, int pitch, int velocity, int channel, int bank)
     {
         this.time = time;
         this.noteOn = noteOn;
@@ -23,6 +24,7 @@ public sealed class RenderItem
         this.pitch = pitch;
         this.velocity = velocity;
         this.channel = channel;
+        this.bank = bank;
     }
 
     public double dlo() => time;
@@ -42,9 +44,11 @@ public sealed class RenderItem
 
     public int dlq() => velocity;
 
+    /// <summary>The volume, 0-15.</summary>
     public int dlt() => channel;
 
-    public int dlu() => 0;
+    /// <summary>The pan, 0-127.</summary>
+    public int dlu() => bank;
 
     /// <summary>No voice id: the player keys the voice by track and pitch.</summary>
     public int dlr() => int.MinValue;

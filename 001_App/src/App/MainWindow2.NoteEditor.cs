@@ -8,12 +8,16 @@ namespace App
         {
             if (noteEditor == null || !noteEditor.IsLoaded)
             {
-                noteEditor = new MainWindow8();
+                // A new editor opens the document at the end of its start-up.
+                noteEditor = new MainWindow8 { PendingFile = path };
                 TrackChildWindow(noteEditor, () => noteEditor = null);
                 noteEditor.Show();
             }
+            else
+            {
+                noteEditor.TryLoadFile(path, true);
+            }
             noteEditor.Activate();
-            noteEditor.TryLoadFile(path, true);
         }
     }
 }

@@ -85,17 +85,16 @@ namespace App
             logger.Dispose();
         }
 
-        /// <summary>Opens a file named on the command line, if any.</summary>
+        /// <summary>A document handed to the window before it loaded (MainWindow2.OpenInNoteEditor).</summary>
+        internal string? PendingFile { get; set; }
+
+        /// <summary>Opens the document handed to the window, once its start-up is done.</summary>
         private void LoadPendingFile()
         {
-            string[] args = Environment.GetCommandLineArgs();
-            for (int i = 1; i < args.Length; i++)
+            if (!string.IsNullOrEmpty(PendingFile))
             {
-                if (File.Exists(args[i]))
-                {
-                    TryLoadFile(args[i], true);
-                    return;
-                }
+                TryLoadFile(PendingFile, true);
+                PendingFile = null;
             }
         }
 
@@ -270,7 +269,7 @@ namespace App
                     // stands in an input box (line 0), so only its notes can be edited; the others get line -1.
                     double start = frames.qjo(note.Start);
                     double length = frames.qjo(note.Start + note.Length) - start;
-                    views.Add(new ViewOptions2(MidiMessageKind.NoteOn, Interpolation.pxt(start), Interpolation.pxp(length), i % 16, note.Pitch, note.Velocity, i, 0, step.Columns, null, 1, 1d, step.MinValue, step.MaxValue, note.Caret, step.Rows / 127d));
+                    views.Add(ViewOptions2.ForNote(MidiMessageKind.NoteOn, Interpolation.pxt(start), Interpolation.pxp(length), note, step));
                     rollNotes.Add(new Profile2(i == selectedIndex ? 0 : -1, note.Pitch, note.Caret, start, length, i, note.Velocity, string.Empty, 0, string.Empty, false));
                 }
             }
@@ -531,11 +530,11 @@ namespace App
             RequestRender(full, index);
         }
 
-        /// <summary>The two render dialogs: the format first, then where each timeline goes.</summary>
+        /// <summary>The two render dialogs: the format first, then where each timeline goes. Nothing in the tree renders what they choose.</summary>
         private void BuildDialog()
         {
             SaveFields();
-            if (!ShowOptionsDialog(Localize("Render"), out ExportFormatKey format))
+            if (!ShowOptionsDialog(Localize("Render"), out _))
             {
                 return;
             }
@@ -543,7 +542,7 @@ namespace App
             {
                 return;
             }
-            AppendLog(LocalizeFormat("Render queued: {0} timeline(s), preset {1}.", new object[] { destinations.Values.Count, format }));
+            AppendLog(LocalizeFormat("Render options chosen for {0} timeline(s); no renderer takes them.", new object[] { destinations.Values.Count }));
         }
 
         /// <summary>The undo snapshot: a deep copy of the document and the edit position.</summary>

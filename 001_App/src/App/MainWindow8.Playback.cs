@@ -38,7 +38,7 @@ namespace App
 
             public int gpn() => view.GetChannel();
 
-            public int gpo() => 0;
+            public int gpo() => view.GetController();
 
             public int gpl() => int.MinValue;
 
@@ -69,7 +69,7 @@ namespace App
 
             public int gsc() => view.GetChannel();
 
-            public int gsd() => 0;
+            public int gsd() => view.GetController();
 
             public int gry() => int.MinValue;
 

@@ -5,88 +5,75 @@ using System.Linq;
 
 namespace App
 {
+    /// <summary>The compiled state of a document: its notes in seconds and its timeline lists.</summary>
+    internal sealed class ModuleInfo
+    {
+        public ModuleInfo(AppDocument document, ImmutableArray<ViewOptions2> views, ImmutableArray<Operation> operations, ImmutableArray<Fragment> fragments, ImmutableArray<Block> blocks, ulong identity)
+        {
+            Document = document;
+            Views = views;
+            Operations = operations;
+            Fragments = fragments;
+            Blocks = blocks;
+            Identity = identity;
+        }
+
+        /// <summary>The document the state was compiled from.</summary>
+        public AppDocument Document { get; }
+
+        /// <summary>Each note as a note-on at its start and a note-off at its end (in seconds), in time order.</summary>
+        public ImmutableArray<ViewOptions2> Views { get; }
+
+        public ImmutableArray<Operation> Operations { get; }
+
+        public ImmutableArray<Fragment> Fragments { get; }
+
+        public ImmutableArray<Block> Blocks { get; }
+
+        private ulong Identity { get; }
+
+        public ulong GetIdentityHash() => Identity;
+    }
+
+    /// <summary>Compiles a document's captions and timeline lists.</summary>
+    internal sealed class Clock2
+    {
+        public ModuleInfo GetState(AppDocument document)
+        {
+            var tempo = new TimeScale(document.Items ?? new List<TimeoutOptions>());
+            var views = ImmutableArray.CreateBuilder<ViewOptions2>();
+            ulong identity = 1469598103934665603UL;
+            List<LayoutSettings3> steps = document.Steps ?? new List<LayoutSettings3>();
+            for (int i = 0; i < steps.Count; i++)
+            {
+                LayoutSettings3 step = steps[i];
+                identity = (identity ^ (ulong)(step.Caption ?? string.Empty).GetHashCode()) * 1099511628211UL;
+                identity = (identity ^ (ulong)(step.Enabled ? 1 : 2) ^ (ulong)step.Columns << 8 ^ (ulong)step.Margin << 16 ^ (ulong)step.Rows << 24) * 1099511628211UL;
+                // Captions start at tick 0 (the editor's GetDefaultOffset).
+                if (!Projections.TryParse(step.Caption ?? string.Empty, 0, i, 0d, 5, false, 0, 127, out Batch batch, out _, out _))
+                {
+                    continue;
+                }
+                foreach (Batch.Note note in batch.Notes)
+                {
+                    // The note-off ends the note. The duration slot, which the render reads as the
+                    // release, stays 0: the program's own release, as in playback.
+                    views.Add(ViewOptions2.ForNote(MidiMessageKind.NoteOn, tempo.qjo(note.Start), 0d, note, step));
+                    views.Add(ViewOptions2.ForNote(MidiMessageKind.NoteOff, tempo.qjo(note.Start + note.Length), 0d, note with { Velocity = 0 }, step));
+                }
+            }
+            return new ModuleInfo(
+                document,
+                views.OrderBy(view => view.GetTime()).ToImmutableArray(),
+                (document.Items ?? new List<TimeoutOptions>()).Select(item => new Operation(item.LifetimeTicks, item.IdleSeconds)).ToImmutableArray(),
+                (document.Entries ?? new List<RetryOptions>()).Select(item => new Fragment(item.Timestamp, item.MaxRetries, item.DelaySeconds)).ToImmutableArray(),
+                (document.Links ?? new List<ItemRecord>()).Select(item => new Block(item.Id, item.Text)).ToImmutableArray(),
+                identity);
+        }
+    }
+
     public sealed partial class MainWindow8
     {
-        /// <summary>The compiled state of a document: its notes in seconds and its timeline lists.</summary>
-        internal sealed class ModuleInfo
-        {
-            public ModuleInfo(ImmutableArray<ViewOptions2> views, ImmutableArray<Operation> operations, ImmutableArray<Fragment> fragments, ImmutableArray<Block> blocks, ulong identity)
-            {
-                Views = views;
-                Operations = operations;
-                Fragments = fragments;
-                Blocks = blocks;
-                Identity = identity;
-            }
-
-            public ImmutableArray<ViewOptions2> Views { get; }
-
-            public ImmutableArray<Operation> Operations { get; }
-
-            public ImmutableArray<Fragment> Fragments { get; }
-
-            public ImmutableArray<Block> Blocks { get; }
-
-            private ulong Identity { get; }
-
-            public ulong GetIdentityHash() => Identity;
-
-            /// <summary>The state as text: one line per note (seconds, length, track, note, velocity, program), then the timeline lists.</summary>
-            public IEnumerable<string> ToDump()
-            {
-                var culture = System.Globalization.CultureInfo.InvariantCulture;
-                foreach (ViewOptions2 view in Views)
-                {
-                    yield return string.Format(culture, "note {0:0.###} {1:0.###} {2} {3} {4} {5}", view.GetTime(), view.GetDuration(), view.GetVoice(), view.GetNote(), view.GetVelocity(), view.GetProgram());
-                }
-                foreach (Operation operation in Operations)
-                {
-                    yield return string.Format(culture, "tempo {0} {1}", operation.GetDuration(), operation.GetKind());
-                }
-                foreach (Fragment fragment in Fragments)
-                {
-                    yield return string.Format(culture, "signature {0} {1}/{2}", fragment.Tick, fragment.Beats, fragment.Unit);
-                }
-                foreach (Block block in Blocks)
-                {
-                    yield return string.Format(culture, "marker {0} {1}", block.Tick, block.Text);
-                }
-            }
-        }
-
-        /// <summary>Compiles a document's captions and timeline lists.</summary>
-        private sealed class Clock2
-        {
-            public ModuleInfo GetState(AppDocument document)
-            {
-                var tempo = new TimeScale(document.Items ?? new List<TimeoutOptions>());
-                var views = ImmutableArray.CreateBuilder<ViewOptions2>();
-                ulong identity = 1469598103934665603UL;
-                List<LayoutSettings3> steps = document.Steps ?? new List<LayoutSettings3>();
-                for (int i = 0; i < steps.Count; i++)
-                {
-                    LayoutSettings3 step = steps[i];
-                    identity = (identity ^ (ulong)(step.Caption ?? string.Empty).GetHashCode()) * 1099511628211UL;
-                    identity = (identity ^ (ulong)(step.Enabled ? 1 : 2) ^ (ulong)step.Columns << 8) * 1099511628211UL;
-                    if (!Projections.TryParse(step.Caption ?? string.Empty, 0, i, GetDefaultOffset(step), 5, false, 0, 127, out Batch batch, out _, out _))
-                    {
-                        continue;
-                    }
-                    foreach (Batch.Note note in batch.Notes)
-                    {
-                        double start = tempo.qjo(note.Start);
-                        views.Add(new ViewOptions2(MidiMessageKind.NoteOn, start, tempo.qjo(note.Start + note.Length) - start, i % 16, note.Pitch, note.Velocity, i, 0, step.Columns, null, 1, 1d, step.MinValue, step.MaxValue, note.Caret, step.Rows / 127d));
-                    }
-                }
-                return new ModuleInfo(
-                    views.OrderBy(view => view.GetTime()).ToImmutableArray(),
-                    (document.Items ?? new List<TimeoutOptions>()).Select(item => new Operation(item.LifetimeTicks, item.IdleSeconds)).ToImmutableArray(),
-                    (document.Entries ?? new List<RetryOptions>()).Select(item => new Fragment(item.Timestamp, item.MaxRetries, item.DelaySeconds)).ToImmutableArray(),
-                    (document.Links ?? new List<ItemRecord>()).Select(item => new Block(item.Id, item.Text)).ToImmutableArray(),
-                    identity);
-            }
-        }
-
         /// <summary>The timeline lists of a compiled state, kept while the state is unchanged.</summary>
         private sealed class ChartCache
         {
@@ -205,8 +192,8 @@ namespace App
                         continue;
                     }
                     double off = Interpolation.pxs(marker.GetTime() + marker.GetDuration()) - origin;
-                    items.Add(new RenderItem(on, true, off, marker.GetVoice(), marker.GetProgram(), marker.GetNote(), marker.GetVelocity(), marker.GetChannel()));
-                    items.Add(new RenderItem(off, false, off, marker.GetVoice(), marker.GetProgram(), marker.GetNote(), 0, marker.GetChannel()));
+                    items.Add(new RenderItem(on, true, off, marker.GetVoice(), marker.GetProgram(), marker.GetNote(), marker.GetVelocity(), marker.GetChannel(), marker.GetController()));
+                    items.Add(new RenderItem(off, false, off, marker.GetVoice(), marker.GetProgram(), marker.GetNote(), 0, marker.GetChannel(), marker.GetController()));
                 }
                 items.Sort((left, right) => left.dlo() != right.dlo() ? left.dlo().CompareTo(right.dlo()) : left.ajwi().CompareTo(right.ajwi()));
                 return new SeriesGroup(items, Array.Empty<ScheduledItem>(), origin);

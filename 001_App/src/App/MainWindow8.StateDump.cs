@@ -1,11 +1,12 @@
 using System.IO;
+using System.Text.Json;
 
-/// <summary>The note editor's state dump (its "save state" command).</summary>
+/// <summary>The note editor's "save state" command.</summary>
 public static partial class LookupCache
 {
-    /// <summary>Writes the editor's compiled state as text, one event a line.</summary>
-    internal static void Write(string path, App.MainWindow8.ModuleInfo state)
+    /// <summary>Writes the document the editor's state was compiled from as the JSON that Load reads.</summary>
+    internal static void Write(string path, App.ModuleInfo state)
     {
-        File.WriteAllLines(path, state.ToDump());
+        File.WriteAllText(path, JsonSerializer.Serialize(state.Document, legacyOptions));
     }
 }
