@@ -28,7 +28,7 @@ internal static class InputParser
                 notes.Add(new Batch.Note(i * length, length, chord[Math.Min(voice, chord.Length - 1)], 100, voice, -1));
             }
 
-            candidates.GetItems().Add(Projections.Write(notes, Interpolation.DefaultTempo));
+            candidates.GetItems().Add(Projections.Write(notes, []));
         }
 
         return true;
@@ -85,7 +85,7 @@ internal static class InputParser
             }
         }
 
-        combined = new Combined(Projections.Write(notes, Interpolation.DefaultTempo));
+        combined = new Combined(Projections.Write(notes, []));
         return true;
     }
 

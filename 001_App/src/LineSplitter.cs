@@ -204,15 +204,16 @@ internal static class LineSplitter
             return;
         }
 
-        notes.Sort((left, right) => left.Start.CompareTo(right.Start));
-        int tempo = document.Items.Count > 0 ? document.Items[0].IdleSeconds : 120;
+        // The file's tempo changes (on beat ticks so far) go into the first track's caption, from
+        // which the editor rebuilds its tempo markers.
+        List<TimeoutOptions> tempos = document.Steps.Count == 0 ? document.Items : new List<TimeoutOptions>();
         document.Steps.Add(new LayoutSettings3
         {
             Title = string.IsNullOrWhiteSpace(title) ? StringTable.Get(-942972526) : title,
             Columns = program,
             Rows = 64,
             Enabled = true,
-            Caption = Projections.Write(notes, tempo),
+            Caption = Projections.Write(notes, tempos),
         });
     }
 

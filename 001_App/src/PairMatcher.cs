@@ -29,9 +29,7 @@ internal static class PairMatcher
             return string.Empty;
         }
 
-        int tempo = batch.Tempos.Count > 0 ? batch.Tempos[0].IdleSeconds : 120;
-        string text = Projections.Write(batch.Notes, tempo);
-        return withTempo ? text : text[(text.IndexOf(' ') + 1)..];
+        return Projections.Write(batch.Notes, withTempo ? batch.Tempos : []);
     }
 
     /// <summary>

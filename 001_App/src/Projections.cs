@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using App;
 
@@ -220,28 +221,39 @@ internal static class Projections
         return true;
     }
 
-    /// <summary>Writes notes back as caption text: octave changes, then each note or rest with its length.</summary>
-    public static string Write(IReadOnlyList<Batch.Note> notes, int tempo)
+    /// <summary>
+    /// Writes notes back as caption text that reads back as they are: each tempo (beat ticks) at
+    /// its tick, velocity and octave changes, each note with its length and the rests between.
+    /// A caption is one line: a note that overlaps the next is cut where the next starts, and of
+    /// notes starting together only the first is kept. There are no ties: a length that no note
+    /// value spells is written as the longest that fits (a 64th at least), and the rests after it
+    /// still reach the next note's tick wherever rests can spell the gap.
+    /// </summary>
+    public static string Write(IReadOnlyList<Batch.Note> notes, IReadOnlyList<TimeoutOptions> tempos)
     {
         var builder = new StringBuilder();
-        builder.Append('t').Append(tempo.ToString(CultureInfo.InvariantCulture));
+        var sorted = notes.OrderBy(note => note.Start).ToList();
+        var changes = tempos.OrderBy(tempo => tempo.LifetimeTicks).ToList();
         int octave = -1;
-        int velocity = -1;
+        int velocity = 100;
+        int next = 0;
         long tick = 0;
-        foreach (Batch.Note note in notes)
+        for (int i = 0; i <= sorted.Count; i++)
         {
-            if (note.Start > tick)
+            long start = i < sorted.Count ? sorted[i].Start : long.MaxValue;
+            for (; next < changes.Count && changes[next].LifetimeTicks <= start; next++)
             {
-                AppendLength(builder.Append(" r"), note.Start - tick);
-                tick = note.Start;
+                tick = AppendRests(builder, tick, changes[next].LifetimeTicks);
+                builder.Append(" t").Append(changes[next].IdleSeconds.ToString(CultureInfo.InvariantCulture));
             }
 
-            if (note.Start < tick)
+            if (i == sorted.Count || (i > 0 && sorted[i - 1].Start == start))
             {
-                // Overlapping notes (chords) cannot be written on one line; later ones are dropped.
                 continue;
             }
 
+            Batch.Note note = sorted[i];
+            tick = AppendRests(builder, tick, start);
             if (note.Velocity != velocity)
             {
                 velocity = note.Velocity;
@@ -255,37 +267,89 @@ internal static class Projections
                 builder.Append(" o").Append(octave.ToString(CultureInfo.InvariantCulture));
             }
 
-            builder.Append(' ').Append(NoteNames[note.Pitch % 12]);
-            AppendLength(builder, note.Length);
-            tick = note.Start + note.Length;
+            long end = note.Start + note.Length;
+            int following = sorted.FindIndex(i, later => later.Start > start);
+            if (following >= 0)
+            {
+                end = Math.Min(end, sorted[following].Start);
+            }
+
+            KeyValuePair<long, string> length = Fit(end - tick);
+            builder.Append(' ').Append(NoteNames[note.Pitch % 12]).Append(length.Value);
+            tick += length.Key;
         }
 
-        return builder.ToString();
+        return builder.ToString().TrimStart();
     }
 
     private static readonly string[] NoteNames = { "c", "c+", "d", "d+", "e", "f", "f+", "g", "g+", "a", "a+", "b" };
 
-    private static void AppendLength(StringBuilder builder, long ticks)
+    /// <summary>Each length one note value with its dots reads as, with its spelling (fewer dots first).</summary>
+    private static readonly SortedDictionary<long, string> Lengths = BuildLengths();
+
+    /// <summary>For each span up to two whole notes, the longest of the fewest rests that spell it exactly (0 where none do).</summary>
+    private static readonly long[] Rests = BuildRests(2 * Numbers.Get(1, 0));
+
+    private static SortedDictionary<long, string> BuildLengths()
     {
-        // The length is written as the nearest plain or dotted note value; a longer span repeats
-        // whole-note rests and ties are not kept.
-        int[] values = { 1, 2, 4, 8, 16, 32, 64 };
-        long best = long.MaxValue;
-        string text = "4";
-        foreach (int value in values)
+        var lengths = new SortedDictionary<long, string>();
+        foreach (int value in new[] { 1, 2, 4, 8, 16, 32, 64 })
         {
-            for (int dots = 0; dots <= 1; dots++)
+            for (int dots = 0; dots == 0 || Numbers.Get(value, dots) > Numbers.Get(value, dots - 1); dots++)
             {
-                long length = Numbers.Get(value, dots);
-                if (Math.Abs(length - ticks) < best)
+                lengths.TryAdd(Numbers.Get(value, dots), value.ToString(CultureInfo.InvariantCulture) + new string('.', dots));
+            }
+        }
+
+        return lengths;
+    }
+
+    private static long[] BuildRests(long longest)
+    {
+        var count = new int[longest + 1];
+        var rests = new long[longest + 1];
+        for (long span = 1; span <= longest; span++)
+        {
+            foreach (long length in Lengths.Keys.Where(length => length == span || (length < span && rests[span - length] > 0)))
+            {
+                if (rests[span] == 0 || count[span - length] + 1 <= count[span])
                 {
-                    best = Math.Abs(length - ticks);
-                    text = value.ToString(CultureInfo.InvariantCulture) + (dots == 1 ? "." : string.Empty);
+                    count[span] = count[span - length] + 1;
+                    rests[span] = length;
                 }
             }
         }
 
-        builder.Append(text);
+        return rests;
+    }
+
+    /// <summary>The longest length one value spells that fits in ticks (a 64th where none does).</summary>
+    private static KeyValuePair<long, string> Fit(long ticks) => Lengths.LastOrDefault(pair => pair.Key <= ticks, Lengths.First());
+
+    /// <summary>
+    /// Rests from tick to target: whole rests down to two whole notes, then the fewest that spell
+    /// the rest exactly, or else the longest span short of it that rests spell; returns where they end.
+    /// </summary>
+    private static long AppendRests(StringBuilder builder, long tick, long target)
+    {
+        for (; target - tick >= Rests.Length; tick += Numbers.Get(1, 0))
+        {
+            builder.Append(" r1");
+        }
+
+        long span = target - tick;
+        while (span > 0 && Rests[span] == 0)
+        {
+            span--;
+        }
+
+        for (; span > 0; span -= Rests[span])
+        {
+            builder.Append(" r").Append(Lengths[Rests[span]]);
+            tick += Rests[span];
+        }
+
+        return tick;
     }
 
     private static int PitchClass(char letter) => letter switch

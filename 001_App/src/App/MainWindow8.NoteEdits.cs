@@ -49,7 +49,7 @@ namespace App
                 if (changed)
                 {
                     notes.Sort((left, right) => left.Start.CompareTo(right.Start));
-                    rewritten[track] = Projections.Write(notes, batch.Tempos.Count > 0 ? batch.Tempos[0].IdleSeconds : Interpolation.DefaultTempo);
+                    rewritten[track] = Projections.Write(notes, batch.Tempos);
                 }
             }
             if (rewritten.Count == 0)
@@ -111,7 +111,7 @@ namespace App
                     continue;
                 }
                 var notes = batch.Notes.Select(note => note with { Start = note.Start - group.Where(gap => gap.Start < note.Start).Sum(gap => gap.Length) }).ToList();
-                helperFactory.Steps[group.Key].Caption = Projections.Write(notes, batch.Tempos.Count > 0 ? batch.Tempos[0].IdleSeconds : Interpolation.DefaultTempo);
+                helperFactory.Steps[group.Key].Caption = Projections.Write(notes, batch.Tempos);
             }
             return removed.Count > 0;
         }
@@ -150,7 +150,7 @@ namespace App
             {
                 TryReadTrack(pair.Key, out Batch target);
                 var notes = (target?.Notes ?? new List<Batch.Note>()).Concat(pair.Value).OrderBy(note => note.Start).ToList();
-                helperFactory.Steps[pair.Key].Caption = Projections.Write(notes, target != null && target.Tempos.Count > 0 ? target.Tempos[0].IdleSeconds : Interpolation.DefaultTempo);
+                helperFactory.Steps[pair.Key].Caption = Projections.Write(notes, target?.Tempos ?? []);
             }
             ResetView(true, true);
         }

@@ -51,7 +51,7 @@ namespace App
                 CommitCurrentState();
                 TimeScale frames = GetFrameIndexTable();
                 var notes = batch.Notes.Append(new Batch.Note((long)Math.Round(frames.qjn(pen.Start)), Math.Max(1L, (long)Math.Round(frames.qjo(pen.Start, pen.Length))), pen.Row, 100, anchorBar, 0)).OrderBy(note => note.Start).ToList();
-                helperFactory.Steps[anchorBar].Caption = Projections.Write(notes, batch.Tempos.Count > 0 ? batch.Tempos[0].IdleSeconds : Interpolation.DefaultTempo);
+                helperFactory.Steps[anchorBar].Caption = Projections.Write(notes, batch.Tempos);
                 LoadSelectedEntry();
             }
             afma = false;

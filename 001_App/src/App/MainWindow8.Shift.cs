@@ -42,8 +42,14 @@ namespace App
                         notes.Add(note with { Start = shifted });
                     }
                 }
-                int tempo = batch.Tempos.Count > 0 ? batch.Tempos[0].IdleSeconds : Interpolation.DefaultTempo;
-                group = new LayoutGroup(Projections.Write(notes, tempo));
+                var tempos = new List<TimeoutOptions>();
+                foreach (TimeoutOptions tempo in batch.Tempos)
+                {
+                    // A tempo change inside a deleted stretch still sets the tempo where the stretch was.
+                    long shifted = Shift(tempo.LifetimeTicks, beat, beats, insert, out bool removed);
+                    tempos.Add(new TimeoutOptions { LifetimeTicks = removed ? (long)Math.Round(beat) : shifted, IdleSeconds = tempo.IdleSeconds });
+                }
+                group = new LayoutGroup(Projections.Write(notes, tempos));
                 return true;
             }
 
