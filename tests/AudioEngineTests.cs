@@ -87,6 +87,29 @@ public sealed class AudioEngineTests : IDisposable
         Assert.All(samples.Skip((int)(0.8 * Rate) * 2), s => Assert.Equal(0f, s));
     }
 
+    static float Peak(float[] stereo, int channel, double from, double to) =>
+        Enumerable.Range((int)(from * Rate), (int)((to - from) * Rate)).Max(i => Math.Abs(stereo[i * 2 + channel]));
+
+    // The note editor's export: the score it compiles from the tracks (Clock2), each event as
+    // BuildRenderPlan hands it to the engine.
+    [Fact]
+    public void The_note_editors_score_sounds_each_track_at_its_volume_and_pan_and_each_note_ends()
+    {
+        AppDocument document = SaveDataCodec.Create();
+        document.Steps[0] = new LayoutSettings3 { Columns = 0, Rows = 0, Margin = 15, Caption = "o4 a4" };
+        document.Steps.Add(new LayoutSettings3 { Columns = 0, Rows = 127, Margin = 5, Caption = "r4 o4 a4" });
+        float[] samples = Render(new Clock2().GetState(document).Views.Select(marker => new AudioEngine.NoteEvent(
+            marker.GetTime(), marker.Source == MidiMessageKind.NoteOn, marker.GetData(), marker.GetProgram(), marker.GetNote(), marker.GetVelocity(),
+            marker.GetChannel(), marker.GetController(), marker.GetDuration(), marker.GetTrackIndex() ?? -1, marker.Source == MidiMessageKind.ControlChange, marker.GetTag())).ToArray());
+
+        // The first track alone, hard left, for its quarter note (0.5 s at 120); then the second, a third as loud, hard right.
+        Assert.InRange(Peak(samples, 0, 0.1, 0.45), 0.1f, 1f);
+        Assert.Equal(0f, Peak(samples, 1, 0.1, 0.45));
+        Assert.Equal(0f, Peak(samples, 0, 0.6, 0.95));
+        Assert.InRange(Peak(samples, 0, 0.1, 0.45) / Peak(samples, 1, 0.6, 0.95), 2.9f, 3.1f);
+        Assert.Equal(0f, Peak(samples, 1, 1.05, 1.1));
+    }
+
     [Fact]
     public void A_retrigger_changes_the_pitch_of_the_sounding_voice()
     {

@@ -82,6 +82,29 @@ public class NoteEditorTests
         }
     }
 
+    static IEnumerable<(long, long, int, int)> Notes(string caption)
+    {
+        Assert.True(Projections.TryParse(caption, 0, 0, 0d, 5, false, 0, 127, out Batch batch, out _, out _));
+        return batch.Notes.Select(n => (n.Start, n.Length, n.Pitch, n.Velocity)).ToList();
+    }
+
+    // Two tempo changes, a rest longer than a dotted whole and a double-dotted length.
+    const string Song = "t150 o4 l8 c e g4 r1 r1 r4 t60 v90 b-4.. > c2";
+
+    [Fact]
+    public void AnEditsRewriteReadsBackAsTheCaptionSaid()
+    {
+        Assert.True(Projections.TryParse(Song, 0, 0, 0d, 5, false, 0, 127, out Batch batch, out _, out _));
+        string rewritten = Projections.Write(batch.Notes, batch.Tempos);
+
+        Assert.Equal(Notes(Song), Notes(rewritten));
+        Assert.Equal(Projections.BuildSegments(new List<string> { Song }).Select(m => (m.LifetimeTicks, m.IdleSeconds)),
+            Projections.BuildSegments(new List<string> { rewritten }).Select(m => (m.LifetimeTicks, m.IdleSeconds)));
+        // No tempo where the caption had none; an overlapped note ends where the next starts; a
+        // length no value spells (100) is cut to one that does, and rests still reach the next note.
+        Assert.Equal("o4 c4 d64. r8.... r8... e4", Projections.Write(new Batch.Note[] { new(0, 1920, 48, 100, 0, 0), new(960, 100, 50, 100, 0, 0), new(2880, 960, 52, 100, 0, 0) }, []));
+    }
+
     [Fact]
     public void MidiExportReadsBackNotesTempoAndTimeSignature()
     {
@@ -89,26 +112,26 @@ public class NoteEditorTests
         try
         {
             AppDocument document = SaveDataCodec.Create();
-            document.Items[0].IdleSeconds = 150;
             document.Entries[0].MaxRetries = 3;
             // Markers stand at the fixed-rate ticks of their times; the file counts beats.
-            document.Items.Add(new TimeoutOptions { LifetimeTicks = 1920, IdleSeconds = 60 });
             document.Entries.Add(new RetryOptions { Timestamp = 3840, MaxRetries = 2 });
             document.Steps[0].Title = "lead";
             document.Steps[0].Columns = 24;
-            document.Steps[0].Caption = "o4 l8 c e g4 r c2";
+            document.Steps[0].Caption = Song;
+            document.Steps.Add(new LayoutSettings3 { Caption = "o3 c1" });
+            // The editor's tempo markers come from the captions (SyncTempoMarkers).
+            document.Items = Projections.BuildSegments(document.Steps.Select(step => step.Caption).ToList());
             LineSplitter.Save(path, document);
 
             AppDocument loaded = LineSplitter.Load(path);
-            Assert.Equal(new[] { (0L, 150), (1920L, 60) }, loaded.Items.Select(m => (m.LifetimeTicks, m.IdleSeconds)));
+            var tempos = document.Items.Select(m => (m.LifetimeTicks, m.IdleSeconds)).ToList();
+            Assert.Equal(2, tempos.Count);
+            Assert.Equal(tempos, loaded.Items.Select(m => (m.LifetimeTicks, m.IdleSeconds)));
+            Assert.Equal(tempos, Projections.BuildSegments(loaded.Steps.Select(step => step.Caption).ToList()).Select(m => (m.LifetimeTicks, m.IdleSeconds)));
             Assert.Equal(new[] { (0L, 3), (3840L, 2) }, loaded.Entries.Select(m => (m.Timestamp, m.MaxRetries)));
-            LayoutSettings3 track = Assert.Single(loaded.Steps);
-            Assert.Equal("lead", track.Title);
-            Assert.Equal(24, track.Columns);
-            Assert.True(Projections.TryParse(track.Caption, 0, 0, 0d, 5, false, 0, 127, out Batch batch, out _, out _));
-            Assert.Equal(new[] { 48, 52, 55, 48 }, batch.Notes.Select(n => n.Pitch));
-            Assert.Equal(new long[] { 0, 480, 960, 2400 }, batch.Notes.Select(n => n.Start));
-            Assert.Equal(1920, batch.Notes[3].Length);
+            Assert.Equal(("lead", 24), (loaded.Steps[0].Title, loaded.Steps[0].Columns));
+            Assert.Equal(Notes(Song), Notes(loaded.Steps[0].Caption));
+            Assert.Equal("o3 c1", loaded.Steps[1].Caption);
         }
         finally
         {
@@ -166,6 +189,27 @@ public class NoteEditorTests
             Assert.Empty(cached.Items);
             // The cache hands out copies: the first load is untouched.
             Assert.Equal(2, all.Steps.Count);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void SavedStateOpensThroughTheOlderProjectReader()
+    {
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".json");
+        try
+        {
+            AppDocument document = SaveDataCodec.Create();
+            document.Steps[0].Caption = Song;
+            document.Steps[0].Margin = 9;
+            LookupCache.Write(path, new Clock2().GetState(document));
+
+            AppDocument loaded = LookupCache.Load(path, null, null);
+            Assert.Equal((Song, 9), (Assert.Single(loaded.Steps).Caption, loaded.Steps[0].Margin));
+            Assert.Equal(120, Assert.Single(loaded.Items).IdleSeconds);
         }
         finally
         {
