@@ -105,6 +105,12 @@ public sealed class AppSettings
 
     public int HostPort { get; set; }
 
+    /// <summary>The programs the settings window lists, in their order.</summary>
+    public List<HostRow> HostRows { get; set; } = new List<HostRow>();
+
+    /// <summary>The order of the program names the settings window lists.</summary>
+    public List<string> ProgramOrder { get; set; } = new List<string>();
+
     public IEnumerable<string> GetEntries()
     {
         return entries;
@@ -181,6 +187,19 @@ public sealed class AppSettings
         public string ChannelEight { get; set; } = string.Empty;
         public int Mask { get; set; }
     }
+}
+
+/// <summary>A program row of the settings window as it is saved.</summary>
+public sealed class HostRow
+{
+    public bool Enabled { get; set; } = true;
+    public string Title { get; set; } = string.Empty;
+    public string OutputFolder { get; set; } = string.Empty;
+    public string Filter { get; set; } = string.Empty;
+    public string SelectedName { get; set; } = string.Empty;
+    public string OutputPattern { get; set; } = string.Empty;
+    public string TimeoutText { get; set; } = string.Empty;
+    public string LogPath { get; set; } = string.Empty;
 }
 
 /// <summary>One part of the window's layout; a switch left unset counts as on.</summary>

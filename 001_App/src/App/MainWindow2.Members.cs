@@ -212,18 +212,161 @@ namespace App
 
         private void OnOpenSettingsClick(object sender, RoutedEventArgs e)
         {
-            // The capture devices, each offered on the listening port.
-            List<AdapterInfo> adapters = NetworkProbe.GetCaptureDevices(settings, false).Select(device => new AdapterInfo { Id = device.Name, Port = (ushort)Math.Clamp(settings.ListenPort, 0, ushort.MaxValue) }).ToList();
+            // The capture devices (IPv4), each offered on the listening port; none when the capture
+            // library can't list them.
+            List<AdapterInfo> adapters;
+            try
+            {
+                adapters = NetworkProbe.GetCaptureDevices(settings, false).Select(device => new AdapterInfo { Id = device.Name, Port = (ushort)Math.Clamp(settings.ListenPort, 0, ushort.MaxValue) }).ToList();
+            }
+            catch (Exception ex)
+            {
+                WriteLog(ex.Message);
+                adapters = new List<AdapterInfo>();
+            }
             MainWindow5 window = new(settings, adapters)
             {
                 Owner = this,
                 NodeFactory = ListRunningPrograms,
                 ValueProvider = ScanStorage,
-                PageLoader = (useIpv6, port) => NetworkProbe.RunProbeLoopAsync(settings, adapters.Select(adapter => new AdapterInfo { Id = adapter.Id, Port = (ushort)Math.Clamp(port, 0, ushort.MaxValue) }).ToList(), WriteLog, _ => { }, useIpv6, CancellationToken.None),
+                // The check detects the port on the listed devices, which are IPv4 ones.
+                PageLoader = (detect, port) => NetworkProbe.RunProbeLoopAsync(settings, adapters.Select(adapter => new AdapterInfo { Id = adapter.Id, Port = (ushort)Math.Clamp(port, 0, ushort.MaxValue) }).ToList(), WriteLog, _ => { }, false, CancellationToken.None),
             };
+            window.CommandRequested += options => settings.Options = options;
+            window.SettingsSnapshot += ApplySettingsSnapshot;
+            window.StatusChanged += configStore.Save;
+            window.ConnectionChanged += preferences =>
+            {
+                settings.Preferences = preferences;
+                RequestPanelRefresh(true);
+            };
+            window.RefreshRequested += () => ApplySettingsWindow(window);
+            window.WindowClosed += window.Close;
             window.ShowDialog();
+            ApplySettingsWindow(window);
+        }
+
+        /// <summary>The settings window's choices are saved and the capture restarts on the chosen device and port.</summary>
+        private void ApplySettingsWindow(MainWindow5 window)
+        {
+            window.WriteSettings();
             configStore.Save(settings);
+            _ = ToggleAsync(true);
             RefreshStatusFlags();
+        }
+
+        /// <summary>The settings window's appearance values go back to the placement it loads them from.</summary>
+        private void ApplySettingsSnapshot(MainWindow5.ConfigSet snapshot)
+        {
+            PlacementSettings placement = settings.Placement;
+            placement.Profile = snapshot.Label01;
+            placement.OptionOne = snapshot.Label02;
+            placement.OptionTwo = snapshot.Label04;
+            placement.OptionThree = snapshot.Label05;
+            placement.OptionFour = snapshot.Label06;
+            placement.OptionFive = snapshot.Label07;
+            placement.OptionSix = snapshot.Label08;
+            placement.OptionSeven = snapshot.Label09;
+            placement.OptionEight = snapshot.Label17;
+            placement.OptionNine = snapshot.Label23;
+            placement.OptionTen = snapshot.Label24;
+            placement.OptionEleven = snapshot.Label25;
+            placement.OptionTwelve = snapshot.Label26;
+            placement.OptionThirteen = snapshot.Label10;
+            placement.OptionFourteen = snapshot.Label32;
+            placement.OptionFifteen = snapshot.Label19;
+            placement.OptionSixteen = snapshot.Label11;
+            placement.OptionSeventeen = snapshot.Label12;
+            placement.OptionEighteen = snapshot.Label13;
+            placement.OptionNineteen = snapshot.Label14;
+            placement.OptionTwenty = snapshot.Label15;
+            placement.OptionTwentyOne = snapshot.Label16;
+            placement.OptionTwentyTwo = snapshot.Label18;
+            placement.OptionTwentyThree = snapshot.Label22;
+            placement.OptionTwentyFour = snapshot.Label20;
+            placement.OptionTwentyFive = snapshot.Label28;
+            placement.OptionTwentySix = snapshot.Label29;
+            placement.Text1 = snapshot.Label30;
+            placement.Text2 = snapshot.Label33;
+            placement.Measure3 = snapshot.Scale01;
+            placement.Measure4 = snapshot.Scale03;
+            placement.Measure5 = snapshot.Scale04;
+            placement.Measure6 = snapshot.Scale05;
+            placement.Measure7 = snapshot.Scale06;
+            placement.Measure8 = snapshot.Scale07;
+            placement.Measure9 = snapshot.Scale08;
+            placement.Measure10 = snapshot.Scale45;
+            placement.Measure11 = snapshot.Scale47;
+            placement.Measure12 = snapshot.Scale46;
+            placement.Measure13 = snapshot.Scale48;
+            placement.Measure14 = snapshot.Scale49;
+            placement.Measure15 = snapshot.Scale50;
+            placement.Measure16 = snapshot.Scale54;
+            placement.Flag19 = snapshot.Flag05;
+            placement.Flag20 = snapshot.Flag06;
+            placement.Flag21 = snapshot.Flag07;
+            placement.Flag22 = snapshot.Flag08;
+            placement.Flag23 = snapshot.Flag09;
+            placement.Flag24 = snapshot.Flag10;
+            placement.Flag25 = snapshot.Flag11;
+            placement.Flag26 = snapshot.Flag30;
+            placement.Flag27 = snapshot.Flag12;
+            placement.Flag28 = snapshot.Flag13;
+            placement.Flag29 = snapshot.Flag14;
+            placement.IsOption14 = snapshot.Flag15;
+            placement.IsOption15 = snapshot.Flag16;
+            placement.IsOption16 = snapshot.Flag17;
+            placement.IsOption17 = snapshot.Flag18;
+            placement.IsOption18 = snapshot.Flag19;
+            placement.Flag30 = snapshot.Flag21;
+            placement.IsBusy2 = snapshot.Flag22;
+            placement.Flag31 = snapshot.Flag20;
+            placement.Flag32 = snapshot.Flag23;
+            placement.Flag33 = snapshot.Flag24;
+            placement.Flag34 = snapshot.Flag25;
+            placement.Measure57 = snapshot.Scale09;
+            placement.Measure58 = snapshot.Scale13;
+            placement.Measure59 = snapshot.Scale14;
+            placement.Measure60 = snapshot.Scale15;
+            placement.Measure61 = snapshot.Scale16;
+            placement.Measure62 = snapshot.Scale17;
+            placement.Measure63 = snapshot.Scale18;
+            placement.Measure64 = snapshot.Scale19;
+            placement.Measure65 = snapshot.Scale21;
+            placement.Measure66 = snapshot.Scale20;
+            placement.Measure67 = snapshot.Scale51;
+            placement.Measure68 = snapshot.Scale57;
+            placement.Measure69 = snapshot.Scale22;
+            placement.Measure70 = snapshot.Scale58;
+            placement.Measure71 = snapshot.Scale23;
+            placement.Measure72 = snapshot.Scale24;
+            placement.Measure73 = snapshot.Scale25;
+            placement.Measure74 = snapshot.Scale26;
+            placement.Measure75 = snapshot.Scale27;
+            placement.Measure76 = snapshot.Scale28;
+            placement.Measure77 = snapshot.Scale29;
+            placement.Measure78 = snapshot.Scale30;
+            placement.Measure79 = snapshot.Scale32;
+            placement.Measure80 = snapshot.Scale31;
+            placement.Measure81 = snapshot.Scale52;
+            placement.Measure82 = snapshot.Scale55;
+            placement.Measure83 = snapshot.Scale33;
+            placement.Measure84 = snapshot.Scale59;
+            placement.Measure85 = snapshot.Scale34;
+            placement.Measure86 = snapshot.Scale35;
+            placement.Measure87 = snapshot.Scale36;
+            placement.Measure88 = snapshot.Scale37;
+            placement.Measure89 = snapshot.Scale38;
+            placement.Measure90 = snapshot.Scale39;
+            placement.Measure91 = snapshot.Scale40;
+            placement.Measure92 = snapshot.Scale41;
+            placement.Measure93 = snapshot.Scale43;
+            placement.Measure94 = snapshot.Scale42;
+            placement.Measure95 = snapshot.Scale53;
+            placement.Measure96 = snapshot.Scale56;
+            placement.Measure97 = snapshot.Scale44;
+            placement.Measure98 = snapshot.Scale60;
+            configStore.Save(settings);
         }
 
         private void OnHistoryClick(object sender, RoutedEventArgs e)

@@ -118,6 +118,9 @@ namespace App
             channels.ChannelSeven = ChannelSeven;
             channels.ChannelEight = ChannelEight;
             channels.Mask = channelMask;
+            // The program rows are kept in their shown order, with the order of their names.
+            settings.HostRows = HostRows.OrderBy(row => row.RetryCount).Select(row => new HostRow { Enabled = row.Enabled, Title = row.Title, OutputFolder = row.OutputFolder, Filter = row.Filter, SelectedName = row.SelectedName, OutputPattern = row.OutputPattern, TimeoutText = row.TimeoutText, LogPath = row.LogPath }).ToList();
+            settings.ProgramOrder = recentItems.ToList();
             sessionChanged?.Invoke(settings);
             connectionChanged?.Invoke(preferences);
         }
@@ -171,12 +174,64 @@ namespace App
             RebuildEntries(configSnapshot.GetEntries());
         }
 
-        /// <summary>The program rows are numbered and their lists built once everything is loaded.</summary>
+        /// <summary>The saved program rows and name order are loaded, numbered and their lists built.</summary>
         private void LoadProject(AppSettings configSnapshot)
         {
+            foreach (HostRow saved in configSnapshot.HostRows)
+            {
+                EntryItem2 row = new() { Enabled = saved.Enabled, Title = saved.Title, OutputFolder = saved.OutputFolder, Filter = saved.Filter, SelectedName = saved.SelectedName, OutputPattern = saved.OutputPattern, TimeoutText = saved.TimeoutText, LogPath = saved.LogPath };
+                row.PropertyChanged += OnItemPropertyChanged;
+                HostRows.Add(row);
+            }
+            recentItems.AddRange(configSnapshot.ProgramOrder);
             RenumberVisible();
             RebuildChoices();
             RebuildVisibleItems();
+        }
+
+        /// <summary>
+        /// The window's choices go back where the constructor read them from: the capture device
+        /// (the default the capture step resolves), profile, driver, port, host, switches, mode,
+        /// layout parts and lists, and the six numbers.
+        /// </summary>
+        public void WriteSettings()
+        {
+            if (SelectedServer != null)
+            {
+                settings.process.Defaults.Set(StringTable.Get(-943420428), SelectedServer.Id);
+            }
+            settings.process.ProfileKey = SelectedProfile2?.ProfileKey ?? string.Empty;
+            settings.process.DriverKey = SelectedConnection?.DriverKey ?? string.Empty;
+            settings.ListenPort = int.TryParse(ProfileNote?.Trim(), NumberStyles.None, CultureInfo.InvariantCulture, out int port) && port >= 1 && port <= 65535 ? port : settings.DefaultPort;
+            settings.HostName = HostName;
+            settings.HostPort = HostPort;
+            settings.AutoRefresh = AutoRefresh;
+            settings.IsLocked = IsLocked;
+            settings.ShowHidden = !ShowHidden;
+            settings.Mode = GetMode();
+            SceneSettings layout = settings.Layout ??= new SceneSettings();
+            layout.Header = new LayoutPart { Enabled = Flag39, Visible = Flag40 };
+            layout.Body = new LayoutPart { Enabled = Flag41, Visible = Flag42 };
+            layout.Footer = new LayoutPart { Enabled = Flag43, Visible = Flag44 };
+            layout.Sidebar = new LayoutPart { Enabled = Flag45, Visible = Flag46 };
+            layout.State = new FilterSettings2 { Names = Lines(Text47), Tags = Lines(Text48), Aliases = Lines(Text49), Paths = Lines(Text50), Hosts = Lines(Text51) };
+            string section = StringTable.Get(-943352443);
+            settings.WriteInt(section, StringTable.Get(-943352430), Number(UserName));
+            settings.WriteInt(section, StringTable.Get(-943352355), Number(Password));
+            settings.WriteInt(section, StringTable.Get(-943352573), Number(DatabaseName));
+            settings.WriteInt(section, StringTable.Get(-943352538), Number(ServerAlias));
+            settings.WriteInt(section, StringTable.Get(-943352476), Number(ServerGroup));
+            settings.WriteInt(section, StringTable.Get(-943352690), Number(ServerTag));
+        }
+
+        private static List<string> Lines(string text)
+        {
+            return (text ?? string.Empty).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).ToList();
+        }
+
+        private static int Number(string text)
+        {
+            return int.TryParse(text, out int value) ? value : 0;
         }
 
         private int GetMode()
@@ -354,7 +409,7 @@ namespace App
             int index = 1;
             foreach (System.Windows.Forms.Screen screen in System.Windows.Forms.Screen.AllScreens)
             {
-                GroupRows.Add(new CodePageEntry(index, screen.DeviceName, string.Format(CultureInfo.CurrentUICulture, "{0} ({1}x{2})", index, screen.Bounds.Width, screen.Bounds.Height)));
+                GroupRows.Add(new CodePageEntry(index, screen.DeviceName, $"{index}{StringTable.Get(-943354460)}{screen.Bounds.Width}{StringTable.Get(-943326841)}{screen.Bounds.Height}{StringTable.Get(-943354240)}"));
                 index++;
             }
         }
@@ -402,10 +457,10 @@ namespace App
             return Localizer.amsh(flag);
         }
 
-        /// <summary>A new program row starts with no time limit.</summary>
+        /// <summary>A new program row takes the time limit a row starts with, in seconds as TimeoutText holds it.</summary>
         private static int GetDurationMinutes(string category)
         {
-            return 0;
+            return new EntryItem2().TimeoutSeconds;
         }
 
         /// <summary>A key that is neither the graphics one nor a custom file.</summary>
@@ -600,7 +655,7 @@ namespace App
         {
             public OperationResult Result = null!;
 
-            public bool MatchesServer(AdapterInfo server) => server.Port == Result.Port;
+            public bool MatchesServer(AdapterInfo server) => server.Id == Result.Host;
         }
 
         /// <summary>The appearance values the host receives, in its own slots.</summary>
