@@ -192,7 +192,7 @@ namespace App
         /// <summary>
         /// The window's choices go back where the constructor read them from: the capture device
         /// (the default the capture step resolves), profile, driver, port, host, switches, mode,
-        /// layout parts and lists, and the six numbers.
+        /// layout parts and lists, and the six event codes.
         /// </summary>
         public void WriteSettings()
         {
@@ -215,13 +215,12 @@ namespace App
             layout.Footer = new LayoutPart { Enabled = Flag43, Visible = Flag44 };
             layout.Sidebar = new LayoutPart { Enabled = Flag45, Visible = Flag46 };
             layout.State = new FilterSettings2 { Names = Lines(Text47), Tags = Lines(Text48), Aliases = Lines(Text49), Paths = Lines(Text50), Hosts = Lines(Text51) };
-            string section = StringTable.Get(-943352443);
-            settings.WriteInt(section, StringTable.Get(-943352430), Number(UserName));
-            settings.WriteInt(section, StringTable.Get(-943352355), Number(Password));
-            settings.WriteInt(section, StringTable.Get(-943352573), Number(DatabaseName));
-            settings.WriteInt(section, StringTable.Get(-943352538), Number(ServerAlias));
-            settings.WriteInt(section, StringTable.Get(-943352476), Number(ServerGroup));
-            settings.WriteInt(section, StringTable.Get(-943352690), Number(ServerTag));
+            WriteNumber(StringTable.Get(-943352430), UserName);
+            WriteNumber(StringTable.Get(-943352355), Password);
+            WriteNumber(StringTable.Get(-943352573), DatabaseName);
+            WriteNumber(StringTable.Get(-943352538), ServerAlias);
+            WriteNumber(StringTable.Get(-943352476), ServerGroup);
+            WriteNumber(StringTable.Get(-943352690), ServerTag);
         }
 
         private static List<string> Lines(string text)
@@ -229,9 +228,18 @@ namespace App
             return (text ?? string.Empty).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).ToList();
         }
 
-        private static int Number(string text)
+        /// <summary>
+        /// A code of the event table that the user changed goes back under its key; an unchanged
+        /// one stays as it is, so a key never saved still matches no code.
+        /// </summary>
+        private void WriteNumber(string key, string text)
         {
-            return int.TryParse(text, out int value) ? value : 0;
+            string section = StringTable.Get(-943352443);
+            int value = int.TryParse(text, out int parsed) ? parsed : 0;
+            if (value != settings.ReadInt(section, key))
+            {
+                settings.WriteInt(section, key, value);
+            }
         }
 
         private int GetMode()
