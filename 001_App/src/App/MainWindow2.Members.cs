@@ -246,10 +246,14 @@ namespace App
             ApplySettingsWindow(window);
         }
 
-        /// <summary>The settings window's choices are saved and the capture restarts on the chosen device and port.</summary>
+        /// <summary>
+        /// The settings window's choices are saved, the tool columns take its order and the capture
+        /// restarts on the chosen device and port.
+        /// </summary>
         private void ApplySettingsWindow(MainWindow5 window)
         {
             window.WriteSettings();
+            AnyTrue(settings.Layout!.Tags);
             configStore.Save(settings);
             _ = ToggleAsync(true);
             RefreshStatusFlags();

@@ -17,7 +17,7 @@ namespace App
         private static readonly string[] topPanelDefaults = { StringTable.Get(-943354644), StringTable.Get(-943343805), StringTable.Get(-943343750), StringTable.Get(-943357103) };
         private static readonly string[] bottomPanelDefaults = { StringTable.Get(-943355205), StringTable.Get(-943354496), StringTable.Get(-943354480), StringTable.Get(-943343993) };
         private static readonly string[] primaryPanelNames = { StringTable.Get(-943355205), StringTable.Get(-943343768), StringTable.Get(-943354644), StringTable.Get(-943343793), StringTable.Get(-943343778), StringTable.Get(-943343805) };
-        private static readonly string[] toolNames = { StringTable.Get(-943354808), StringTable.Get(-943357039), StringTable.Get(-943357103), StringTable.Get(-943356989) };
+        internal static readonly string[] toolNames = { StringTable.Get(-943354808), StringTable.Get(-943357039), StringTable.Get(-943357103), StringTable.Get(-943356989) };
 
         // The same defaults as SceneSettings' lists.
         private static readonly double[] topColumnDefaults = { 3, 3, 3 };

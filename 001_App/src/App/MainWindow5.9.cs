@@ -148,15 +148,19 @@ namespace App
             }
         }
 
-        /// <summary>The four layout parts, in the order the event rows list them.</summary>
+        /// <summary>
+        /// The main window's four tool columns in their saved order (Layout.Tags, as the main
+        /// window orders them), each under its tab's key with the label Text156-159 take; moving a
+        /// row moves its column, and WriteSettings keeps the order.
+        /// </summary>
         private void RebuildColumns(AppSettings configSnapshot)
         {
             EventRows.Clear();
-            SceneSettings layout = configSnapshot.Layout ?? new SceneSettings();
-            EventRows.Add(new EventRow { Header = Localize("Header"), IsVisible = layout.Header?.Visible ?? true });
-            EventRows.Add(new EventRow { Header = Localize("Body"), IsVisible = layout.Body?.Visible ?? true });
-            EventRows.Add(new EventRow { Header = Localize("Footer"), IsVisible = layout.Footer?.Visible ?? true });
-            EventRows.Add(new EventRow { Header = Localize("Sidebar"), IsVisible = layout.Sidebar?.Visible ?? true });
+            int[] labels = { -943438862, -943439317, -943439217, -943439417 };
+            foreach (string key in MainWindow2.NormalizeToolOrder(configSnapshot.Layout?.Tags))
+            {
+                EventRows.Add(new EventRow { Header = key, Footer = Localization.Translate(StringTable.Get(labels[Array.IndexOf(MainWindow2.toolNames, key)])) });
+            }
         }
 
         /// <summary>One channel row a saved entry; blank names are left out.</summary>
@@ -192,7 +196,7 @@ namespace App
         /// <summary>
         /// The window's choices go back where the constructor read them from: the capture device
         /// (the default the capture step resolves), profile, driver, port, host, switches, mode,
-        /// layout parts and lists, and the six event codes.
+        /// layout parts and lists, the tool columns' order, and the six event codes.
         /// </summary>
         public void WriteSettings()
         {
@@ -215,6 +219,7 @@ namespace App
             layout.Footer = new LayoutPart { Enabled = Flag43, Visible = Flag44 };
             layout.Sidebar = new LayoutPart { Enabled = Flag45, Visible = Flag46 };
             layout.State = new FilterSettings2 { Names = Lines(Text47), Tags = Lines(Text48), Aliases = Lines(Text49), Paths = Lines(Text50), Hosts = Lines(Text51) };
+            layout.Tags = EventRows.Select(row => row.Header).ToList();
             WriteNumber(StringTable.Get(-943352430), UserName);
             WriteNumber(StringTable.Get(-943352355), Password);
             WriteNumber(StringTable.Get(-943352573), DatabaseName);
