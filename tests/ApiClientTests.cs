@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using Xunit;
 
@@ -12,14 +11,7 @@ public sealed class ApiClientTests
     // authorization and body it was sent.
     private static (HttpListener Listener, string Url, List<string> Requests) StartServer(params (int Status, string Body)[] replies)
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        string url = $"http://127.0.0.1:{port}/complete/";
-        var listener = new HttpListener();
-        listener.Prefixes.Add(url);
-        listener.Start();
+        var (listener, url) = LocalHttp.Listen("/complete/");
         var requests = new List<string>();
         _ = Task.Run(async () =>
         {

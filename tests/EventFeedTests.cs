@@ -183,20 +183,15 @@ public sealed class EventFeedTests
     [Fact]
     public async Task TheCatalogsCodesLetCapturedEventsParseInOrder()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int httpPort = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        using var catalogServer = new HttpListener();
-        catalogServer.Prefixes.Add($"http://127.0.0.1:{httpPort}/");
-        catalogServer.Start();
+        var (catalogServer, url) = LocalHttp.Listen("/");
+        using var catalogListener = catalogServer;
         _ = Task.Run(async () =>
         {
             HttpListenerContext context = await catalogServer.GetContextAsync();
             await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes($"[{{\"itemName\": \"{StringTable.Get(-943346289)}\", \"count\": 11}}, {{\"itemName\": \"{StringTable.Get(-943346259)}\", \"count\": 12}}]"));
             context.Response.Close();
         });
-        UrlBuilder.BaseAddress = $"http://127.0.0.1:{httpPort}/";
+        UrlBuilder.BaseAddress = url;
         NameIndex? catalog;
         try
         {

@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using App;
 using Xunit;
@@ -16,13 +15,8 @@ public sealed class InspectorTests
     {
         var reply = Tables("Sword", "Hilt");
         var requests = 0;
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        using var listener = new HttpListener();
-        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-        listener.Start();
+        var (listener, url) = LocalHttp.Listen("/");
+        using var server = listener;
         _ = Task.Run(async () =>
         {
             while (listener.IsListening)
@@ -35,7 +29,7 @@ public sealed class InspectorTests
                 context.Response.Close();
             }
         });
-        UrlBuilder.BaseAddress = $"http://127.0.0.1:{port}/";
+        UrlBuilder.BaseAddress = url;
         try
         {
             // Nothing has loaded yet: the first lookup asks for the load and answers later.

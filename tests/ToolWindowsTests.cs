@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using Xunit;
 
@@ -10,14 +9,7 @@ public sealed class ToolWindowsTests
     // A server on this machine answers every probe with its time, or with an error status.
     private static (HttpListener Listener, string Url) StartTimeServer(Func<long?> serverMilliseconds)
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        string url = $"http://127.0.0.1:{port}/time/";
-        var listener = new HttpListener();
-        listener.Prefixes.Add(url);
-        listener.Start();
+        var (listener, url) = LocalHttp.Listen("/time/");
         _ = Task.Run(async () =>
         {
             while (listener.IsListening)
