@@ -228,7 +228,7 @@ public sealed class EventFeedTests
             using Socket server = await listener.AcceptSocketAsync();
             await connecting;
             server.NoDelay = true;
-            foreach (byte[] part in new[] { attack[..(attack.Length / 2)], attack[(attack.Length / 2)..], Encoding.UTF8.GetBytes("{\"x\": oops} " + Message(12, Bytes(19, (0, 7u), (8, 3), (12, Encoding.UTF8.GetBytes("Bob"))), sequence: 2)) })
+            foreach (byte[] part in new[] { attack[..(attack.Length / 2)], attack[(attack.Length / 2)..], Encoding.UTF8.GetBytes("xx}{" + Message(12, Bytes(19, (0, 7u), (8, 3), (12, Encoding.UTF8.GetBytes("Bob"))), sequence: 2)) })
             {
                 await server.SendAsync(part);
                 await Task.Delay(100);

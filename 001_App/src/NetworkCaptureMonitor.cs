@@ -116,9 +116,10 @@ public sealed class NetworkCaptureMonitor
             byte[] data = tcp.PayloadData ?? Array.Empty<byte>();
             if (data.Length > 0)
                 Read(key, tcp.SequenceNumber, data);
-            // A closed connection is forgotten once the bytes its last segment carries are read.
-            if (tcp.Reset || tcp.Finished)
-                streams.Remove(key);
+            // A closed connection keeps only its end once the bytes its last segment carries are read,
+            // so a retransmitted last segment is dropped; a new SYN starts it again.
+            if ((tcp.Reset || tcp.Finished) && streams.TryGetValue(key, out var closed))
+                streams[key] = (closed.Next, Array.Empty<byte>());
         }
     }
 
@@ -167,8 +168,8 @@ public sealed class NetworkCaptureMonitor
         catch (JsonException ex)
         {
             // Only the unreadable message is dropped: reading goes on at the next opening brace
-            // after the bytes read so far.
-            int next = Array.IndexOf(pending, (byte)'{', (int)reader.BytesConsumed + 1);
+            // after the start of the value that failed.
+            int next = Array.IndexOf(pending, (byte)'{', consumed + 1);
             log("Capture dropped unreadable data of " + key + ": " + ex.Message);
             return next < 0 ? Array.Empty<byte>() : TakeMessages(pending[next..], key);
         }
