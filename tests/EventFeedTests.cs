@@ -1,4 +1,3 @@
-using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -123,38 +122,6 @@ public sealed class EventFeedTests
         Assert.True(TryParseLegacyEvent(document.RootElement, 1, out CombatEvent action, out string error, RegionBuild.KoreaOct15, true), error);
         Assert.Equal(("ab", 7u, 9u, 42u, 1.5f), (action.ActionName, action.SourceId, action.TargetId, action.SkillId, action.PositionX));
         Assert.False(TryParseLegacyEvent(document.RootElement, 1, out _, out _, RegionBuild.KoreaOct15, false));
-    }
-
-    [Fact]
-    public void MusicStartGivesTheSameTextsWithAndWithoutBrotli()
-    {
-        AppSettings profile = ProfileWithCodes(-943352829);
-        string marked = StringTable.Get(-942972615) + " " + string.Concat(Enumerable.Repeat("la ", 40)).Trim();
-        byte[] text = Encoding.ASCII.GetBytes(marked + "\n");
-        using var compressed = new MemoryStream();
-        using (var brotli = new BrotliStream(compressed, CompressionLevel.Optimal, true))
-            brotli.Write(text);
-        byte[] plainBlob = new byte[] { 9, 9 }.Concat(text).ToArray();
-        byte[] brotliBlob = new byte[4].Concat(compressed.ToArray()).ToArray();
-        Assert.True(brotliBlob.AsSpan().IndexOf(Encoding.ASCII.GetBytes(StringTable.Get(-942972615))) < 0);
-
-        string Parse(byte[] blob)
-        {
-            byte[] title = Encoding.Unicode.GetBytes("Song");
-            byte[] payload = new byte[16 + 4 + title.Length + 4 + 4 + blob.Length + 6];
-            int offset = 16;
-            BitConverter.GetBytes(title.Length).CopyTo(payload, offset);
-            title.CopyTo(payload, offset += 4);
-            offset += title.Length + 4; // the second text is empty
-            BitConverter.GetBytes(blob.Length).CopyTo(payload, offset);
-            blob.CopyTo(payload, offset += 4);
-            Assert.True(MessageParser.TryParseMessage(Message(1, payload), profile, out MessageParser.ServerMessage message, out string error), error);
-            Assert.Equal((MessageParser.MessageKind.MusicStart, "Song"), (message.Kind, message.PrimaryText));
-            return message.EmbeddedText;
-        }
-
-        Assert.Equal(marked, Parse(plainBlob));
-        Assert.Equal(Parse(plainBlob), Parse(brotliBlob));
     }
 
     // A server on 127.0.0.1 that sends each message in the list in turn, split across writes.

@@ -43,6 +43,12 @@ public sealed class StartupTests
         saved.process.ProfileKey = "p";
         saved.process.Defaults.Set(StringTable.Get(-943420428), "eth0");
         saved.WriteInt("s", "k", 7);
+        // What the settings window writes back: port, a layout part, the appearance, program rows and their order.
+        saved.ListenPort = 8080;
+        saved.Layout.Header = new LayoutPart { Enabled = false, Visible = true };
+        saved.Placement.OptionOne = "#112233";
+        saved.HostRows = [new HostRow { Title = "42", SelectedName = "game", TimeoutText = "90" }, new HostRow { Title = "7", SelectedName = "tool", Enabled = false }];
+        saved.ProgramOrder = ["tool", "game"];
         store.Save(saved);
 
         Assert.True(store.ancr());
@@ -54,6 +60,11 @@ public sealed class StartupTests
         Assert.Equal("p", loaded.process.ProfileKey);
         Assert.Equal("eth0", loaded.process.Defaults.Resolve(StringTable.Get(-943420428)));
         Assert.Equal(7, loaded.ReadInt("s", "k"));
+        Assert.Equal(8080, loaded.ListenPort);
+        Assert.False(loaded.Layout.Header.Enabled);
+        Assert.Equal("#112233", WindowPlacement.Describe(loaded.Placement));
+        Assert.Equal([("42", "90", true), ("7", "", false)], loaded.HostRows.Select(row => (row.Title, row.TimeoutText, row.Enabled)));
+        Assert.Equal(["tool", "game"], loaded.ProgramOrder);
     }
 
     [Fact]
