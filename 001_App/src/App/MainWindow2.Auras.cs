@@ -57,6 +57,7 @@ namespace App
         private readonly Dictionary<uint, uint> durations2 = new();
         private StatisticsModel? cachedSample;
         private long dataVersion;
+        private (MainWindow9 Sink, long Version, uint BookId, uint Revision)? samplesShown;
         private bool inRaid;
         private bool hasOverride;
         private bool compactView;
@@ -283,7 +284,8 @@ namespace App
                 HasLevel = hasLevel,
                 Level = activeLevel2,
                 RangeStart = firstSeen2 == default ? null : firstSeen2,
-                RangeEnd = lastActivityTime == default ? null : lastActivityTime,
+                // The chart's range ends before its end, so the end is just after the newest record.
+                RangeEnd = lastActivityTime == default ? null : lastActivityTime.AddTicks(1),
                 Records = records,
                 Samples = samples,
                 Downloads = GetCallTree(bookId),

@@ -330,6 +330,8 @@ public sealed partial class MainWindow9
 		}
 	}
 
+	private DoubleAnimation? toastFade;
+
 	/// <summary>Shows the text at the bottom, then fades it out and hides the footer; a new text ends the last one's fade.</summary>
 	private void PlayToastAnimation(string text)
 	{
@@ -338,7 +340,15 @@ public sealed partial class MainWindow9
 		footerBorder.Opacity = 1.0;
 		footerBorder.Visibility = Visibility.Visible;
 		DoubleAnimation fade = new DoubleAnimation(1.0, 0.0, TimeSpan.FromMilliseconds(600)) { BeginTime = TimeSpan.FromSeconds(2) };
-		fade.Completed += HideOverlay;
+		// A fade that a newer toast replaced still completes, but hides nothing.
+		toastFade = fade;
+		fade.Completed += (sender, args) =>
+		{
+			if (toastFade == fade)
+			{
+				HideOverlay(sender, args);
+			}
+		};
 		footerBorder.BeginAnimation(OpacityProperty, fade);
 	}
 
