@@ -111,7 +111,9 @@ namespace App
                     continue;
                 }
                 var notes = batch.Notes.Select(note => note with { Start = note.Start - group.Where(gap => gap.Start < note.Start).Sum(gap => gap.Length) }).ToList();
-                helperFactory.Steps[group.Key].Caption = Projections.Write(notes, batch.Tempos);
+                // The tempo changes move with the notes after them.
+                var tempos = batch.Tempos.Select(tempo => new TimeoutOptions { LifetimeTicks = tempo.LifetimeTicks - group.Where(gap => gap.Start < tempo.LifetimeTicks).Sum(gap => gap.Length), IdleSeconds = tempo.IdleSeconds }).ToList();
+                helperFactory.Steps[group.Key].Caption = Projections.Write(notes, tempos);
             }
             return removed.Count > 0;
         }
