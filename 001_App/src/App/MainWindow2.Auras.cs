@@ -327,7 +327,7 @@ namespace App
         /// and, pinned, that button or the alternate one unpins it. A row's commands select its
         /// unit (primary), make it the second selection (detail), pin or unpin the unit as the
         /// per-id overlay's secondary button locks it (secondary), or leave it out until it
-        /// attacks again (tertiary). Dismiss closes the overlay.
+        /// is attacked again (tertiary). Dismiss closes the overlay.
         /// </summary>
         private OverlayWindow WireChartView(OverlayWindow window)
         {
