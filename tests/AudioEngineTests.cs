@@ -161,6 +161,14 @@ public sealed class AudioEngineTests : IDisposable
         Assert.Equal(256, engine.GetActiveVoiceCount());
         engine.ReleaseVoices(1, 0);
         Assert.Equal(255, engine.GetActiveVoiceCount());
+
+        // A key list held by another thread's note start is passed over, not waited on: two
+        // threads at the limit would otherwise each wait for the other's list.
+        engine.StartNote(257, 0, 57, 127, 15, 64, null, 1, 1, false, 0, null, 1, 0, 0, double.NaN);
+        var voices = (System.Collections.IDictionary)typeof(AudioEngine).GetField("voices", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(engine)!;
+        lock (voices[2]!)
+            Assert.True(Task.Run(() => engine.StartNote(258, 0, 57, 127, 15, 64, null, 1, 1, false, 0, null, 1, 0, 0, double.NaN)).Wait(2000));
+        Assert.Equal(256, engine.GetActiveVoiceCount());
     }
 
     [Fact]
