@@ -99,12 +99,6 @@ namespace App
                 }
             }
 
-            /// <summary>The cancel button's handler: closes without confirming.</summary>
-            public void Refresh(object sender, RoutedEventArgs e)
-            {
-                Host.DialogResult = false;
-            }
-
             public void OnConfirmClick(object sender, RoutedEventArgs e)
             {
                 Host.DialogResult = true;
