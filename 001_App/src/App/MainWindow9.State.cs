@@ -77,7 +77,7 @@ public sealed partial class MainWindow9
 	private DateTime? rangeStart;
 	private DateTime? rangeEnd;
 	private double availableWidth;
-	private double availableHeight;
+	private double bucketPanelWidth;
 	private DateTime lastSeenUtc = DateTime.MinValue;
 	private bool isDragging;
 	private bool isResizing;
