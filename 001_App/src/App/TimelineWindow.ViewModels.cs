@@ -33,13 +33,13 @@ namespace App
         private sealed partial class ScheduleGroup
         {
             /// <summary>Whether the items are the ones the group already shows, so it can be kept.</summary>
-            public bool aeun(IReadOnlyList<SearchCriteria> newItems)
+            public bool HasSameItems(IReadOnlyList<SearchCriteria> newItems)
             {
                 return newItems.Count == items.Count && newItems.Select((item, index) => ItemsEqual(item, items[index])).All(same => same);
             }
 
             /// <summary>Takes the new items in place and refreshes the texts that read them.</summary>
-            public void aeun(IReadOnlyList<SearchCriteria> newItems, DateTime now)
+            public void ReplaceItems(IReadOnlyList<SearchCriteria> newItems, DateTime now)
             {
                 items = newItems;
                 firstItem = newItems[0];
@@ -53,27 +53,27 @@ namespace App
                 }
 
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(null));
-                aeun(now);
+                UpdateCountdown(now);
             }
 
             /// <summary>Moves the countdowns of the group and of its slots to the given time.</summary>
-            public void aeun(DateTime now)
+            public void UpdateCountdown(DateTime now)
             {
                 (StatusText, ScrollOffset) = DescribeProgress(FirstItem, now);
                 foreach (SlotViewModel slot in slots)
                 {
-                    slot.aevu(now);
+                    slot.UpdateCountdown(now);
                 }
             }
 
-            public void aeun(double width, double height, Thickness margin)
+            public void SetCellSize(double width, double height, Thickness margin)
             {
                 CellWidth = width;
                 CellHeight = height;
                 CellMargin = margin;
             }
 
-            private void aeun<T>(ref T field, T value, string propertyName)
+            private void SetProperty<T>(ref T field, T value, string propertyName)
             {
                 if (EqualityComparer<T>.Default.Equals(field, value))
                 {
@@ -93,17 +93,17 @@ namespace App
 
             public string StartText => startText;
 
-            public CacheKey aprm() => entry;
+            public CacheKey GetEntry() => entry;
         }
 
         private sealed partial class SlotViewModel
         {
-            public void aevu(DateTime now)
+            public void UpdateCountdown(DateTime now)
             {
                 (Label, Progress) = DescribeProgress(Item, now);
             }
 
-            private void aevu<T>(ref T field, T value, string propertyName)
+            private void SetProperty<T>(ref T field, T value, string propertyName)
             {
                 if (EqualityComparer<T>.Default.Equals(field, value))
                 {
@@ -117,7 +117,7 @@ namespace App
 
         private sealed partial class CellViewModel
         {
-            private void aeyc<T>(ref T field, T value, string propertyName)
+            private void SetProperty<T>(ref T field, T value, string propertyName)
             {
                 if (EqualityComparer<T>.Default.Equals(field, value))
                 {
