@@ -6,7 +6,7 @@ public static partial class JsonCatalog
     /// <summary>
     /// Stores name under key; a null or blank key is skipped.
     /// </summary>
-    private static void nhf(Dictionary<string, string> map, string? key, string name)
+    private static void AddName(Dictionary<string, string> map, string? key, string name)
     {
         if (!string.IsNullOrWhiteSpace(key))
         {
@@ -17,7 +17,7 @@ public static partial class JsonCatalog
     /// <summary>
     /// Finds the property under its first name, else under its second.
     /// </summary>
-    private static bool nhf(JsonElement item, string name, string otherName, out JsonElement value)
+    private static bool TryGetEither(JsonElement item, string name, string otherName, out JsonElement value)
     {
         return item.TryGetProperty(name, out value) || item.TryGetProperty(otherName, out value);
     }
@@ -25,7 +25,7 @@ public static partial class JsonCatalog
     /// <summary>
     /// Reads a uint given as a JSON number or as invariant decimal text.
     /// </summary>
-    private static bool nhf(JsonElement element, out uint value)
+    private static bool TryReadUInt32(JsonElement element, out uint value)
     {
         value = 0;
         return element.ValueKind switch

@@ -22,8 +22,8 @@ public sealed partial class PinnableToolWindow
     public static void EnsureStyles()
     {
         var resources = Application.Current?.Resources;
-        if (resources != null && !resources.MergedDictionaries.Contains(amst()))
-            resources.MergedDictionaries.Add(amst());
+        if (resources != null && !resources.MergedDictionaries.Contains(GetCaptionStyles()))
+            resources.MergedDictionaries.Add(GetCaptionStyles());
     }
 
     /// <summary>Gives a context menu the dark look of the tool windows.</summary>
@@ -66,7 +66,7 @@ public sealed partial class PinnableToolWindow
 
     public void phh(FrameworkElement element, double width, double height) => FitContent(element, width, height);
 
-    private static Dictionary<string, WindowPlacement> amsw()
+    private static Dictionary<string, WindowPlacement> LoadStates()
     {
         try
         {
@@ -109,7 +109,7 @@ public sealed partial class PinnableToolWindow
     }
 
     /// <summary>Caption button styles under both keys the constructor looks up.</summary>
-    private static ResourceDictionary amst()
+    private static ResourceDictionary GetCaptionStyles()
     {
         if (s_styles != null)
             return s_styles;
@@ -130,7 +130,7 @@ public sealed partial class PinnableToolWindow
         return s_styles;
     }
 
-    private static object amsx(string glyph) => new TextBlock
+    private static object CreateGlyph(string glyph) => new TextBlock
     {
         Text = glyph,
         HorizontalAlignment = HorizontalAlignment.Center,
@@ -158,14 +158,14 @@ public sealed partial class PinnableToolWindow
     private void PinToggle(object sender, RoutedEventArgs e)
     {
         Topmost = !Topmost;
-        ((Button)sender).Content = amsx(Topmost ? StringTable.obq(-942699995) : StringTable.obq(-942700018));
+        ((Button)sender).Content = CreateGlyph(Topmost ? StringTable.obq(-942699995) : StringTable.obq(-942700018));
         SaveState();
     }
 
     private void CollapseToggle(object sender, RoutedEventArgs e)
     {
         _collapsed = !_collapsed;
-        ((Button)sender).Content = amsx(_collapsed ? StringTable.obq(-942699947) : StringTable.obq(-942699972));
+        ((Button)sender).Content = CreateGlyph(_collapsed ? StringTable.obq(-942699947) : StringTable.obq(-942699972));
         ApplyCollapsed();
         SaveState();
     }

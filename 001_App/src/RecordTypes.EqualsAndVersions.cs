@@ -82,11 +82,11 @@ public static partial class RecordTypes
     /// </summary>
     private sealed partial record class RankedStamp
     {
-        private int aksh() => (int)(code >> 24);
+        private int GetMajor() => (int)(code >> 24);
 
-        private int aksi() => (int)((code >> 16) & 0xFF);
+        private int GetMinor() => (int)((code >> 16) & 0xFF);
 
-        private int aksj() => (int)(code & 0xFFFF);
+        private int GetBuild() => (int)(code & 0xFFFF);
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 public static partial class RemoteConfig
 {
-    private static void gtg(string message)
+    private static void SetMessage(string message)
     {
         lastMessage = message;
     }
@@ -55,7 +55,7 @@ public static partial class RemoteConfig
     /// <summary>
     /// True for an entry with an id and a non-blank name.
     /// </summary>
-    private static bool gtg(System.Text.Json.JsonElement entry, out uint id, out string name)
+    private static bool TryReadName(System.Text.Json.JsonElement entry, out uint id, out string name)
     {
         id = ReadUInt32(entry, "id");
         name = ReadText(entry, "name");
@@ -65,7 +65,7 @@ public static partial class RemoteConfig
     /// <summary>
     /// True for an entry with an id; its other fields default to empty or 0 when missing.
     /// </summary>
-    private static bool gtg(System.Text.Json.JsonElement entry, out RemoteItem item)
+    private static bool TryReadItem(System.Text.Json.JsonElement entry, out RemoteItem item)
     {
         item = new RemoteItem(ReadUInt32(entry, "id"), ReadText(entry, "title"), ReadDouble(entry, "weight"), ReadText(entry, "category"), ReadText(entry, "note"));
         return item.gvb() != 0;
@@ -74,7 +74,7 @@ public static partial class RemoteConfig
     /// <summary>
     /// Same rule as the RemoteItem reader.
     /// </summary>
-    private static bool gtg(System.Text.Json.JsonElement entry, out ItemInfo info)
+    private static bool TryReadInfo(System.Text.Json.JsonElement entry, out ItemInfo info)
     {
         info = new ItemInfo(ReadUInt32(entry, "id"), ReadText(entry, "label"), ReadText(entry, "detail"), ReadInt32(entry, "firstValue"), ReadInt32(entry, "secondValue"));
         return info.gvi() != 0;

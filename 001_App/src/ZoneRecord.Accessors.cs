@@ -38,7 +38,7 @@ public sealed partial class ZoneRecord
     /// The system zone with id system when this machine has it; otherwise a zone named id with the
     /// fixed offset and no daylight-saving rules.
     /// </summary>
-    private static TimeZoneInfo kjb(string system, TimeSpan offset, string id)
+    private static TimeZoneInfo FindTimeZone(string system, TimeSpan offset, string id)
     {
         return TimeZoneInfo.TryFindSystemTimeZoneById(system, out TimeZoneInfo? zone) ? zone : TimeZoneInfo.CreateCustomTimeZone(id, offset, id, id);
     }

@@ -10,39 +10,39 @@ public sealed partial class CountdownOverlayWindow
         /// </summary>
         public ProgressSnapshot(long totalCount, long currentCount, long visibleCount, long pendingCount, bool hasScoredCount, long scoredCount, long revocableCount, long revokedCount, bool hasRemovableCount, long removableCount, long removedCount, double survivalRatio, double totalArea, double revokedArea, bool isComplete, bool isFlaggedToday)
         {
-            elapsedTicks = totalCount;
-            remainingTicks = currentCount;
-            budgetTicks = visibleCount;
-            spentTicks = pendingCount;
-            hasRemaining = hasScoredCount;
-            reserveTicks = scoredCount;
-            secondaryTicks = revocableCount;
-            tertiaryTicks = revokedCount;
-            isCapped = hasRemovableCount;
-            totalTicks = removableCount;
-            extraTicks = removedCount;
-            ratioValue = survivalRatio;
-            leftRatio = totalArea;
-            rightRatio = revokedArea;
-            isFinal = isComplete;
-            isBoosted = isFlaggedToday;
+            this.totalCount = totalCount;
+            this.currentCount = currentCount;
+            this.visibleCount = visibleCount;
+            this.pendingCount = pendingCount;
+            this.hasScoredCount = hasScoredCount;
+            this.scoredCount = scoredCount;
+            this.revocableCount = revocableCount;
+            this.revokedCount = revokedCount;
+            this.hasRemovableCount = hasRemovableCount;
+            this.removableCount = removableCount;
+            this.removedCount = removedCount;
+            this.survivalRatio = survivalRatio;
+            this.totalArea = totalArea;
+            this.revokedArea = revokedArea;
+            this.isComplete = isComplete;
+            this.isFlaggedToday = isFlaggedToday;
         }
 
-        public long GetTotalCount() => elapsedTicks;
-        public long GetCurrentCount() => remainingTicks;
-        public long GetVisibleCount() => budgetTicks;
-        public long GetPendingCount() => spentTicks;
-        public bool HasScoredCount() => hasRemaining;
-        public long GetScoredCount() => reserveTicks;
-        public long GetRevocableCount() => secondaryTicks;
-        public long GetRevokedCount() => tertiaryTicks;
-        public bool HasRemovableCount() => isCapped;
-        public long GetRemovableCount() => totalTicks;
-        public long GetRemovedCount() => extraTicks;
-        public double GetSurvivalRatio() => ratioValue;
-        public double GetTotalArea() => leftRatio;
-        public double GetRevokedArea() => rightRatio;
-        public bool IsComplete() => isFinal;
-        public bool IsFlaggedToday() => isBoosted;
+        public long GetTotalCount() => totalCount;
+        public long GetCurrentCount() => currentCount;
+        public long GetVisibleCount() => visibleCount;
+        public long GetPendingCount() => pendingCount;
+        public bool HasScoredCount() => hasScoredCount;
+        public long GetScoredCount() => scoredCount;
+        public long GetRevocableCount() => revocableCount;
+        public long GetRevokedCount() => revokedCount;
+        public bool HasRemovableCount() => hasRemovableCount;
+        public long GetRemovableCount() => removableCount;
+        public long GetRemovedCount() => removedCount;
+        public double GetSurvivalRatio() => survivalRatio;
+        public double GetTotalArea() => totalArea;
+        public double GetRevokedArea() => revokedArea;
+        public bool IsComplete() => isComplete;
+        public bool IsFlaggedToday() => isFlaggedToday;
     }
 }

@@ -219,13 +219,13 @@ namespace App
 
         private sealed class ProfileContext
         {
-            public ExportSettings aant = new();
+            public ExportSettings Settings = new();
 
             /// <summary>The record touched last.</summary>
-            public bool aanu(SessionRecord record) => string.Equals(record.Id, aant.Subtitle, StringComparison.Ordinal);
+            public bool IsLastTouched(SessionRecord record) => string.Equals(record.Id, Settings.Subtitle, StringComparison.Ordinal);
 
             /// <summary>The pinned record.</summary>
-            public bool aanv(SessionRecord record) => string.Equals(record.Id, aant.Title, StringComparison.Ordinal);
+            public bool IsPinned(SessionRecord record) => string.Equals(record.Id, Settings.Title, StringComparison.Ordinal);
         }
     }
 
