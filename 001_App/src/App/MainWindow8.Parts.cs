@@ -6,8 +6,8 @@ namespace App
 {
     public sealed partial class MainWindow8
     {
-        // Editor state that the window's files read and write and the first commit does not
-        // declare.
+        // Editor state that the window's files read and write: scroll offsets, loop and blink
+        // flags, playback version and overlay opacity.
         private double horizontalOffset;
         private double verticalOffset;
         private bool loopEnabled;

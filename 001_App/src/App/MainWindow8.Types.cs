@@ -5,8 +5,8 @@ namespace App
 {
     public sealed partial class MainWindow8
     {
-        // Types of the note editor that its files use and the first commit lacks.
-        // Types of the note editor (MainWindow8) that its files use and the first commit lacks.
+        // Types of the note editor nested in MainWindow8: caption keys and edits, roll and ruler
+        // geometry, display modes and the track list's drawing surface.
 
         /// <summary>The piano-roll's visible selection: the notes in view and the view's extent.</summary>
 
