@@ -18,7 +18,7 @@ namespace App
     /// </summary>
     public sealed partial class MainWindow5
     {
-        #region Backing fields of the properties in MainWindow5.2.cs and MainWindow5.3.cs
+        #region Backing fields of the properties in MainWindow5.NumberedProperties.cs and MainWindow5.CaptionsAndPreferences.cs
 
         private string ablb;
         private string ablc;
