@@ -733,10 +733,10 @@ namespace App
         private bool isOption14;
         private bool isOption16;
         private bool isOption18;
-        private bool abix;
-        private bool abiy;
-        private string abwx = string.Empty;
-        private bool abyh;
+        private bool fontsLoaded;
+        private bool fontsLoading;
+        private string lastOrdinaryKey = string.Empty;
+        private bool dragMoveBlocked;
         private readonly Brush primaryBrush = Brushes.White;
         private readonly Brush secondaryBrush = Brushes.Gainsboro;
         private readonly Brush tertiaryBrush = Brushes.DarkGray;
@@ -762,8 +762,8 @@ namespace App
         /// <summary>Raised with the live appearance values a moment after one of them changes.</summary>
         public event Action<ConfigSet> SettingsSnapshot
         {
-            add => errorRaised += value;
-            remove => errorRaised -= value;
+            add => settingsSnapshot += value;
+            remove => settingsSnapshot -= value;
         }
 
         public event Action RefreshRequested
@@ -801,8 +801,8 @@ namespace App
         /// <summary>Looks for the service: (detect, port) gives the host and port found.</summary>
         public Func<bool, int, Task<OperationResult>>? PageLoader
         {
-            get => loadDocumentsAsync;
-            set => loadDocumentsAsync = value;
+            get => serviceProbe;
+            set => serviceProbe = value;
         }
 
         public ObservableCollection<AdapterInfo> Servers => servers;

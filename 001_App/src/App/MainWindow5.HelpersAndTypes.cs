@@ -29,7 +29,7 @@ namespace App
                 return;
             }
             refreshTimer.Stop();
-            if (!flag1)
+            if (!isDraggingThumb)
             {
                 refreshTimer.Start();
             }
@@ -56,13 +56,13 @@ namespace App
 
         private void OnThumbDragStarted(object sender, DragStartedEventArgs e)
         {
-            flag1 = true;
+            isDraggingThumb = true;
             refreshTimer?.Stop();
         }
 
         private void OnThumbDragCompleted(object sender, DragCompletedEventArgs e)
         {
-            flag1 = false;
+            isDraggingThumb = false;
             RestartTimer();
         }
 
@@ -324,7 +324,7 @@ namespace App
         /// <summary>Section 8 opens: the names load in the background once.</summary>
         private void LoadAsync()
         {
-            _ = LoadItemsAsync();
+            _ = LoadFontNamesAsync();
         }
 
         /// <summary>The usage page opens: the storage scan runs again.</summary>
@@ -404,7 +404,7 @@ namespace App
         {
             foreach (DialogState row in FilterRows)
             {
-                row.acux(Modes, GroupRows, Keys);
+                row.Reselect(Modes, GroupRows, Keys);
             }
         }
 
@@ -433,7 +433,7 @@ namespace App
         /// </summary>
         private bool IsShortcutTaken(ResourceKey slot, string text, ref ResolvedTarget target)
         {
-            return slot != target.actn && !string.IsNullOrWhiteSpace(text) && string.Equals(NormalizeShortcut(text), target.acto, StringComparison.OrdinalIgnoreCase);
+            return slot != target.slot && !string.IsNullOrWhiteSpace(text) && string.Equals(NormalizeShortcut(text), target.shortcut, StringComparison.OrdinalIgnoreCase);
         }
 
         internal static string TrimOrDefault(string? text)
@@ -477,7 +477,7 @@ namespace App
         }
 
         /// <summary>A key that is neither the graphics one nor a custom file.</summary>
-        private static bool acdv(HistoryItem model)
+        private static bool IsPlainKey(HistoryItem model)
         {
             return !model.q2799d6d6f337 && !model.IsCustom;
         }
@@ -497,30 +497,30 @@ namespace App
 
         public sealed partial class ActionItem
         {
-            private readonly string acrw;
-            private readonly List<string> acry;
+            private readonly string name;
+            private readonly List<string> items;
             private readonly string commandLine;
             private List<string> flags = new List<string>();
 
             /// <summary>The rule's modes and excluded items, as one line of text.</summary>
             public string CommandLine => commandLine;
 
-            private void acsa(List<string> value) => flags = value;
+            private void SetFlags(List<string> value) => flags = value;
 
-            private List<string> aplr() => flags;
+            private List<string> GetFlags() => flags;
 
-            private List<string> apls() => acry;
+            private List<string> GetItems() => items;
 
             /// <summary>The rule as the options store it: the first mode and item stand as prefix and suffix.</summary>
             public PathFilter ToFilter()
             {
                 return new PathFilter
                 {
-                    Name = acrw,
+                    Name = name,
                     Prefix = flags.FirstOrDefault() ?? StringTable.obq(-943354808),
                     Includes = flags.ToList(),
-                    Suffix = acry.FirstOrDefault() ?? string.Empty,
-                    Excludes = acry.ToList()
+                    Suffix = items.FirstOrDefault() ?? string.Empty,
+                    Excludes = items.ToList()
                 };
             }
         }
@@ -594,14 +594,14 @@ namespace App
             }
 
             /// <summary>The lists were rebuilt: the same keys are chosen again in the new ones.</summary>
-            public void acux(IEnumerable<ChoiceItem> modes, IEnumerable<CodePageEntry> groups, IEnumerable<HistoryItem> keys)
+            public void Reselect(IEnumerable<ChoiceItem> modes, IEnumerable<CodePageEntry> groups, IEnumerable<HistoryItem> keys)
             {
                 SelectedChoice = modes.FirstOrDefault(mode => mode.Key == SelectedChoice?.Key) ?? modes.FirstOrDefault();
                 SelectedOption = groups.FirstOrDefault(group => group.Value == SelectedOption?.Value) ?? groups.FirstOrDefault();
                 SelectedItem = keys.FirstOrDefault(item => item.Key == SelectedItem?.Key) ?? keys.FirstOrDefault();
             }
 
-            private void acux(string name)
+            private void RaisePropertyChanged(string name)
             {
                 propertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
             }
@@ -645,22 +645,22 @@ namespace App
         /// <summary>The slot being edited and the shortcut it would take.</summary>
         private struct ResolvedTarget
         {
-            public ResourceKey actn;
-            public string acto;
+            public ResourceKey slot;
+            public string shortcut;
         }
 
         /// <summary>The choices InitializeCollections selects again after it refills the lists.</summary>
         private sealed class ProbeState
         {
-            public string host = string.Empty;
-            public string path = string.Empty;
-            public int timeout;
+            public string layoutChoice = string.Empty;
+            public string keyChoice = string.Empty;
+            public int screenChoice;
 
-            public bool acvt(ChoiceItem item) => string.Equals(item.Key, host, StringComparison.OrdinalIgnoreCase);
+            public bool Matches(ChoiceItem item) => string.Equals(item.Key, layoutChoice, StringComparison.OrdinalIgnoreCase);
 
-            public bool acvt(HistoryItem item) => string.Equals(item.Key, path, StringComparison.OrdinalIgnoreCase);
+            public bool Matches(HistoryItem item) => string.Equals(item.Key, keyChoice, StringComparison.OrdinalIgnoreCase);
 
-            public bool acvt(CodePageEntry item) => item.Value == timeout;
+            public bool Matches(CodePageEntry item) => item.Value == screenChoice;
         }
 
         /// <summary>The port check's result, and the server it matches.</summary>
@@ -881,7 +881,7 @@ namespace App
             public static class Predicates
             {
                 /// <summary>The installed font families, and those in the program's own Fonts folder.</summary>
-                public static (List<string>, List<string>) acpi()
+                public static (List<string>, List<string>) LoadFontNames()
                 {
                     List<string> installed = Fonts.SystemFontFamilies.Select(family => family.Source).OrderBy(name => name, StringComparer.OrdinalIgnoreCase).ToList();
                     string folder = System.IO.Path.Combine(AppContext.BaseDirectory, "Fonts");
@@ -891,9 +891,9 @@ namespace App
                     return (installed, bundled);
                 }
 
-                public static bool acpi(MetricRow row) => row.qc6c469e8c5bf;
+                public static bool IsRowChecked(MetricRow row) => row.qc6c469e8c5bf;
 
-                public static string aplk(MetricRow row) => row.q99a52df3ff3d;
+                public static string GetRowKey(MetricRow row) => row.q99a52df3ff3d;
             }
         }
 
