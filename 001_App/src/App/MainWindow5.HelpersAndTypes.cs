@@ -36,14 +36,14 @@ namespace App
         }
 
         /// <summary>The timer ran out: the live values go to the host once.</summary>
-        private void Refresh(DispatcherTimer timer)
+        private void OnRefreshTimerTick(DispatcherTimer timer)
         {
             timer.Stop();
             SendSettingsSnapshot();
         }
 
         /// <summary>The window was loaded or resized: its content is clipped to the rounded border.</summary>
-        private void Refresh(AppSettings configSnapshot)
+        private void ClipToBorder(AppSettings configSnapshot)
         {
             double width = ClipBorder.ActualWidth;
             double height = ClipBorder.ActualHeight;
@@ -322,13 +322,13 @@ namespace App
         }
 
         /// <summary>Section 8 opens: the names load in the background once.</summary>
-        private void LoadAsync()
+        private void StartLoadingFontNames()
         {
             _ = LoadFontNamesAsync();
         }
 
         /// <summary>The usage page opens: the storage scan runs again.</summary>
-        private Task RunAsyncRefresh()
+        private Task RefreshUsageAsync()
         {
             return BuildRowsAsync();
         }
@@ -471,7 +471,7 @@ namespace App
         }
 
         /// <summary>A new program row takes the time limit a row starts with, in seconds as TimeoutText holds it.</summary>
-        private static int GetDurationMinutes(string category)
+        private static int GetDefaultTimeoutSeconds(string category)
         {
             return new EntryItem2().TimeoutSeconds;
         }
@@ -539,7 +539,7 @@ namespace App
             }
 
             /// <summary>Puts the row's colour, time limit and log flag back to their defaults and turns it on.</summary>
-            public void SetProperty()
+            public void ResetDefaults()
             {
                 Enabled = true;
                 OutputPattern = StringTable.obq(-943354561);
