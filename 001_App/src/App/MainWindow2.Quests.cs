@@ -5,8 +5,8 @@ using System.Linq;
 namespace App
 {
     /// <summary>
-    /// The quest progress sync's state (MainWindow2.9.cs) and the helpers of the checklist rules
-    /// (MainWindow2.10.cs).
+    /// The quest progress sync's state (MainWindow2.QuestSync.cs) and the helpers of the
+    /// checklist rules (MainWindow2.QuestRules.cs).
     /// </summary>
     public sealed partial class MainWindow2
     {

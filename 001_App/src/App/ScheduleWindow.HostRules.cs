@@ -29,7 +29,7 @@ namespace App
 
         private void RaisePropertyChanged(string propertyName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
-        // The rule tables and cycle updaters are the host's (MainWindow2.10.cs) under other names.
+        // The rule tables and cycle updaters are the host's (MainWindow2.QuestRules.cs) under other names.
         private static string TranslateZoneName(string code) => MainWindow2.GetDisplayName(code);
 
         private static int MapZoneNameToValue(string code) => MainWindow2.GetDefaultLimit(code);
