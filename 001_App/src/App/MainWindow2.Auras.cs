@@ -114,7 +114,7 @@ namespace App
         private static readonly Brush PrimaryBrush = Freeze(new SolidColorBrush(Color.FromRgb(0x4C, 0xAF, 0x50)));
         private static readonly Brush SecondaryBrush2 = Freeze(new SolidColorBrush(Color.FromRgb(0xFF, 0xA7, 0x26)));
         private static readonly Brush NegativeBrush = Freeze(new SolidColorBrush(Color.FromArgb(0x40, 0xFF, 0xA7, 0x26)));
-        private static readonly Brush sub = Freeze(new SolidColorBrush(Color.FromArgb(0x70, 0xFF, 0xA7, 0x26)));
+        private static readonly Brush PositiveBrush = Freeze(new SolidColorBrush(Color.FromArgb(0x70, 0xFF, 0xA7, 0x26)));
         private static readonly Brush PositiveHighlightBrush = Freeze(new SolidColorBrush(Color.FromArgb(0x70, 0x4C, 0xAF, 0x50)));
         private static readonly Brush NegativeHighlightBrush = Freeze(new SolidColorBrush(Color.FromArgb(0x40, 0x4C, 0xAF, 0x50)));
         private static readonly Brush chargingBrush = Freeze(new SolidColorBrush(Color.FromRgb(0x42, 0xA5, 0xF5)));
@@ -391,7 +391,7 @@ namespace App
                 SchedulePendingRefresh();
                 return;
             }
-            HasRecentEntries(BuildRows(entries, DateTime.Now));
+            ShowDetailWindows(BuildRows(entries, DateTime.Now));
         }
 
         /// <summary>The tracked ids are the report's datasets that name an id.</summary>

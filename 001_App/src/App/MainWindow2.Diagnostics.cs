@@ -9,7 +9,7 @@ namespace App
             private System.ComponentModel.PropertyChangedEventHandler? propertyChanged;
 
             /// <summary>Stores the value and tells the bindings when it changed.</summary>
-            private void yxi<T>(ref T field, T value, string propertyName)
+            private void SetField<T>(ref T field, T value, string propertyName)
             {
                 if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(field, value))
                 {

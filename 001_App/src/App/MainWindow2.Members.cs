@@ -59,7 +59,7 @@ namespace App
             WriteLog(text);
         }
 
-        private void anvg(string text)
+        private void LogMessage(string text)
         {
             WriteLog(text);
         }
@@ -629,7 +629,7 @@ namespace App
         /// Brings a profile up to date: sections that an older or first save lacks are created, so
         /// the steps after it can read them. Returns whether anything was added.
         /// </summary>
-        private bool tmm(AppSettings? profile, bool firstRun)
+        private bool FillMissingSections(AppSettings? profile, bool firstRun)
         {
             if (profile == null)
             {

@@ -58,7 +58,7 @@ namespace App
         }
 
         /// <summary>The session's server (room): the name of its slot.</summary>
-        private static string tmn(CacheEntry session)
+        private static string GetServerName(CacheEntry session)
         {
             return Translations.Resolve(session.aoej());
         }
@@ -200,13 +200,13 @@ namespace App
         {
             private readonly Dictionary<string, (int Done, int Ids)> seeds = new(StringComparer.OrdinalIgnoreCase);
 
-            public void rgk() => seeds.Clear();
+            public void Clear() => seeds.Clear();
 
-            public void rgk(string key) => seeds.Remove(key);
+            public void Remove(string key) => seeds.Remove(key);
 
-            public void rgk(string key, int limit, int done, int ids) => seeds[key] = (Math.Clamp(done, 0, Math.Max(0, limit)), ids);
+            public void Seed(string key, int limit, int done, int ids) => seeds[key] = (Math.Clamp(done, 0, Math.Max(0, limit)), ids);
 
-            public int rgk(string key, int ids, int limit)
+            public int GetCount(string key, int ids, int limit)
             {
                 int count = seeds.TryGetValue(key, out (int Done, int Ids) seed) ? Math.Max(ids, seed.Done + Math.Max(0, ids - seed.Ids)) : ids;
                 return Math.Clamp(count, 0, Math.Max(0, limit));

@@ -223,7 +223,7 @@ namespace App
         }
 
         // RunStartupFlow's state: the re-entry guard, the hidden flag and the programs the check saw.
-        private bool tda;
+        private bool startupFlowStarted;
         private bool isHidden;
         private IReadOnlyCollection<string> currentItems = Array.Empty<string>();
         private NetworkCaptureMonitor? captureMonitor;
@@ -238,7 +238,7 @@ namespace App
         }
 
         /// <summary>The names of the programs running now, for the start-up check.</summary>
-        private IReadOnlyCollection<string> anoq(AppSettings? profile)
+        private IReadOnlyCollection<string> GetRunningProcessNames(AppSettings? profile)
         {
             try
             {
@@ -270,26 +270,26 @@ namespace App
             {
                 UrlBuilder.BaseAddress = settings.q7a7f131fbc9b.qc9d55d47050c;
             }
-            currentItems = anoq(settings);
+            currentItems = GetRunningProcessNames(settings);
             ApplySavedLayout();
         }
 
         /// <summary>Starts loading the zone's name tables; the flow does not wait on the answer.</summary>
-        private async Task<bool> anis()
+        private async Task<bool> LoadZoneNameTablesAsync()
         {
             await ChannelCatalog.gtg(ZoneCatalog.pgn(settings?.qcd17de8832bc));
             return ChannelCatalog.akva().Available;
         }
 
         /// <summary>Fetches the zone's current text map; an unreachable server leaves the last one.</summary>
-        private async Task<bool> CheckForUpdatesAsync()
+        private async Task<bool> FetchTextMapAsync()
         {
             await JsonCatalog.FetchMapAsync();
             return true;
         }
 
         /// <summary>The zone's catalog must be there: CheckAccessAsync stops the program otherwise.</summary>
-        private Task<bool> ankr(ProgressDialog dialog)
+        private Task<bool> CheckCatalogAsync(ProgressDialog dialog)
         {
             return CheckAccessAsync();
         }
@@ -404,14 +404,14 @@ namespace App
         }
 
         /// <summary>Starts the window's timers.</summary>
-        private void tvd()
+        private void StartTimers()
         {
             refreshTimer.Start();
             UpdateTimerState();
         }
 
         /// <summary>Runs once the window shows: the status views and buttons follow the start.</summary>
-        private void tve()
+        private void RefreshAfterStartup()
         {
             RefreshStatusFlags();
         }

@@ -108,7 +108,7 @@ namespace App
         private DateTime lastCheck;
         private bool isBusy;
         private bool isAutoRefresh = true;
-        private bool sum;
+        private bool keepPolling;
         private int busyCounter;
         private bool keepOnTop;
         private bool isClosing2;
