@@ -21,7 +21,7 @@ namespace App
         private readonly Dictionary<long, AccountDetails> itemSnapshots = new();
         private readonly Dictionary<string, HashSet<long>> categoryIds = new(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, string> categoryStamps = new(StringComparer.OrdinalIgnoreCase);
-        private readonly ProgressCounter itemCache2 = new();
+        private readonly ProgressCounter progressCounter = new();
         // The account key the state belongs to.
         private string tab = string.Empty;
         private bool needsCount;
