@@ -143,7 +143,7 @@ namespace App
         {
             window.DurationRequested += StartCountdown;
             window.LockChanged += SetActive2;
-            window.ClearRequested += ResetAll2;
+            window.ClearRequested += ResetCountdownState;
             window.OpenRequested += () =>
             {
                 if (activeSink != null && activeSink.IsLoaded)
@@ -171,10 +171,10 @@ namespace App
         }
 
         /// <summary>Ends the countdown and the readiness and alert state of the cycle.</summary>
-        private void ResetAll2()
+        private void ResetCountdownState()
         {
             StopCountdown(true);
-            ResetState2();
+            ResetReadinessState();
         }
 
         /// <summary>Ids other than the selected one and the pinned group that are still watched.</summary>
@@ -768,7 +768,7 @@ namespace App
 
         // ---- The closures of the overlay parts ----
 
-        /// <summary>The state one BuildRows2 pass shares between its steps.</summary>
+        /// <summary>The state one BuildOverlayRows pass shares between its steps.</summary>
         private sealed class FilterState
         {
             public MainWindow2 Owner;

@@ -413,7 +413,7 @@ namespace App
         {
             activeSink = ToggleWindow(activeSink, () => new MainWindow9(
                 settings.HostName,
-                ResetAll2,
+                ResetCountdownState,
                 level =>
                 {
                     hasLevel = level > 0;

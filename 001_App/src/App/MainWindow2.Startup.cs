@@ -308,7 +308,7 @@ namespace App
 
         private ServerClock? serverClock;
 
-        private Task<bool> InitializeAsync2()
+        private Task<bool> LoadCacheAsync()
         {
             return RefreshCacheAsync();
         }
