@@ -32,9 +32,9 @@ public sealed class InspectorTests
         UrlBuilder.BaseAddress = url;
         try
         {
-            // Nothing has loaded yet: the first lookup asks for the load and answers later.
+            // Nothing has loaded yet: the first lookup asks for the load and answers once all tables are in.
             var deadline = DateTime.UtcNow.AddSeconds(10);
-            while (RemoteConfig.LookupItemName(7) == null && DateTime.UtcNow < deadline)
+            while ((RemoteConfig.LookupItemName(7) == null || !RemoteConfig.Counts().Available) && DateTime.UtcNow < deadline)
                 await Task.Delay(50);
             Assert.Equal("Sword", RemoteConfig.LookupItemName(7));
             Assert.Equal("Hilt", RemoteConfig.LookupPartName(9));
