@@ -32,10 +32,10 @@ public sealed class StartupTests
     public void SettingsComeBackAsSavedAndAFirstStartFindsNone()
     {
         ConfigStore store = new();
-        Assert.False(store.ancr());
-        Assert.Equal(string.Empty, store.ancs().qcd17de8832bc);
+        Assert.False(store.HasSavedSettings());
+        Assert.Equal(string.Empty, store.Load().qcd17de8832bc);
 
-        AppSettings saved = store.ancs();
+        AppSettings saved = store.Load();
         saved.qcd17de8832bc = "EU";
         saved.Layout.Keys = ["b", "a"];
         saved.Report.Level = 2;
@@ -51,8 +51,8 @@ public sealed class StartupTests
         saved.ProgramOrder = ["tool", "game"];
         store.Save(saved);
 
-        Assert.True(store.ancr());
-        AppSettings loaded = store.ancs();
+        Assert.True(store.HasSavedSettings());
+        AppSettings loaded = store.Load();
         Assert.Equal("EU", loaded.qcd17de8832bc);
         Assert.Equal(["b", "a"], loaded.Layout.Keys);
         Assert.Equal(2, loaded.Report.Level);

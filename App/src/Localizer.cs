@@ -10,8 +10,6 @@ public static class Localizer
 
     public static string Translate(string key) => key;
 
-    public static string amsh(string key) => Translate(key);
-
     public static string Get(string key) => Translate(key);
 
     public static string GetString(string key) => Translate(key);
@@ -19,10 +17,10 @@ public static class Localizer
     public static string T(string key) => Translate(key);
 
     /// <summary>The language chosen last, or the UI culture's name.</summary>
-    public static string peb() => cultureName;
+    public static string GetLanguage() => cultureName;
 
     /// <summary>Chooses the language; a blank name keeps the current one.</summary>
-    public static void pec(string? name)
+    public static void SetLanguage(string? name)
     {
         if (!string.IsNullOrWhiteSpace(name))
         {
@@ -36,11 +34,9 @@ public static class Localization
 {
     public static string Translate(string key) => Localizer.Translate(key);
 
-    public static string amsh(string key) => Localizer.Translate(key);
-
     public static string Get(string key) => Localizer.Translate(key);
 
     public static string GetString(string key) => Localizer.Translate(key);
 
-    public static string GetCultureName() => Localizer.peb();
+    public static string GetCultureName() => Localizer.GetLanguage();
 }

@@ -419,7 +419,7 @@ namespace App
                     hasLevel = level > 0;
                     activeLevel2 = level;
                     settings.Report.Level = level;
-                    configStore.andb(settings);
+                    configStore.Save(settings);
                     RequestPanelRefresh(true);
                 },
                 id => SelectedPageId = id,
@@ -532,7 +532,7 @@ namespace App
         private void ResetSettings(AppSettings? source)
         {
             settings = source ?? new AppSettings();
-            configStore.andb(settings);
+            configStore.Save(settings);
             ApplySavedLayout();
             RefreshStatusFlags();
         }
@@ -556,7 +556,7 @@ namespace App
         /// <summary>The scan window's status reports become notifications.</summary>
         private void HandleConfigCommand(string title, string message)
         {
-            Dispatcher.BeginInvoke(new Action(() => DispatchNotification(title, message, BuildMessageOptions(), null, Localization.amsh(StringTable.obq(-943428378)), null)));
+            Dispatcher.BeginInvoke(new Action(() => DispatchNotification(title, message, BuildMessageOptions(), null, Localization.Translate(StringTable.obq(-943428378)), null)));
         }
 
         private void OnConfigWindowClosed(object? sender, EventArgs e)
@@ -614,7 +614,7 @@ namespace App
                 return;
             }
             settings.euh(export);
-            configStore.andb(settings);
+            configStore.Save(settings);
             UpdateTimerState();
         }
 
@@ -622,7 +622,7 @@ namespace App
         private void OnAlertError(ErrorInfo error)
         {
             WriteLog($"{error.Name}: {error.Description} ({error.Slot}) {error.Note}");
-            DispatchNotification(string.IsNullOrWhiteSpace(error.Name) ? Title : error.Name, error.Description, BuildMessageOptions(), null, Localization.amsh(StringTable.obq(-943428378)), error.Note);
+            DispatchNotification(string.IsNullOrWhiteSpace(error.Name) ? Title : error.Name, error.Description, BuildMessageOptions(), null, Localization.Translate(StringTable.obq(-943428378)), error.Note);
         }
 
         /// <summary>

@@ -171,7 +171,7 @@ namespace App
         /// </summary>
         private bool ConfirmAndShutdown(ZoneRecord zone, string address, string title, string message)
         {
-            if (MessageBox.Show(this, message, Localization.amsh(title), MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
+            if (MessageBox.Show(this, message, Localization.Translate(title), MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
             {
                 OpenUrl(address);
             }
@@ -231,7 +231,7 @@ namespace App
         /// <summary>Stores the region in the settings; false when the settings can't be written.</summary>
         private async Task<bool> SaveSettingAsync(ProgressDialog dialog, string? region)
         {
-            settings ??= configStore.ancs();
+            settings ??= configStore.Load();
             settings.qcd17de8832bc = region ?? string.Empty;
             dialog.SetProgress(5.0);
             return await SaveAsync(true);
@@ -264,7 +264,7 @@ namespace App
         /// <summary>Takes the loaded profile, or the saved one, and lays the window out from it.</summary>
         private void LoadProfile(AppSettings? profile)
         {
-            settings = profile ?? configStore.ancs();
+            settings = profile ?? configStore.Load();
             // The saved server address is the one the program's relative addresses resolve against.
             if (!string.IsNullOrWhiteSpace(settings.q7a7f131fbc9b.qc9d55d47050c))
             {

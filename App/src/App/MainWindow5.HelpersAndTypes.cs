@@ -467,7 +467,7 @@ namespace App
 
         internal static string GetModeLabel(string flag)
         {
-            return Localizer.amsh(flag);
+            return Localizer.Translate(flag);
         }
 
         /// <summary>A new program row takes the time limit a row starts with, in seconds as TimeoutText holds it.</summary>

@@ -52,9 +52,9 @@ namespace App
             _badgeMap = badgeMap;
             _aliasMap = aliasMap;
 
-            WindowTitle = string.IsNullOrWhiteSpace(_headerText) ? Localizer.amsh(StringTable.obq(-943342365)) : _headerText;
+            WindowTitle = string.IsNullOrWhiteSpace(_headerText) ? Localizer.Translate(StringTable.obq(-943342365)) : _headerText;
             Title = WindowTitle;
-            FooterText = string.IsNullOrWhiteSpace(_headerDetail) ? Localizer.amsh(StringTable.obq(-942978062)) : _headerDetail;
+            FooterText = string.IsNullOrWhiteSpace(_headerDetail) ? Localizer.Translate(StringTable.obq(-942978062)) : _headerDetail;
             SubTitle = FooterText;
 
             IEnumerable<ChannelInfo> shown = _entries.Where(entry => entry != null &&
