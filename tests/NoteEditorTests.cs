@@ -162,11 +162,11 @@ public class NoteEditorTests
     public void ShorterCaptionSpellingPlaysTheSameNotes()
     {
         string original = "o5 l8 c8 d8 o5 e4 f8";
-        string simplified = PairMatcher.qsu(original);
+        string simplified = PairMatcher.Simplify(original);
 
         Assert.Equal("l8 c d e4 f", simplified);
-        Assert.True(PairMatcher.qsu(original, simplified));
-        Assert.False(PairMatcher.qsu(original, "l8 c d e f"));
+        Assert.True(PairMatcher.PlaysSame(original, simplified));
+        Assert.False(PairMatcher.PlaysSame(original, "l8 c d e f"));
         Assert.Equal(new[] { "c4", " ", "d", "<", "e8." }, PairMatcher.StringSplitter.qzm("c4 d<e8.").ToArray());
     }
 

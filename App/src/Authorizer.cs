@@ -4,7 +4,7 @@
 public static class Authorizer
 {
     /// <summary>The saved address when one is set, else the program's base address (empty when none).</summary>
-    public static string mgv(ZoneRecord zone, string? address)
+    public static string ResolveAddress(ZoneRecord zone, string? address)
     {
         return string.IsNullOrWhiteSpace(address) ? UrlBuilder.BaseAddress ?? string.Empty : address.Trim();
     }

@@ -37,9 +37,9 @@ public static class ChartMetrics
     }
 
     /// <summary>The saved opacity as the tool windows take it, or 1 without a saved look.</summary>
-    public static double eqm(CaptureOptions2? look)
+    public static double GetOpacity(CaptureOptions2? look)
     {
-        return look == null ? 1.0 : WindowPlacement.eqm(look);
+        return look == null ? 1.0 : WindowPlacement.GetOpacity(look);
     }
 
     private static SolidColorBrush Frozen(byte red, byte green, byte blue)

@@ -7,7 +7,7 @@ public static class Decoder
 {
     private const string PayloadProperty = "payload";
 
-    public static bool gza(JsonElement element, out byte[] payload, out string error)
+    public static bool TryReadPayload(JsonElement element, out byte[] payload, out string error)
     {
         payload = Array.Empty<byte>();
         error = string.Empty;

@@ -37,7 +37,7 @@ internal static class PairMatcher
     /// equal to the default length are dropped. The caption is returned unchanged if it does not
     /// parse.
     /// </summary>
-    public static string qsu(string caption)
+    public static string Simplify(string caption)
     {
         if (!Projections.TryParse(caption, 0, 0, 0d, 5, false, 0, 127, out Batch batch, out _, out _))
         {
@@ -84,7 +84,7 @@ internal static class PairMatcher
     }
 
     /// <summary>Whether two captions play the same notes at the same ticks with the same tempos.</summary>
-    public static bool qsu(string original, string candidate)
+    public static bool PlaysSame(string original, string candidate)
     {
         if (!Projections.TryParse(original, 0, 0, 0d, 5, false, 0, 127, out Batch left, out _, out _)
             || !Projections.TryParse(candidate, 0, 0, 0d, 5, false, 0, 127, out Batch right, out _, out _))

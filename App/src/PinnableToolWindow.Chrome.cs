@@ -217,7 +217,7 @@ public sealed partial class PinnableToolWindow
 
     private void OwnerClosed(object? sender, EventArgs e)
     {
-        WindowHelper.ajfj -= OnVisualEffectsChanged;
+        WindowHelper.InteractionKeyChanged -= OnVisualEffectsChanged;
         if (Owner != null)
             Owner.Closing -= OwnerClosing;
         if (_ownerClosing)

@@ -10,7 +10,7 @@ public static class RequestPolicy2
     /// Names the program in the request's User-Agent by its assembly name and version, since
     /// HttpClient sends none of its own.
     /// </summary>
-    public static void rkq(HttpRequestMessage request)
+    public static void AddUserAgent(HttpRequestMessage request)
     {
         request.Headers.UserAgent.Add(new ProductInfoHeaderValue(program.Name!, program.Version?.ToString()));
     }

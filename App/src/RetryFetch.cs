@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 public static class RetryFetch
 {
     /// <summary>
-    /// Never throws: an error status, a failed request or a body that qii turns blank counts as a
+    /// Never throws: an error status, a failed request or a body that KeepJson turns blank counts as a
     /// failed attempt, and null is returned when every attempt fails.
     /// </summary>
     public static async Task<string?> GetStringAsync(string url, int attempts, int timeoutSeconds)
@@ -22,11 +22,11 @@ public static class RetryFetch
                 try
                 {
                     // A relative address resolves against the program's base address, as RemoteConfig's does.
-                    using (var response = await client.GetAsync(UrlBuilder.jrw(url)).ConfigureAwait(false))
+                    using (var response = await client.GetAsync(UrlBuilder.Resolve(url)).ConfigureAwait(false))
                     {
                         if (response.IsSuccessStatusCode)
                         {
-                            var json = qii(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
+                            var json = KeepJson(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
                             if (!string.IsNullOrWhiteSpace(json))
                             {
                                 return json;
@@ -47,17 +47,12 @@ public static class RetryFetch
         return null;
     }
 
-    public static Task<string?> qii(string url, int attempts, int timeoutSeconds)
-    {
-        return GetStringAsync(url, attempts, timeoutSeconds);
-    }
-
     /// <summary>
     /// Keeps a body only when, trimmed, it starts as a JSON object or array. Anything else, such as
     /// an HTML page served with a success status, becomes empty, which callers retry as a blank
     /// reply.
     /// </summary>
-    public static string qii(string body)
+    public static string KeepJson(string body)
     {
         var text = body.Trim();
         return text.StartsWith('{') || text.StartsWith('[') ? text : string.Empty;

@@ -12,7 +12,7 @@ public static class UrlBuilder
     /// suffix. A relative address is resolved against BaseAddress; without one it throws
     /// UriFormatException.
     /// </summary>
-    public static string jrw(string url)
+    public static string Resolve(string url)
     {
         return (BaseAddress is { } baseAddress && !Uri.IsWellFormedUriString(url, UriKind.Absolute)
             ? new Uri(new Uri(baseAddress), url)

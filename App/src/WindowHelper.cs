@@ -8,7 +8,7 @@ using System.Windows.Threading;
 /// <summary>
 /// Click-through for locked overlay windows and the interaction key (Ctrl) that lifts it. The key
 /// is polled, because a click-through window never gets keyboard input. Callers use it under two
-/// names (AppState, WindowHelper) and two sets of member names; the short ones point at the full.
+/// names (AppState, WindowHelper), and some members under two names; the extra ones point at the full.
 /// </summary>
 public static class WindowHelper
 {
@@ -24,7 +24,6 @@ public static class WindowHelper
     /// <summary>Raised with the new state when the interaction key is pressed or released.</summary>
     public static event Action<bool>? InteractionKeyChanged;
 
-    public static event Action<bool>? ajfj { add => InteractionKeyChanged += value; remove => InteractionKeyChanged -= value; }
     public static event Action<bool>? InteractKeyChanged { add => InteractionKeyChanged += value; remove => InteractionKeyChanged -= value; }
 
     /// <summary>Starts watching the interaction key on the window's dispatcher.</summary>
@@ -42,13 +41,11 @@ public static class WindowHelper
         }, window.Dispatcher);
     }
 
-    public static void kqf(Window window) => Register(window);
     public static void Attach(Window window) => Register(window);
     public static void Apply(Window window) => Register(window);
 
     public static bool IsInteractionKeyDown() => (GetAsyncKeyState(VK_CONTROL) & 0x8000) != 0;
 
-    public static bool kqf() => IsInteractionKeyDown();
     public static bool IsInteractKeyDown() => IsInteractionKeyDown();
 
     /// <summary>
@@ -82,7 +79,6 @@ public static class WindowHelper
         SetWindowLong(hwnd, GWL_EXSTYLE, enabled ? style | WS_EX_TRANSPARENT : style & ~WS_EX_TRANSPARENT);
     }
 
-    public static void kqf(Window window, bool enabled) => SetClickThrough(window, enabled);
 
     [DllImport("user32.dll")]
     private static extern short GetAsyncKeyState(int key);

@@ -16,7 +16,7 @@ public static partial class WindowPlacement
     public static double akdw(CaptureOptions2 look) => look.qd15b47a154e2;
 
     /// <summary>The opacity, within 0.05 to 1.</summary>
-    public static double eqm(CaptureOptions2 look) => System.Math.Clamp(look.q6eeac8cdd84e, 0.05, 1.0);
+    public static double GetOpacity(CaptureOptions2 look) => System.Math.Clamp(look.q6eeac8cdd84e, 0.05, 1.0);
 
     public static string akfd(CaptureOptions2 look) => look.q841aa411f8cf;
 

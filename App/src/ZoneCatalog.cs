@@ -20,13 +20,8 @@ public static class ZoneCatalog
         return GetDefault();
     }
 
-    public static ZoneRecord pgn()
-    {
-        return GetDefault();
-    }
-
     /// <summary>The zone with the given code; the default zone stands for any other code.</summary>
-    public static ZoneRecord pgn(string? code)
+    public static ZoneRecord Find(string? code)
     {
         return GetDefault();
     }

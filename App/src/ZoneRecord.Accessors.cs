@@ -67,7 +67,7 @@ public sealed partial class ZoneRecord
     /// <summary>The zone's data folder, under the program's folder.</summary>
     public string GetPath()
     {
-        return System.IO.Path.Combine(StoragePaths.ioc(), "cache", _code);
+        return System.IO.Path.Combine(StoragePaths.GetSettingsFolder(), "cache", _code);
     }
 
     public string GetPath(string name)

@@ -45,7 +45,7 @@ namespace App
             return new MessageOptions
             {
                 Scale = ChartMetrics.GetTextScale(SelectedScale ?? settings?.DisplayScale),
-                Opacity = settings == null ? 1.0 : ChartMetrics.eqm(settings.qefb52e7172b7),
+                Opacity = settings == null ? 1.0 : ChartMetrics.GetOpacity(settings.qefb52e7172b7),
             };
         }
 
@@ -375,7 +375,7 @@ namespace App
 
         private void OnHistoryClick(object sender, RoutedEventArgs e)
         {
-            historyWindow = ToggleWindow(historyWindow, () => new LogViewerWindow(ZoneCatalog.pgn(settings?.qcd17de8832bc)), () => historyWindow = null);
+            historyWindow = ToggleWindow(historyWindow, () => new LogViewerWindow(ZoneCatalog.Find(settings?.qcd17de8832bc)), () => historyWindow = null);
         }
 
         private void OnOpenDetailsClick(object sender, RoutedEventArgs e)
@@ -435,7 +435,7 @@ namespace App
             trendPanel = ToggleWindow(trendPanel, () =>
             {
                 InspectorWindow inspector = new();
-                inspector.SetServerUrl(Authorizer.mgv(ZoneCatalog.pgn(settings.qcd17de8832bc), settings.q7a7f131fbc9b.qc9d55d47050c));
+                inspector.SetServerUrl(Authorizer.ResolveAddress(ZoneCatalog.Find(settings.qcd17de8832bc), settings.q7a7f131fbc9b.qc9d55d47050c));
                 return inspector;
             }, () => trendPanel = null);
         }
@@ -579,7 +579,7 @@ namespace App
         /// <summary>The editor's window takes the tool windows' look.</summary>
         private static void ApplyLayoutToAlert(Window window, CaptureOptions2 look)
         {
-            global::WindowPlacement.eow(window, global::WindowPlacement.eow(look), global::WindowPlacement.epo(look), global::WindowPlacement.akdw(look), global::WindowPlacement.eqm(look));
+            global::WindowPlacement.eow(window, global::WindowPlacement.eow(look), global::WindowPlacement.epo(look), global::WindowPlacement.akdw(look), global::WindowPlacement.GetOpacity(look));
             global::WindowPlacement.eow(window, global::WindowPlacement.akfd(look), global::WindowPlacement.akgd(look), global::WindowPlacement.eox(look));
         }
 
@@ -754,7 +754,7 @@ namespace App
         /// <summary>The settings window's storage report: the program's folders and the space left on their drive.</summary>
         private static Workspace ScanStorage()
         {
-            System.IO.DirectoryInfo root = new(StoragePaths.ioc());
+            System.IO.DirectoryInfo root = new(StoragePaths.GetSettingsFolder());
             List<ScanItem> items = new();
             long used = 0;
             foreach (System.IO.DirectoryInfo folder in root.EnumerateDirectories())

@@ -277,8 +277,8 @@ namespace App
         /// <summary>Starts loading the zone's name tables; the flow does not wait on the answer.</summary>
         private async Task<bool> LoadZoneNameTablesAsync()
         {
-            await ChannelCatalog.gtg(ZoneCatalog.pgn(settings?.qcd17de8832bc));
-            return ChannelCatalog.akva().Available;
+            await ChannelCatalog.LoadAsync(ZoneCatalog.Find(settings?.qcd17de8832bc));
+            return ChannelCatalog.Counts().Available;
         }
 
         /// <summary>Fetches the zone's current text map; an unreachable server leaves the last one.</summary>
@@ -300,8 +300,8 @@ namespace App
         /// </summary>
         private async Task<bool> RunSyncAsync()
         {
-            ZoneRecord zone = ZoneCatalog.pgn(settings?.qcd17de8832bc);
-            serverClock = new ServerClock(Authorizer.mgv(zone, settings?.q7a7f131fbc9b?.qc9d55d47050c).TrimEnd('/') + StringTable.obq(-943400953));
+            ZoneRecord zone = ZoneCatalog.Find(settings?.qcd17de8832bc);
+            serverClock = new ServerClock(Authorizer.ResolveAddress(zone, settings?.q7a7f131fbc9b?.qc9d55d47050c).TrimEnd('/') + StringTable.obq(-943400953));
             await serverClock.SyncAsync(System.Threading.CancellationToken.None);
             return true;
         }
@@ -319,7 +319,7 @@ namespace App
         /// </summary>
         private async Task<bool> RefreshDataAsync()
         {
-            NameIndex? index = await CatalogReader.ParseCatalogAsync(ZoneCatalog.pgn(settings?.qcd17de8832bc), WriteLog);
+            NameIndex? index = await CatalogReader.ParseCatalogAsync(ZoneCatalog.Find(settings?.qcd17de8832bc), WriteLog);
             if (settings != null)
             {
                 index?.WriteTo(settings, StringTable.Get(-943352443));

@@ -378,7 +378,7 @@ namespace App
             ScanOptions options;
             try
             {
-                string path = Path.Combine(StoragePaths.ioc(), SettingsFile);
+                string path = Path.Combine(StoragePaths.GetSettingsFolder(), SettingsFile);
                 if (!File.Exists(path))
                 {
                     // First start: the two default favourites.
@@ -454,7 +454,7 @@ namespace App
             }
             try
             {
-                File.WriteAllText(Path.Combine(StoragePaths.ioc(), SettingsFile), JsonSerializer.Serialize(options));
+                File.WriteAllText(Path.Combine(StoragePaths.GetSettingsFolder(), SettingsFile), JsonSerializer.Serialize(options));
             }
             catch (Exception ex)
             {

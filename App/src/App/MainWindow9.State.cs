@@ -128,7 +128,7 @@ public sealed partial class MainWindow9
 		this.onLogVisibilityChanged = onLogVisibilityChanged;
 		InitializeComponent();
 		DataContext = this;
-		AppState.ajfj += RefreshWindowChromeAsync;
+		AppState.InteractionKeyChanged += RefreshWindowChromeAsync;
 		Closed += OnDetached;
 		IsVisibleChanged += OnIsVisibleChanged;
 		PreviewMouseDown += OnPreviewMouseDown;
