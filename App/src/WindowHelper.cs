@@ -8,7 +8,8 @@ using System.Windows.Threading;
 /// <summary>
 /// Click-through for locked overlay windows and the interaction key (Ctrl) that lifts it. The key
 /// is polled, because a click-through window never gets keyboard input. Callers use it under two
-/// names (AppState, WindowHelper), and some members under two names; the extra ones point at the full.
+/// names (AppState, WindowHelper), and some members under two names; the extra ones point at the
+/// full.
 /// </summary>
 public static class WindowHelper
 {
