@@ -235,7 +235,7 @@ namespace App
             anchorKeyframe = note;
             var menu = new ContextMenu { PlacementTarget = target };
             AddMenuItem(menu, Localize("Copy"), CopyPendingNote);
-            AddMenuItem(menu, Localize("Cut"), () => TryPasteSelection());
+            AddMenuItem(menu, Localize("Cut"), () => TryCutSelection());
             AddMenuItem(menu, Localize("Paste"), PasteFromClipboard);
             ApplyContextMenuStyle(menu);
             menu.IsOpen = true;
